@@ -232,37 +232,6 @@ public partial class MainScript : MonoBehaviour
     {
     }
 
-    public virtual IEnumerator levelAdd(string template, bool direct) {
-            String URLPREFIX = "http://levels.example/java/php/";
-            WWWForm form = new WWWForm ();
-
-            form.AddField ("id", oGamer.id);
-            // load empty or with balls and walls ?
-            if (template == "empty") {
-                // The "template" field is sent only for "empty". Any other template value leaves
-                // the field out.
-                form.AddField ("template", "empty");
-            }
-
-            // added level Index when empty structured. used for inserting correctly each level of the current stage...
-            form.AddField ("l", oStage.levelIndex);
-
-            // Stage to add the level in
-            form.AddField ("sn", oStage.num);
-
-            if (direct == true) {
-                form.AddField ("direct", 1);
-            }
-
-            // Sending Session Key : to identificate the player
-            HtfpRequest ().Callback ((result) => {
-                levelAdd_CallBack(result);
-            }).Post (form, URLPREFIX + "levelAdd.php");
-             
-
-            yield break;
-    }
-
     public virtual void levelAdd_CallBack (string jsonString) {
         Debug.Log("levelAdd_CallBack : " + jsonString);
             // Setting internal vars

@@ -8,6 +8,29 @@ using UnityEngine.Analytics;
 
 public partial class MainScript : MonoBehaviour {
 
+    // Unity's Start: the startup, run by StageLoadCoroutine.
+    public virtual void Start() {
+        fv = scriptInstance = this;
+        StartCoroutine(new StageLoadCoroutine(this).GetEnumerator());
+    }
+
+    // The cell actions that Ball starts, and the web post queue's sender.
+    public IEnumerator activateSwitch(int x, int y, int ball, bool fromTeleport) {
+        return new SwapBallsCoroutine(x, y, ball, fromTeleport, this).GetEnumerator();
+    }
+
+    public IEnumerator activateInvisibleSwitch(int x, int y) {
+        return new SwapWallsCoroutine(x, y, this).GetEnumerator();
+    }
+
+    public IEnumerator activateExit(int ball) {
+        return new BallExitCoroutine(ball, this).GetEnumerator();
+    }
+
+    public void WebPostSubmit() {
+        StartCoroutine(new StateRoutine(this).GetEnumerator());
+    }
+
     internal sealed partial class DemoLevelSwapGenerator : Boo.Lang.GenericGenerator<UnityEngine.WaitForSeconds> {
         internal sealed partial class DemoLevelSwapEnumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.WaitForSeconds>, System.Collections.IEnumerator {
             [NonSerialized]

@@ -580,6 +580,13 @@ public partial class MainScript : MonoBehaviour
 				this.animationName = sAnimation;
 				this.owner = self_;
 			}
+
+			public override bool MoveNext()
+			{
+				if (this._state == 0) this.owner.StartCoroutine(this.owner.levelSwap(this.levelIndex, this.animationName));
+				this.YieldDefault(1);
+				return false;
+			}
 		}
 	}
 }

@@ -361,24 +361,6 @@ public partial class MainScript : MonoBehaviour {
 
 
 	/// <summary>
-	/// Deletes the current player level, limited to the current account, then reloads stage "0"
-	/// with no level selected.
-	/// </summary>
-	private IEnumerator levelTrash () {
-		Debug.Log("levelTrash");
-		SqliteCommand deleteCommand = null;
-		deleteCommand = SQLConnexionStats.CreateCommand();
-		deleteCommand.CommandText = "DELETE FROM mylevels where id = @id AND accountid = @accountid;";
-		deleteCommand.Parameters.AddWithValue("@id", aLevels[oStage.levelIndex].id);
-		deleteCommand.Parameters.AddWithValue("@accountid", oGamer.id);
-		Debug.Log(deleteCommand.CommandText);
-		deleteCommand.ExecuteNonQuery();
-		stageLoad("0", -1, true);
-		yield return new WaitForSeconds(0.5f);
-		SoundWin.Play();
-	}
-
-	/// <summary>
 	/// Creates a player level either from the editor's current grid (empty template) or by copying
 	/// a stock level with id template from stage 0. levelValues holds balls at index 0 and grid at
 	/// index 1.

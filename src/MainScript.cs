@@ -51,6 +51,7 @@ public partial class MainScript : MonoBehaviour
     public bool isBuying = false;
 
 	MainScript fv;
+	MainScript scriptInstance;
     public Fading Fading;
 
     //#####################################################################################################################
