@@ -186,7 +186,7 @@ public class BtGrid : MonoBehaviour
                         // Grid (x, y) maps to world (x, 1, -y); cell (3, 5) puts the ball at (3,
                         // 1, -5).
                         this.MainScript.aBalls[mSelectedBall].transform.position = new Vector3(this.MainScript.aBallsOrigin[mSelectedBall].x, (float)1, -this.MainScript.aBallsOrigin[mSelectedBall].y);
-                        this.MainScript.bEditorNeedSave = true;
+                        this.EditorPanel.NeedSave();
                         this.EditorPanel.TriggersMode_SelectedTriggerIndex = -1;
                         this.MainScript.selector.hide();
                     }
@@ -273,7 +273,7 @@ public class BtGrid : MonoBehaviour
                                         this.MainScript.Walls[id].trigger = "e";
                                         this.MainScript.Walls[id].triggerObject = go;
                                         this.MainScript.Walls[id].triggerdatastr = "";
-                                        this.MainScript.bEditorNeedSave = true;
+                                        this.EditorPanel.NeedSave();
                                         // Exits are also listed in aLevelExits, so an exit removed
                                         // elsewhere has to leave that list too.
                                         this.MainScript.aLevelExits.Add(go);
@@ -529,7 +529,7 @@ public class BtGrid : MonoBehaviour
                                                 }
                                                 // The wall state at creation decides visibility, as
                                                 // for exits.
-                                                this.MainScript.bEditorNeedSave = true;
+                                                this.EditorPanel.NeedSave();
                                                 this.SetToggleState("s");
                                                 this.EditorPanel.TriggersMode_SelectedTriggerIndex = id;
                                                 this.EditorPanel.TriggersMode_SelectedTrigger = (BtGrid)this;
@@ -591,7 +591,7 @@ public class BtGrid : MonoBehaviour
                                                 this.MainScript.Walls[id].triggerdatastr = "10";
                                                 this.MainScript.Walls[id].triggerdataX = new UnityScript.Lang.Array();
                                                 this.MainScript.Walls[id].triggerdataY = new UnityScript.Lang.Array();
-                                                this.MainScript.bEditorNeedSave = true;
+                                                this.EditorPanel.NeedSave();
                                                 this.SetToggleState("i");
                                                 this.EditorPanel.TriggersMode_SelectedTriggerIndex = id;
                                                 this.EditorPanel.TriggersMode_SelectedTrigger = (BtGrid)this;
@@ -764,7 +764,8 @@ public class BtGrid : MonoBehaviour
             if (doTouch == false)
             {
                 Debug.Log("ButtonDown : EditorPanel.GetTriggerMode() = " + this.EditorPanel.GetTriggerMode());
-                string mode = this.EditorPanel.GetMode();
+                string mode = this.EditorPanel.GetTriggerMode();
+                mtid = id;
                 if (mode == "switch" || mode == "invisibleswitch")
                 {
                     if (this.EditorPanel.TriggersMode_SelectedTriggerIndex != -1)
@@ -774,7 +775,7 @@ public class BtGrid : MonoBehaviour
                             this.EditorPanel.EditorSwapModeRefreshSelection(mtid);
                             if (this.MainScript.Walls[mtid].gridButtonB.GetSwitchTargetState() == "on" || this.MainScript.Walls[mtid].gridButtonB.GetSwitchTargetState() == "active")
                             {
-                                this.MainScript.gEditorSwitchTargetCreate = false;
+                                this.EditorPanel.gEditorSwitchTargetCreate = false;
                             }
                             else
                             {

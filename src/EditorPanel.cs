@@ -425,6 +425,7 @@ public class EditorPanel : MonoBehaviour
             TriggersMode_SelectedTrigger.SetToggleState("Normal");
         }
         TriggersMode_SelectedTrigger = null;
+        TriggersMode_SelectedTriggerIndex = -1;
         TriggersMode_SelectedTriggerTarget = null;
         Grid.DisplaySwitchTargets();
         Grid.DisplayTeleportTargets();

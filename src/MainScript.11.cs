@@ -67,16 +67,11 @@ public partial class MainScript : MonoBehaviour
         localLogEntrySet("note_" + sStageId + "_" + nLevelIndex, nNote.ToString());
     }
 
-    // Sets one entry of the log, keeping the others, and writes the log through LocalLog.
+    // Sets (adds or replaces) one entry of the log and writes the log through LocalLog.
     void localLogEntrySet(string sKey, string sValue)
     {
-        var log = new JSONObject();
-        foreach (KeyValuePair<string, JSONValue> entry in oGamer.log)
-            if (entry.Key != sKey)
-                log.Add(entry.Key, entry.Value);
-        log.Add(sKey, sValue);
-        oGamer.log = log;
-        localLog.update(log.ToString());
+        oGamer.log.Add(sKey, sValue);
+        localLog.update(oGamer.log.ToString());
     }
 
     /// <summary>

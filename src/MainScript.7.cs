@@ -245,6 +245,7 @@ public partial class MainScript : UnityEngine.MonoBehaviour
                     Script.oGamer.id = Script.ReadFile(Name);
                 }
                 UnityEngine.Debug.Log("GAMER ID : " + Script.oGamer.id);
+                Script.localLog = new LocalLog();
                 // The history log file is named after the player id, so each local id has its own
                 // log file.
                 if (UnityEngine.Application.isEditor) {

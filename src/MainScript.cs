@@ -565,6 +565,7 @@ public partial class MainScript : MonoBehaviour
 			case "account":
 				if (GUIInspectorPanel.isOpened == v)
                     GUIInspectorPanel.Slide();
+				StartCoroutine(new GamerFbIdFix(false, this).GetEnumerator());
 				break;
 		}
 	}
@@ -646,11 +647,12 @@ public partial class MainScript : MonoBehaviour
             var task = ABTest.IsB();
             yield return new WaitUntil(() => task.IsCompleted);
 
-            // If the A/B test is not in group B, the story is skipped completely. Only the home
-            // background and logo are moved out.
+            // If the A/B test is not in group B, the story is skipped completely and the game
+            // starts as it does without a story.
             if (!task.Result) {
                 UI.Home.background.MoveOut();
                 UI.Home.logo.MoveOut();
+                StartCoroutine(GUISwapMode("game"));
                 yield break;
             }
 
@@ -1034,13 +1036,13 @@ public partial class MainScript : MonoBehaviour
     /// </summary>
     public void OnEnable()
     {
-        IT_Gesture.onDraggingE += OnDragging;
+        IT_Gesture.onDraggingE += CompilerGenerated.DraggingHandlerAdapter.Adapt(OnDragging);
         IT_Gesture.onPinchE += OnPinch;
     }
 
     public void OnDisable()
     {
-        IT_Gesture.onDraggingE -= OnDragging;
+        IT_Gesture.onDraggingE -= CompilerGenerated.DraggingHandlerAdapter.Adapt(OnDragging);
         IT_Gesture.onPinchE -= OnPinch;
     }
 

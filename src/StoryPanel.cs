@@ -15,6 +15,8 @@ public class StoryPanel : MonoBehaviour
     public GameObject monolitheCube;
     public GameObject monolitheShip;
     private int currentInvokeIndex;
+    public Level story;
+    public bool hasBeenFinished;
 
     public virtual void Awake()
     {
@@ -26,6 +28,19 @@ public class StoryPanel : MonoBehaviour
     public virtual int GetInvokeIndex()
     {
         return currentInvokeIndex;
+    }
+    /// <summary>
+    /// Brings the story's monolith and ship in. The story is the level being started, taken
+    /// before the first yield so the caller can read it right after StartCoroutine.
+    /// </summary>
+    public virtual IEnumerator componentsIn()
+    {
+        if ((UnityEngine.Object)(MainScript) == (UnityEngine.Object)null) Awake();
+        story = MainScript.oLevel;
+        Show();
+        monolithe.SetActive(true);
+        monolitheShip.SetActive(true);
+        yield return null;
     }
     public virtual void Skip_Click()
     {

@@ -498,6 +498,40 @@ public partial class Wall : MonoBehaviour
         moveToState(nextState, sAnim);
     }
 
+    /// <summary>
+    /// The state after nActualState among those whose digit is 1 in availableStates (digit i for
+    /// state i). Swap mode 1 steps up and mode 2 steps down, both wrapping round; mode 3 steps the
+    /// way nSwapPhase points (1 up, -1 down) and turns back at either end, the new way going to
+    /// nNextSwapPhase. With no other available state the wall keeps its state. Only nNextState
+    /// and nNextSwapPhase are written, so calling it again gives the same answer.
+    /// </summary>
+    public virtual int computeNextState()
+    {
+        int count = availableStates.Length;
+        int step = nSwapMode == 2 ? -1 : 1;
+        int s = nActualState;
+        if (nSwapMode == 3) step = nSwapPhase;
+        nNextSwapPhase = nSwapPhase;
+        nNextState = nActualState;
+        for (int i = 0; i < 2 * count; i++)
+        {
+            s += step;
+            if (nSwapMode == 3 && (s < 0 || s >= count))
+            {
+                step = -step;
+                nNextSwapPhase = step;
+                s += 2 * step;
+            }
+            s = (s + count) % count;
+            if (s != nActualState && availableStates[s] == '1')
+            {
+                nNextState = s;
+                break;
+            }
+        }
+        return nNextState;
+    }
+
     public virtual void build(Vector3 vPosition, Vector3 vRotation)
     {
         transform.DORotate(vRotation, 0.5f);
