@@ -1034,15 +1034,17 @@ public partial class MainScript : MonoBehaviour
     /// Gesture handlers are added here and removed in OnDisable, so a disabled object never
     /// receives drag or pinch events.
     /// </summary>
+    IT_Gesture.DraggingHandler draggingHandler;
+
     public void OnEnable()
     {
-        IT_Gesture.onDraggingE += CompilerGenerated.DraggingHandlerAdapter.Adapt(OnDragging);
+        IT_Gesture.onDraggingE += draggingHandler = CompilerGenerated.DraggingHandlerAdapter.Adapt(OnDragging);
         IT_Gesture.onPinchE += OnPinch;
     }
 
     public void OnDisable()
     {
-        IT_Gesture.onDraggingE -= CompilerGenerated.DraggingHandlerAdapter.Adapt(OnDragging);
+        IT_Gesture.onDraggingE -= draggingHandler;
         IT_Gesture.onPinchE -= OnPinch;
     }
 
