@@ -75,16 +75,17 @@ public partial class MainScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Applies the account as the server keeps it after a log submit: its "undos" and
-    /// "blueberries" stocks replace the local ones and are saved in the accounts row.
+    /// Applies what the server sends back after a log submit: the stocks it keeps for the account
+    /// ("stockundo", "stockblueberries", as the accounts columns) replace the local ones and are
+    /// saved in the accounts row.
     /// </summary>
     public virtual void localLogObjectParse(JSONObject oLog)
     {
         foreach (KeyValuePair<string, JSONValue> entry in oLog)
         {
-            if (entry.Key == "undos")
+            if (entry.Key == "stockundo")
                 oGamer.nStockUndo = int.Parse(oLog.GetString(entry.Key));
-            else if (entry.Key == "blueberries")
+            else if (entry.Key == "stockblueberries")
                 oGamer.nStockBlueberries = int.Parse(oLog.GetString(entry.Key));
         }
         GUIGamePanel.SetUndo(oGamer.nStockUndo);

@@ -46,6 +46,7 @@ namespace Start
             camera.AddComponent<CC_HueSaturationValue>();
             camera.AddComponent<AmplifyColorEffect>();
             MainScript m = Main = camera.AddComponent<MainScript>();
+            m.fUndoMoveSpeed = 30f; // the scene's value, the one UndoModeStop restores (the script's -20 would push balls away)
             camera.AddComponent<Controls>();
             scene = new GameObject("Scene");
             scene.SetActive(false);
@@ -155,7 +156,8 @@ namespace Start
         Toggle LevelButton()
         {
             Toggle t = New<Toggle>("BtLevel", prefabs);
-            slotted.Add(t.gameObject.AddComponent<BtLevel>());
+            slotted.Add(t.onValueChangedTarget = t.gameObject.AddComponent<BtLevel>());
+            t.onValueChangedMethod = "ChangeState";
             return t;
         }
 
@@ -197,7 +199,7 @@ namespace Start
             b.nBallIndex = index;
             b.moveSpeedRef = 30f; // the prefab's speed (cells per second); a jump runs 20 slower
             b.MainScript = m;
-            g.AddComponent<Rigidbody>();
+            g.AddComponent<Rigidbody>().isKinematic = true; // the prefab rests kinematic until a level moves it
             b.collid = g.AddComponent<Collider>();
             b.sphere = Obj("sphere", g);
             b.jellySphere = Obj("jellySphere", g);

@@ -13,11 +13,13 @@ namespace UnityEngine
 
         public Vector3 velocity { get; set; }
         public bool useGravity { get; set; } = true;
-        public bool isKinematic { get; set; }
+        bool kinematic;
+        // A body made kinematic keeps no velocity.
+        public bool isKinematic { get => kinematic; set { kinematic = value; if (value) velocity = Vector3.zero; } }
         public RigidbodyConstraints constraints { get; set; }
 
-        // Impulse-like: velocity += force / mass, mass 1.
-        public void AddForce(Vector3 force) => velocity = Vector3.Add(velocity, force);
+        // ForceMode.Force, applied for one fixed step: velocity += force / mass x step, mass 1.
+        public void AddForce(Vector3 force) => velocity = Vector3.Add(velocity, force * Time.deltaTime);
 
         internal static void Simulate(float dt)
         {

@@ -35,6 +35,9 @@ namespace UnityEngine.UI
         internal Toggle() { all.Add(this); }
 
         public ToggleGroup group { get; set; }
+        // The scene's wiring (a persistent listener, set by the host): the method called on the target when isOn changes.
+        public MonoBehaviour onValueChangedTarget;
+        public string onValueChangedMethod;
 
         // Turning one on turns off the others of its group.
         public bool isOn
@@ -42,7 +45,9 @@ namespace UnityEngine.UI
             get => isOnF;
             set
             {
+                bool changed = isOnF != value;
                 isOnF = value;
+                if (changed && onValueChangedTarget != null) Player.Call(onValueChangedTarget, onValueChangedMethod);
                 if (!value || group == null) return;
                 all.RemoveAll(t => t.destroyed);
                 foreach (Toggle t in all)

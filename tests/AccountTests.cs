@@ -1,0 +1,153 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Common.Cryptography;
+using Mono.Data.Sqlite;
+using Start;
+using UnityEngine;
+using Xunit;
+
+// Accounts, the dictionary, the activity log and the web posts (J1, J13, J14, J15).
+public class AccountTests : IDisposable
+{
+    readonly string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+    GameServer server;
+    StringWriter output;
+    readonly TextWriter stdout = Console.Out;
+
+    public AccountTests() => Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir);
+
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable("http_proxy", null);
+        Console.SetOut(stdout);
+        server?.Stop();
+    }
+
+    static int FreePort()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
+    // The game's http_proxy on a free loopback port, with the server stand-in listening there or not; the console is captured.
+    void Proxy(bool serving)
+    {
+        int port = FreePort();
+        if (serving) (server = new GameServer()).Start(port);
+        Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + port);
+        Console.SetOut(output = new StringWriter());
+    }
+
+    // The server stand-in logs each request once it has replied.
+    bool Served(string request)
+    {
+        for (int i = 0; i < 50 && !output.ToString().Contains(request); i++) Thread.Sleep(20);
+        return output.ToString().Contains(request);
+    }
+
+    object Sql(string sql)
+    {
+        using (var db = new SqliteConnection("URI=file:" + Path.Combine(dir, "stats.db")))
+        {
+            db.Open();
+            SqliteCommand cmd = db.CreateCommand();
+            cmd.CommandText = sql;
+            return cmd.ExecuteScalar();
+        }
+    }
+
+    string Log(Host h) => AES.Decrypt(File.ReadAllText(Path.Combine(dir, "log" + h.Main.oGamer.id + ".txt")));
+
+    // J1: a second start reads the id and the account row the first one made, and loads the row's language.
+    [Fact]
+    public void SecondStartReadsAccountAndLanguage()
+    {
+        string id = Host.Boot().Main.oGamer.id;
+        Sql("UPDATE accounts SET locale = 'French', stockundo = 7");
+        Host h = Host.Boot();
+        Assert.Equal(id, h.Main.oGamer.id);
+        Assert.Equal(7, h.Main.oGamer.nStockUndo);
+        Assert.Equal("Parfait !", h.Main.DICO.GetString("perfect"));
+        Assert.Equal(1L, Sql("SELECT count(*) FROM accounts"));
+    }
+
+    // J13: with no linked id, the account mode lists the stored social accounts.
+    [Fact]
+    public void AccountModeListsStoredAccounts()
+    {
+        Host.Boot();
+        Sql("INSERT INTO accounts (localid,stockundo,stockblueberries,fbid,fbname,fbfirstname,fblocale,music,sfx,stocksolutions,locale) VALUES ('other',1,2,'fb9','Bob B','Bob','en',0.5,0.7,0,'English')");
+        Host h = Host.Boot();
+        h.Command("click MainScript.GUIAccountClick");
+        h.Command("wait 1");
+        Assert.Equal("bob", h.Main.aAccountsButtons[0].label.text);
+        Assert.Equal("disconnected", h.Main.oGamer.connectingState);
+    }
+
+    // J13: entering the stages with a linked id restores that account and its picture (WebAccountInit).
+    [Fact]
+    public void StagesRestoreLinkedAccount()
+    {
+        Host.Boot();
+        Sql("UPDATE accounts SET fbid = 'fb1', fbfirstname = 'Ann'");
+        File.WriteAllText(Path.Combine(dir, "picfb1"), "picture");
+        Host h = Host.Boot();
+        h.Command("click CloudPanel.GoBackButton_Click");
+        h.Command("wait 1");
+        Assert.Equal("connected", h.Main.oGamer.connectingState);
+        Assert.Equal("Ann", h.Main.oGamer.FBFirstname);
+        Assert.True(h.Main.GUIFBPanel.gameObject.activeSelf);
+    }
+
+    // J14: with a linked id, a rating is logged (encrypted), then posted on closing the win panel; the reply clears the log.
+    [Fact]
+    public void LogIsPostedAndCleared()
+    {
+        Host.Boot();
+        Sql("UPDATE accounts SET fbid = 'fb1'");
+        Proxy(true);
+        Host h = Host.Boot();
+        h.Command("click WinPanel.Note4_Click");
+        Assert.Contains("\"note_" + h.Main.oStage.id + "_" + h.Main.oStage.levelIndex + "\":\"4\"", Log(h));
+        h.Command("click WinPanel.Close");
+        h.Command("wait 1");
+        Assert.True(Served("logSubmit.php?hash=" + MainScript.Md5("/cloud/logSubmit.php_fb1_" + h.Main.oGamer.id + "_HASH_SALT_PLACEHOLDER")));
+        Assert.Equal("{}", Log(h));
+    }
+
+    // J14: a post that fails keeps the log for a later submit.
+    [Fact]
+    public void FailedPostKeepsLog()
+    {
+        Host.Boot();
+        Sql("UPDATE accounts SET fbid = 'fb1'");
+        Proxy(false);
+        Host h = Host.Boot();
+        h.Command("click WinPanel.Note2_Click");
+        h.Command("click WinPanel.Close");
+        h.Command("wait 1");
+        Assert.Contains(":\"2\"", Log(h));
+    }
+
+    // J15: the web page's profile name is shown and its button posts to the wall.
+    [Fact]
+    public void WebProfilePostsToWall()
+    {
+        Proxy(true);
+        Host h = Host.Boot();
+        h.Command("click FBPHPSDKWebCommunication.SetFacebookProfileName Ann");
+        h.Command("click FBPHPSDKWebCommunication.PublishToWall");
+        h.Command("wait 1");
+        FBPHPSDKWebCommunication web = null;
+        foreach (Transform t in h.Main.GUIFBPanel.transform.parent)
+            web = web ?? t.GetComponent<FBPHPSDKWebCommunication>();
+        Assert.Equal("Ann", web.m_guiText.text);
+        Assert.True(Served("POST http://studio.example/facebook/unity3dexample/publishtowall.php 200"));
+    }
+}

@@ -1,0 +1,173 @@
+using System;
+using System.IO;
+using Mono.Data.Sqlite;
+using Start;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// Stages, levels and play (J3-J7) through the start, on the shipped stages: stage 1 = level 0
+// (one ball, exit) and level 1 (bumper, hole, exit); stage 3 level 0 a teleporter; stage 4
+// level 0 two balls for one exit.
+public class PlayTests
+{
+    string dir;
+
+    // A fresh player; seed (SQL on a copy of the shipped stats.db, player id "tester") gives
+    // them stats or stock first.
+    Host Boot(string seed = null)
+    {
+        dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        Directory.CreateDirectory(dir);
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir);
+        if (seed != null)
+        {
+            File.Copy(Path.Combine(Application.streamingAssetsPath, "stats.db"), Path.Combine(dir, "stats.db"));
+            File.WriteAllText(Path.Combine(dir, "gamer.txt"), "tester");
+            Db("INSERT INTO accounts (localid,stockundo,stockblueberries,fbid,fbname,fbfirstname,fblocale,music,sfx,stocksolutions,locale) VALUES ('tester',0,0,'','','','',0.5,0.7,0,'English');" + seed);
+        }
+        return Host.Boot();
+    }
+
+    object Db(string sql)
+    {
+        using (var db = new SqliteConnection("URI=file:" + Path.Combine(dir, "stats.db")))
+        {
+            db.Open();
+            SqliteCommand cmd = db.CreateCommand();
+            cmd.CommandText = sql;
+            return cmd.ExecuteScalar();
+        }
+    }
+
+    const string Level0Solved = "INSERT INTO mystatlevels (stage,levelid,accountid,mystars,myscore,myshots) VALUES ('1','101','tester',3,34100,2);";
+
+    static void Run(Host h, params string[] commands)
+    {
+        foreach (string c in commands) h.Command(c);
+    }
+
+    static Ball At(Host h, int i, int x, int y)
+    {
+        Ball b = h.Main.aBalls[i];
+        Assert.Equal((x, y), (b.gridx, b.gridy));
+        return b;
+    }
+
+    // J3: stage 1 chosen: its levels with the player's stats rows, the second one locked, game mode.
+    [Fact]
+    public void ChoosingAStageLoadsItsLevelsAndStatsRows()
+    {
+        Host h = Boot();
+        Run(h, "click MainScript.stage01Click", "wait 5");
+        MainScript m = h.Main;
+        Assert.Equal("game", m.sGUIMode);
+        Assert.Equal(new[] { "101", "102" }, Array.ConvertAll(m.aLevels, l => l.id));
+        Assert.False(m.aLevels[0].locked);
+        Assert.True(m.aLevels[1].locked);
+        Assert.False(m.oStage.levelbuttons[1].GetComponent<Toggle>().interactable);
+        Assert.Equal("102", Db("SELECT levelid FROM mystatlevels WHERE id = " + m.aLevels[1].myStatId + " AND stage = '1' AND accountid = '" + m.oGamer.id + "'"));
+    }
+
+    // J4: a level chosen by its button is built: its exit, its ball placed.
+    [Fact]
+    public void ChoosingALevelBuildsIt()
+    {
+        Host h = Boot(Level0Solved);
+        Run(h, "click MainScript.stage01Click", "wait 5");
+        Assert.Equal(1, h.Main.oStage.levelIndex);
+        Run(h, "click BtLevel#0.Select", "wait 4");
+        Assert.Equal(0, h.Main.oStage.levelIndex);
+        Assert.Equal("e", h.Main.getItem(14, 9).trigger);
+        Assert.Null(h.Main.getItem(13, 6).trigger);
+        At(h, 0, 10, 7);
+    }
+
+    // J5: a ball dragged with the mouse onto a hole falls; the level is lost until an undo,
+    // which brings the ball back and spends the undo stock.
+    [Fact]
+    public void BallInAHoleLosesTheLevelUntilUndo()
+    {
+        Host h = Boot(Level0Solved + "UPDATE accounts SET stockundo = 1;");
+        Run(h, "click MainScript.stage01Click", "wait 5");
+        Vector3 v = Camera.main.WorldToViewportPoint(h.Main.aBalls[0].transform.position);
+        float x = v.x * Screen.width, y = v.y * Screen.height;
+        Run(h, $"mouse {x} {y} down", $"mouse {x + 100} {y} move", $"mouse {x + 100} {y} up", "wait 3");
+        Assert.True(h.Main.bLevelIsLost);
+        Assert.True(h.Main.aBalls[0].isOut);
+        Run(h, "click PopinMessageSmall.Yes_Click", "click MainScript.GUIUndoClick", "wait 3");
+        Assert.False(h.Main.bLevelIsLost);
+        Assert.True(At(h, 0, 10, 6).gameObject.activeSelf);
+        Assert.Equal(0L, Db("SELECT stockundo FROM accounts"));
+    }
+
+    // A teleporter sends the ball to its target cell.
+    [Fact]
+    public void TeleporterSendsTheBallToItsTarget()
+    {
+        Host h = Boot();
+        Run(h, "click MainScript.stage03Click", "wait 5", "key Keypad1", "key RightArrow", "wait 3");
+        At(h, 0, 13, 8);
+    }
+
+    // J6: the ball out wins: stars and shots saved, stocks rewarded, the next level open.
+    [Fact]
+    public void BallOutWinsTheLevel()
+    {
+        Host h = Boot();
+        Run(h, "click MainScript.stage01Click", "wait 5", "key Keypad1", "key DownArrow", "wait 2", "key RightArrow", "wait 4");
+        Assert.True(h.Main.GUIWinPanel.IsOpened());
+        Assert.Equal("3,2", Db("SELECT mystars || ',' || myshots FROM mystatlevels WHERE levelid = '101'"));
+        Assert.Equal("5,3", Db("SELECT stockundo || ',' || stockblueberries FROM accounts"));
+        Assert.True(h.Main.oStage.levelbuttons[1].GetComponent<Toggle>().interactable);
+    }
+
+    // A ball at the exit out of order is refused and brought back, with no undo stock spent;
+    // then both out in order win.
+    [Fact]
+    public void WrongExitOrderIsRefused()
+    {
+        Host h = Boot();
+        Run(h, "click MainScript.stage04Click", "wait 6", "key Alpha2", "key RightArrow", "wait 2", "key UpArrow", "wait 4");
+        At(h, 1, 14, 8);
+        Assert.False(h.Main.aBalls[1].isOut);
+        Assert.False(h.Main.GUIWinPanel.IsOpened());
+        Run(h, "key Keypad1", "key RightArrow", "wait 3", "key Alpha2", "key UpArrow", "wait 4");
+        Assert.True(h.Main.GUIWinPanel.IsOpened());
+    }
+
+    // The last level of stage 1 won, "next" leads to stage 2.
+    [Fact]
+    public void LastLevelOfAStageLeadsToTheNextStage()
+    {
+        Host h = Boot(Level0Solved);
+        Run(h, "click MainScript.stage01Click", "wait 5", "key Keypad1", "key RightArrow", "wait 5");
+        Assert.True(h.Main.GUIWinPanel.IsOpened());
+        Run(h, "click WinPanel.NextLevelClick", "wait 6");
+        Assert.Equal("2", h.Main.oStage.id);
+        At(h, 0, 13, 10);
+    }
+
+    // J7: an undo replays the move backwards, counts the shot back and spends the stock.
+    [Fact]
+    public void UndoReplaysTheMoveAndSpendsStock()
+    {
+        Host h = Boot("UPDATE accounts SET stockundo = 2;");
+        Run(h, "click MainScript.stage01Click", "wait 5", "key Keypad1", "key DownArrow", "wait 2");
+        At(h, 0, 10, 9);
+        Run(h, "click MainScript.GUIUndoClick", "wait 2");
+        At(h, 0, 10, 7);
+        Assert.Equal(0, h.Main.nShotsCount);
+        Assert.Equal(1L, Db("SELECT stockundo FROM accounts"));
+    }
+
+    // With no undo stock, the undo is refused in game mode.
+    [Fact]
+    public void UndoIsRefusedWithNoStock()
+    {
+        Host h = Boot();
+        Run(h, "click MainScript.stage01Click", "wait 5", "key Keypad1", "key DownArrow", "wait 2", "click MainScript.GUIUndoClick", "wait 2");
+        At(h, 0, 10, 9);
+        Assert.Equal(1, h.Main.nShotsCount);
+    }
+}

@@ -1,0 +1,288 @@
+using System;
+using System.IO;
+using Start;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The remaining screens through the start: home, settings, editor, shop, story, cloud, popins.
+public class ScreenTests
+{
+    static Host Boot(string group = "A")
+    {
+        string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+        Directory.CreateDirectory(dir);
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir);
+        Environment.SetEnvironmentVariable("ABTEST_GROUP", group);
+        return Host.Boot();
+    }
+
+    static object Sql(Host h, string sql)
+    {
+        var c = h.Main.SQLConnexionStats.CreateCommand();
+        c.CommandText = sql;
+        return c.ExecuteScalar();
+    }
+
+    // What a toggle does when clicked on: it turns on, then calls its handler.
+    static void Toggle(Host h, Toggle t, string handler)
+    {
+        t.isOn = true;
+        h.Command("click " + handler);
+    }
+
+    // A press on an editor cell, as the pointer does it: button down, the cell's down and click.
+    static void Press(Host h, int cell)
+    {
+        h.Command("mouse 10 10 down");
+        h.Command("click BtGrid#" + cell + ".ButtonDown");
+        h.Command("click BtGrid#" + cell + ".ButtonClicked");
+        h.Command("mouse 10 10 up");
+    }
+
+    [Fact] // J2
+    public void HomeMenuSwitchesModesAndSavesMusic()
+    {
+        Host h = Boot();
+        h.Command("click MainScript.GUIMusicSwap");
+        Assert.Equal(0.0, Convert.ToDouble(Sql(h, "SELECT music FROM accounts")));
+        h.Command("click MainScript.GUIMusicSwap");
+        Assert.Equal(-10.0, Convert.ToDouble(Sql(h, "SELECT music FROM accounts")));
+        h.Command("click MainScript.GUISettings_Click");
+        h.Command("wait 1");
+        Assert.Equal("settings", h.Main.sGUIMode);
+        h.Command("click MainScript.GUIBackToHome_Click");
+        h.Command("click MainScript.GUIEditorModeClick");
+        h.Command("wait 1");
+        Assert.Equal("editor", h.Main.sGUIMode);
+        h.Command("click MainScript.GUICloseMode");
+        h.Command("wait 1");
+        Assert.Equal("home", h.Main.sGUIMode);
+        // Group A: the story is skipped and the game starts.
+        h.Command("click MainScript.GUIMovieClick");
+        h.Command("wait 2");
+        Assert.Equal("game", h.Main.sGUIMode);
+        h.Command("click MainScript.btAppQuit_click");
+        Assert.True(Application.quitCalled);
+    }
+
+    [Fact] // J8
+    public void LeavingSettingsSavesVolumesAndLocaleAndTranslatesTitles()
+    {
+        Host h = Boot();
+        h.Command("click MainScript.GUISettings_Click");
+        h.Command("wait 1");
+        h.Main.UI.SettingsPanel.MusicSlider.value = -20f;
+        h.Command("click SettingsPanel.musicVolumeSet 0");
+        h.Main.UI.SettingsPanel.SFXSlider.value = -5f;
+        h.Command("click SettingsPanel.SFXVolumeSet 0");
+        h.Command("click SettingsPanel.btFlagFR_Click");
+        h.Command("click SettingsPanel.btIndieMode_Click");
+        h.Command("click SettingsPanel.btSpeedRunMode_Click");
+        Assert.True(h.Main.IsIndieMode);
+        Assert.True(h.Main.IsSpeedRunMode);
+        h.Command("click SettingsPanel.btQuit_Click");
+        h.Command("wait 1");
+        Assert.Equal("home", h.Main.sGUIMode);
+        Assert.Equal(-20.0, Convert.ToDouble(Sql(h, "SELECT music FROM accounts")));
+        Assert.Equal(-5.0, Convert.ToDouble(Sql(h, "SELECT sfx FROM accounts")));
+        Assert.Equal("French", Sql(h, "SELECT locale FROM accounts"));
+        Assert.Equal("Niveau", h.Main.UI.InspectorPanel.MainTitle.text);
+        Assert.Equal("Parfait !", h.Main.UI.WinPanel.PerfectText.text);
+    }
+
+    [Fact] // J9
+    public void EditorDrawsPlacesTriggersMovesBallsAndAsksBeforeQuitting()
+    {
+        Host h = Boot();
+        MainScript m = h.Main;
+        EditorBarPanel bar = m.GUIEditor.Bar;
+        h.Command("click MainScript.GUIEditorModeClick");
+        h.Command("wait 1");
+        Assert.Empty(m.aLevels);
+        h.Command("click InspectorPanel.BtAddLevel_Click"); // one level or none: the "empty" template
+        h.Command("wait 1");
+        h.Command("wait 3");
+        Assert.Equal(1L, Sql(h, "SELECT count(*) FROM mylevels"));
+
+        Toggle(h, bar.BtModeDraw, "EditorBarPanel.BtModeDraw_Click");
+        Assert.True(m.GUIEditor.IsActive());
+        Toggle(h, bar.BtDrawMode_Wall, "EditorBarPanel.BtDrawMode_Wall_Click");
+        Press(h, 77);
+        Assert.Equal(2, m.WallsOriginStates[77]);
+        Toggle(h, bar.BtDrawMode_Hole, "EditorBarPanel.BtDrawMode_Hole_Click");
+        Press(h, 78);
+        Assert.Equal(0, m.WallsOriginStates[78]);
+
+        Toggle(h, bar.BtModeTriggers, "EditorBarPanel.BtModeTriggers_Click");
+        Toggle(h, bar.BtTriggersMode_Exit, "EditorBarPanel.BtTriggersMode_Exit_Click");
+        Press(h, 79);
+        Assert.Equal("e", m.Walls[79].trigger);
+        Toggle(h, bar.BtTriggersMode_Slider, "EditorBarPanel.BtTriggersMode_Slider_Click");
+        Press(h, 81);
+        Press(h, 81);
+        Assert.Equal("2", m.Walls[81].triggerdatastr);
+        Toggle(h, bar.BtTriggersMode_Teleport, "EditorBarPanel.BtTriggersMode_Teleport_Click");
+        Press(h, 127);
+        Press(h, 130);
+        Assert.Equal(5, Convert.ToInt32(m.Walls[127].triggerdataX[0]));
+        Press(h, 127);
+        Toggle(h, bar.BtTriggersMode_Switch, "EditorBarPanel.BtTriggersMode_Switch_Click");
+        Press(h, 83);
+        Press(h, 84);
+        Assert.Equal("s", m.Walls[83].trigger);
+        Assert.Equal(1, m.Walls[83].triggerdataX.length);
+        h.Command("click EditorBarPanel.BtEraser_Click");
+        Press(h, 79);
+        Assert.Null(m.Walls[79].trigger);
+        h.Command("click EditorBarPanel.BtEraser_Click");
+
+        Toggle(h, bar.BtModeBalls, "EditorBarPanel.BtModeBalls_Click");
+        Press(h, 7 * 25 + 11);
+        Press(h, 12 * 25 + 11);
+        Assert.Equal(new Vector2(11, 12), m.aBallsOrigin[0]);
+
+        h.Command("click EditorBarPanel.BtQuit_Click");
+        Assert.True(m.PopinMessageSmall.isDisplayed);
+        h.Command("click PopinMessageSmall.Yes_Click");
+        h.Command("wait 1");
+        Assert.False(m.GUIEditor.IsActive());
+    }
+
+    [Fact] // J9: the player's levels added as a copy and deleted
+    public void EditorAddsACopyAndDeletesALevel()
+    {
+        Host h = Boot();
+        h.Command("click MainScript.GUIEditorModeClick");
+        h.Command("wait 1");
+        h.Command("click InspectorPanel.BtAddLevel_Click");
+        h.Command("wait 1");
+        h.Command("click InspectorPanel.BtAddLevel_Click");
+        h.Command("wait 1");
+        h.Command("wait 3");
+        h.Command("click InspectorPanel.BtAddLevel_Click");
+        h.Command("click PopinMessageSmall.Yes_Click"); // a copy of the current level
+        h.Command("wait 1");
+        Assert.Equal(3L, Sql(h, "SELECT count(*) FROM mylevels"));
+        Assert.Equal(3, h.Main.aLevels.Length);
+        h.Command("click InspectorPanel.BtTrash_Click");
+        h.Command("click PopinMessageSmall.Yes_Click");
+        h.Command("wait 1");
+        Assert.Equal(2L, Sql(h, "SELECT count(*) FROM mylevels"));
+    }
+
+    [Fact] // J9 faults: a trigger alone is an unsaved change; a deselected switch frees the tool; an erased target does not stop new ones
+    public void EditorAsksAfterATriggerAndSwitchesCanBeDeselectedAndRetargeted()
+    {
+        Host h = Boot();
+        MainScript m = h.Main;
+        EditorBarPanel bar = m.GUIEditor.Bar;
+        h.Command("click MainScript.GUIEditorModeClick");
+        h.Command("wait 1");
+        h.Command("click InspectorPanel.BtAddLevel_Click");
+        h.Command("wait 1");
+        h.Command("wait 3");
+        Toggle(h, bar.BtModeTriggers, "EditorBarPanel.BtModeTriggers_Click");
+        Toggle(h, bar.BtTriggersMode_Exit, "EditorBarPanel.BtTriggersMode_Exit_Click");
+        Press(h, 79);
+        h.Command("click EditorBarPanel.BtQuit_Click");
+        Assert.True(m.PopinMessageSmall.isDisplayed);
+        h.Command("click PopinMessageSmall.No_Click");
+        Assert.True(m.GUIEditor.IsActive());
+        Toggle(h, bar.BtTriggersMode_Switch, "EditorBarPanel.BtTriggersMode_Switch_Click");
+        Press(h, 83);
+        Press(h, 84);
+        Press(h, 83); // deselect
+        Press(h, 90);
+        Assert.Equal("s", m.Walls[90].trigger);
+        Press(h, 90); // deselect
+        Press(h, 83); // select the first again
+        h.Command("click EditorBarPanel.BtEraser_Click");
+        Press(h, 84);
+        Assert.Equal(0, m.Walls[83].triggerdataX.length);
+        h.Command("click EditorBarPanel.BtEraser_Click");
+        Press(h, 83);
+        Press(h, 85);
+        Assert.Equal(1, m.Walls[83].triggerdataX.length);
+    }
+
+    [Fact] // J10
+    public void ShopOpensAndClosesAndStocksShow()
+    {
+        Host h = Boot();
+        h.Command("click InspectorPanel.BtShop_Click");
+        Assert.True(h.Main.GUIShopPanelB.isOpened);
+        Assert.True(h.Main.bIsModal);
+        h.Command("click ShopPanel.BtQuit_Click");
+        Assert.False(h.Main.GUIShopPanelB.isOpened);
+        Assert.False(h.Main.bIsModal);
+        h.Main.BlueberriesUpdate(3, false);
+        h.Main.StockUndoUpdate(2, false);
+        Assert.Equal("3", h.Main.GUIBlueberriePanel.BlueberriesCountLabel.text);
+        Assert.Equal("2", h.Main.GUIGamePanel.UndoCountLabel.text);
+        Assert.Equal(3L, Sql(h, "SELECT stockblueberries FROM accounts"));
+        Assert.Equal(2L, Sql(h, "SELECT stockundo FROM accounts"));
+    }
+
+    [Fact] // J11
+    public void MovieButtonPlaysTheStoryThenTheGameAndSkipWorks()
+    {
+        Host h = Boot("B");
+        h.Command("click MainScript.GUIMovieClick");
+        h.Command("wait 2.1");
+        Assert.Equal("story", h.Main.sGUIMode);
+        Assert.True(h.Main.GUIStoryPanel.monolithe.activeSelf);
+        h.Command("click MainScript.GUIStorySkipClick");
+        h.Command("wait 8");
+        Assert.Equal("game", h.Main.sGUIMode);
+        Assert.False(h.Main.GUIStoryPanel.monolithe.activeSelf);
+    }
+
+    [Fact] // J12
+    public void CloudModeTurnsTheCameraByDraggingAndGoesBack()
+    {
+        Host h = Boot();
+        h.Command("click MainScript.GUIPlayClick");
+        h.Command("wait 1");
+        h.Command("click MainScript.GUICloseMode");
+        h.Command("wait 1");
+        h.Command("click MainScript.stageCloudClick");
+        h.Command("wait 3");
+        Assert.Equal("cloud", h.Main.sGUIMode);
+        Assert.False(h.Main.WallsContainer.activeSelf);
+        Quaternion before = h.Main.transform.rotation;
+        IT_Gesture.Dragging(new DragInfo { delta = new Vector2(60, 0) });
+        h.Command("wait 0.5");
+        Assert.NotEqual(before, h.Main.transform.rotation);
+        h.Command("click CloudPanel.GoBackButton_Click");
+        h.Command("wait 3");
+        Assert.Equal("stages", h.Main.sGUIMode);
+        Assert.True(h.Main.WallsContainer.activeSelf);
+    }
+
+    [Fact] // J16
+    public void PopinContextsDoTheirActionAndATimedPopinHidesItself()
+    {
+        Host h = Boot();
+        PopinMessageSmall p = h.Main.PopinMessageSmall;
+        p.Display("OK", "lab", string.Empty, "lab", 0);
+        h.Command("click PopinMessageSmall.Ok_Click");
+        Assert.True(h.Main.GUIInspectorPanel.isOpened);
+        p.Display("YESNO", "helpmode", string.Empty, "help", 0);
+        h.Command("click PopinMessageSmall.No_Click");
+        Assert.True(h.Main.GUIShopPanelB.isOpened);
+        p.Display("OK", "fromshop", string.Empty, "shop", 0);
+        h.Command("click PopinMessageSmall.Close_Click");
+        Assert.True(h.Main.bIsModal);
+        bool full = Screen.fullScreen;
+        p.Display("OK", "screensmall", string.Empty, "small", 0);
+        h.Command("click PopinMessageSmall.Ok_Click");
+        Assert.NotEqual(full, Screen.fullScreen);
+        Assert.False(h.Main.bIsModal);
+        p.Display("OK", string.Empty, string.Empty, "timed", 2);
+        h.Command("wait 1");
+        Assert.True(p.isDisplayed);
+        h.Command("wait 1.5");
+        Assert.False(p.isDisplayed);
+    }
+}
