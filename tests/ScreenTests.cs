@@ -8,7 +8,7 @@ using Xunit;
 // The remaining screens through the start: home, settings, editor, shop, story, cloud, popins.
 public class ScreenTests
 {
-    static Host Boot(string group = "A")
+    static Host Boot(string group = null)
     {
         string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
         Directory.CreateDirectory(dir);
@@ -58,7 +58,7 @@ public class ScreenTests
         h.Command("click MainScript.GUICloseMode");
         h.Command("wait 1");
         Assert.Equal("home", h.Main.sGUIMode);
-        // Group A: the story is skipped and the game starts.
+        // Not group B: the story is skipped and the game starts.
         h.Command("click MainScript.GUIMovieClick");
         h.Command("wait 2");
         Assert.Equal("game", h.Main.sGUIMode);
@@ -230,6 +230,7 @@ public class ScreenTests
         Host h = Boot("B");
         h.Command("click MainScript.GUIMovieClick");
         h.Command("wait 2.1");
+        Environment.SetEnvironmentVariable("ABTEST_GROUP", null);
         Assert.Equal("story", h.Main.sGUIMode);
         Assert.True(h.Main.GUIStoryPanel.monolithe.activeSelf);
         h.Command("click MainScript.GUIStorySkipClick");
