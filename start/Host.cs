@@ -255,7 +255,10 @@ namespace Start
                     break;
                 case "mouse":
                     string[] p = w[2].Split(' ');
-                    Input.SetMouse(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(p[0], CultureInfo.InvariantCulture), p[1] != "up");
+                    float x = float.Parse(w[1], CultureInfo.InvariantCulture), y = float.Parse(p[0], CultureInfo.InvariantCulture);
+                    // The gesture asset turns a move with the button held into a drag.
+                    if (p[1] == "move" && Input.GetMouseButton(0)) IT_Gesture.Dragging(new DragInfo { delta = new Vector2(x - Input.mousePosition.x, y - Input.mousePosition.y) });
+                    Input.SetMouse(x, y, p[1] != "up");
                     Player.Step();
                     break;
                 default:

@@ -252,7 +252,9 @@ public class ScreenTests
         Assert.Equal("cloud", h.Main.sGUIMode);
         Assert.False(h.Main.WallsContainer.activeSelf);
         Quaternion before = h.Main.transform.rotation;
-        IT_Gesture.Dragging(new DragInfo { delta = new Vector2(60, 0) });
+        h.Command("mouse 600 300 down");
+        h.Command("mouse 660 300 move");
+        h.Command("mouse 660 300 up");
         h.Command("wait 0.5");
         Assert.NotEqual(before, h.Main.transform.rotation);
         h.Command("click CloudPanel.GoBackButton_Click");
