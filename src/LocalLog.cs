@@ -78,6 +78,7 @@ public class LocalLog {
 	public virtual void submit() {
 
 		Debug.Log("LocalLogSubmit");
+		_getPath();
 		var jsonObj = new JSONObject();
 
 		string localLogString = null;

@@ -105,16 +105,24 @@ public class AccountTests : IDisposable
         Assert.True(h.Main.GUIFBPanel.gameObject.activeSelf);
     }
 
-    // J14: with a linked id, a rating is logged (encrypted), then posted on closing the win panel; the reply clears the log.
+    // J14: an undo, a win and a rating are logged (encrypted); with an FB id linked, the log is posted, signed, and the reply clears it.
     [Fact]
-    public void LogIsPostedAndCleared()
+    public void PlayIsLoggedThenPostedAndCleared()
     {
         Host.Boot();
+        Sql("UPDATE accounts SET stockundo = 2");
+        Host h = Host.Boot();
+        foreach (string c in new[] { "click MainScript.stage01Click", "wait 5", "key Keypad1", "key DownArrow", "wait 2", "click MainScript.GUIUndoClick", "wait 2",
+            "key Keypad1", "key DownArrow", "wait 2", "key RightArrow", "wait 4", "click WinPanel.Note4_Click" })
+            h.Command(c);
+        string log = Log(h);
+        Assert.Contains("\"undos\":\"4\"", log); // -1, then 5 won
+        Assert.Contains("\"score_1_0\":\"3," + h.Main.aLevels[0].myStatScore + ",2\"", log);
+        Assert.Contains("\"note_1_0\":\"4\"", log);
+
         Sql("UPDATE accounts SET fbid = 'fb1'");
         Proxy(true);
-        Host h = Host.Boot();
-        h.Command("click WinPanel.Note4_Click");
-        Assert.Contains("\"note_" + h.Main.oStage.id + "_" + h.Main.oStage.levelIndex + "\":\"4\"", Log(h));
+        h = Host.Boot();
         h.Command("click WinPanel.Close");
         h.Command("wait 1");
         Assert.True(Served("logSubmit.php?hash=" + MainScript.Md5("/cloud/logSubmit.php_fb1_" + h.Main.oGamer.id + "_HASH_SALT_PLACEHOLDER")));
@@ -132,6 +140,7 @@ public class AccountTests : IDisposable
         h.Command("click WinPanel.Note2_Click");
         h.Command("click WinPanel.Close");
         h.Command("wait 1");
+        Assert.Contains("WebPost CallBack Error", output.ToString());
         Assert.Contains(":\"2\"", Log(h));
     }
 
