@@ -101,6 +101,28 @@ public class PlayTests
         Assert.Equal(0L, Db("SELECT stockundo FROM accounts"));
     }
 
+    // A switch and an invisible switch raise the walls that stop the ball, and the four bumpers
+    // turn it, so each stored solution brings the ball out (stage 2 levels 0 and 1, stage 3 level 1).
+    [Fact]
+    public void SwitchesAndBumpersBringTheBallOut()
+    {
+        Host h = Boot();
+        Run(h, "click MainScript.stage02Click", "wait 5", "key Keypad1", "key UpArrow", "wait 3");
+        At(h, 0, 13, 6);
+        Run(h, "key LeftArrow", "wait 4");
+        Assert.True(h.Main.GUIWinPanel.IsOpened());
+        h = Boot("INSERT INTO mystatlevels (stage,levelid,accountid,mystars,myscore,myshots) VALUES ('2','201','tester',3,1,2),('3','301','tester',3,1,2);");
+        Run(h, "click MainScript.stage02Click", "wait 5", "key Keypad1", "key RightArrow", "wait 3");
+        At(h, 0, 11, 7);
+        Run(h, "key RightArrow", "wait 3");
+        At(h, 0, 13, 7);
+        Run(h, "key DownArrow", "wait 4");
+        Assert.True(h.Main.GUIWinPanel.IsOpened());
+        h = Boot("INSERT INTO mystatlevels (stage,levelid,accountid,mystars,myscore,myshots) VALUES ('3','301','tester',3,1,2);");
+        Run(h, "click MainScript.stage03Click", "wait 5", "key Keypad1", "key RightArrow", "wait 8");
+        Assert.True(h.Main.GUIWinPanel.IsOpened());
+    }
+
     // A teleporter sends the ball to its target cell.
     [Fact]
     public void TeleporterSendsTheBallToItsTarget()
