@@ -29,7 +29,6 @@ namespace Start
             foreach (GameObject root in roots) UnityEngine.Object.Destroy(root);
             roots.Clear();
             Player.Step();
-            GameObject.fillBlankSlots = false;
             var host = new Host();
             host.Build();
             Player.Run(3f);
@@ -97,6 +96,9 @@ namespace Start
             m.selector = New<Selector>("Selector");
             m.selector.gameObject.AddComponent<ParticleSystem>();
 
+            iTweenPath camPath = Bare<iTweenPath>("camPath", scene);
+            camPath.pathName = "camPath";
+            camPath.nodes.AddRange(new[] { new Vector3(2, 14, 4), new Vector3(26, 14, 4), new Vector3(26, 14, -20), new Vector3(2, 14, -20) });
             m.pfbWall = WallPrefab();
             m.oBumper = Obj("oBumper");
             m.oSwitch = Obj("oSwitch");

@@ -13,9 +13,6 @@ public class IT_Gesture : MonoBehaviour
 
     // host: raises a drag (delta in screen pixels) to the onDraggingE listeners
     public static void Dragging(DragInfo dragInfo) => onDraggingE?.Invoke(dragInfo);
-
-    // host: raises a pinch (magnitude: change of finger distance in pixels) to the onPinchE listeners
-    public static void Pinch(PinchInfo pinchInfo) => onPinchE?.Invoke(pinchInfo);
 }
 
 public class DragInfo

@@ -1,8 +1,4 @@
 // Stand-in for UnityEngine.GameObject: components, activation (Awake/OnEnable/OnDisable), tags.
-// Blank slots (host convenience): AddComponent fills each public instance field of the new component that is null and
-// whose type is GameObject or a concrete Component subtype (not the component's own type) with a blank new active
-// GameObject carrying that component, so the host names only what needs more. Set GameObject.fillBlankSlots = false
-// to turn it off; Instantiate never fills, nor are the blank objects' own components filled.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -14,9 +10,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool active = true;
         readonly Transform transformC;
-
-        // host: AddComponent fills null GameObject/Component fields with blank objects (see the top of this file)
-        public static bool fillBlankSlots = true;
 
         // host: builds a scene object (active, at the root, with its Transform)
         public GameObject(string name)
@@ -76,30 +69,12 @@ namespace UnityEngine
         {
             var c = (Component)Activator.CreateInstance(componentType, true);
             Attach(c);
-            if (fillBlankSlots) FillBlankSlots(c);
             if (c is MonoBehaviour mb)
             {
                 Player.Call(mb, "Main");
                 if (activeInHierarchy) { mb.awoken = true; Player.Call(mb, "Awake"); if (mb.enabledFlag) Player.Call(mb, "OnEnable"); }
             }
             return c;
-        }
-
-        static void FillBlankSlots(Component c)
-        {
-            foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-            {
-                if (f.GetValue(c) != null || f.IsInitOnly || f.FieldType == c.GetType()) continue;
-                if (f.FieldType == typeof(GameObject)) f.SetValue(c, new GameObject(f.Name));
-                else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
-                {
-                    var g = new GameObject(f.Name);
-                    bool fill = fillBlankSlots;
-                    fillBlankSlots = false;
-                    try { f.SetValue(c, f.FieldType == typeof(Transform) ? g.transform : g.AddComponent(f.FieldType)); }
-                    finally { fillBlankSlots = fill; }
-                }
-            }
         }
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));

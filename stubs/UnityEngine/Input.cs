@@ -1,7 +1,6 @@
-// Stand-in for UnityEngine.Input, fed by the host: keys, mouse and axes. Edges (key down/up, button down/up) last one frame.
+// Stand-in for UnityEngine.Input, fed by the host: keys and mouse (no axes: they stay at 0). Edges (key down/up, button down/up) last one frame.
 // Host feed: Input.PressKey(KeyCode) = key down (and held) this frame, up the next frame;
 // Input.SetMouse(x, y, down) = pointer position and button 0 state (edges from the change);
-// Input.SetAxis(name, value) = an axis value ("Mouse ScrollWheel", "Horizontal", "Vertical") kept until set again.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -25,7 +24,6 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         static bool button, buttonDown, buttonUp;
 
         // host: presses a key: down and held this frame, released (GetKeyUp) the next frame
@@ -38,12 +36,10 @@ namespace UnityEngine
             if (!isDown && button) buttonUp = true;
             button = isDown;
         }
-        // host: sets an axis value
-        public static void SetAxis(string axisName, float value) => axes[axisName] = value;
 
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;
+        public static float GetAxis(string axisName) => 0f;
         public static bool GetMouseButton(int b) => b == 0 && button;
         public static bool GetMouseButtonDown(int b) => b == 0 && buttonDown;
         public static bool GetMouseButtonUp(int b) => b == 0 && buttonUp;
