@@ -110,8 +110,6 @@ public partial class MainScript : MonoBehaviour
         post.jsonObject = oJson;
         post.callback = sCallback.Replace(".", "_");
         WebPosts.Add(post);
-        if (bModal)
-            GUIModalPanel.SetActive(true);
         if (WebPosts.Count == 1)
             SendMessage("WebPostSubmit");
     }
