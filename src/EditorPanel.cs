@@ -580,6 +580,21 @@ public class EditorPanel : MonoBehaviour
         TriggerUnselect();
     }
 
+    // The invisible switch has no toggle of its own on the bar.
+    public virtual void TriggersMode_SelectModeInvisibleSwitch()
+    {
+        bool flag = true;
+        if (currentTriggerMode != "invisibleswitch")
+        {
+            if (isEraserActive == flag)
+            {
+                SwapEraser(forcePrevious: false);
+            }
+            currentTriggerMode = "invisibleswitch";
+        }
+        TriggerUnselect();
+    }
+
     public virtual void TriggersMode_SelectModeTeleport()
     {
         bool flag = true;

@@ -132,6 +132,11 @@ public class ScreenTests
         Press(h, 84);
         Assert.Equal("s", m.Walls[83].trigger);
         Assert.Equal(1, m.Walls[83].triggerdataX.length);
+        h.Command("click EditorPanel.TriggersMode_SelectModeInvisibleSwitch");
+        Press(h, 86);
+        Press(h, 87);
+        Assert.Equal("i", m.Walls[86].trigger);
+        Assert.Equal(1, m.Walls[86].triggerdataX.length);
         h.Command("click EditorBarPanel.BtEraser_Click");
         Press(h, 79);
         Assert.Null(m.Walls[79].trigger);
