@@ -270,7 +270,17 @@ public partial class MainScript : MonoBehaviour
         sCurrentLevelID = aLevels[oStage.levelIndex].id;
         oLevel.theme = oTheme.codeName;
         aLevels[oStage.levelIndex].theme = oTheme.codeName;
-
+        // The player's level is kept in the local mylevels table, as levelAdd made it.
+        SqliteCommand SQLCommand = SQLConnexionStats.CreateCommand();
+        SQLCommand.CommandText = "UPDATE mylevels SET balls = @balls, grid = @grid, theme = @theme WHERE id = @id AND accountid = @accountid;";
+        SQLCommand.Parameters.AddWithValue("@balls", stringLevelBallsStartPos);
+        SQLCommand.Parameters.AddWithValue("@grid", stringLevelWalls);
+        SQLCommand.Parameters.AddWithValue("@theme", sStageTheme);
+        SQLCommand.Parameters.AddWithValue("@id", sCurrentLevelID);
+        SQLCommand.Parameters.AddWithValue("@accountid", oGamer.id);
+        SQLCommand.ExecuteNonQuery();
+        GUIEditor.WasSaved();
+        SoundWin.Play();
     }
 
     public virtual void LevelSave_CallBack(string jsonString)

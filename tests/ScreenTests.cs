@@ -176,7 +176,7 @@ public class ScreenTests
         Assert.Equal(2L, Sql(h, "SELECT count(*) FROM mylevels"));
     }
 
-    [Fact] // J9 faults: a trigger alone is an unsaved change; a deselected switch frees the tool; an erased target does not stop new ones
+    [Fact] // J9 faults: a trigger alone is an unsaved change, which LevelSave saves; a deselected switch frees the tool; an erased target does not stop new ones
     public void EditorAsksAfterATriggerAndSwitchesCanBeDeselectedAndRetargeted()
     {
         Host h = Boot();
@@ -209,6 +209,11 @@ public class ScreenTests
         Press(h, 83);
         Press(h, 85);
         Assert.Equal(1, m.Walls[83].triggerdataX.length);
+        h.Command("click MainScript.LevelSave"); // saved: the level's row holds the exit, and quitting asks nothing
+        Assert.EndsWith("e", ((string)Sql(h, "SELECT grid FROM mylevels")).Split(';')[79]);
+        h.Command("click EditorBarPanel.BtQuit_Click");
+        Assert.False(m.PopinMessageSmall.isDisplayed);
+        Assert.False(m.GUIEditor.IsActive());
     }
 
     [Fact] // J10
