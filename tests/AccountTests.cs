@@ -4,7 +4,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using Common.Cryptography;
-using Mono.Data.Sqlite;
 using Start;
 using UnityEngine;
 using Xunit;
@@ -12,12 +11,10 @@ using Xunit;
 // Accounts, the dictionary, the activity log and the web posts (J1, J13, J14, J15).
 public class AccountTests : IDisposable
 {
-    readonly string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+    readonly string dir = GameData.NewFolder();
     GameServer server;
     StringWriter output;
     readonly TextWriter stdout = Console.Out;
-
-    public AccountTests() => Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir);
 
     public void Dispose()
     {
@@ -51,16 +48,7 @@ public class AccountTests : IDisposable
         return output.ToString().Contains(request);
     }
 
-    object Sql(string sql)
-    {
-        using (var db = new SqliteConnection("URI=file:" + Path.Combine(dir, "stats.db")))
-        {
-            db.Open();
-            SqliteCommand cmd = db.CreateCommand();
-            cmd.CommandText = sql;
-            return cmd.ExecuteScalar();
-        }
-    }
+    object Sql(string sql) => GameData.Sql(dir, sql);
 
     string Log(Host h) => AES.Decrypt(File.ReadAllText(Path.Combine(dir, "log" + h.Main.oGamer.id + ".txt")));
 

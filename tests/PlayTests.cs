@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Mono.Data.Sqlite;
 using Start;
 using UnityEngine;
 using UnityEngine.UI;
@@ -17,9 +16,7 @@ public class PlayTests
     // them stats or stock first.
     Host Boot(string seed = null)
     {
-        dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-        Directory.CreateDirectory(dir);
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir);
+        dir = GameData.NewFolder();
         if (seed != null)
         {
             File.Copy(Path.Combine(Application.streamingAssetsPath, "stats.db"), Path.Combine(dir, "stats.db"));
@@ -29,16 +26,7 @@ public class PlayTests
         return Host.Boot();
     }
 
-    object Db(string sql)
-    {
-        using (var db = new SqliteConnection("URI=file:" + Path.Combine(dir, "stats.db")))
-        {
-            db.Open();
-            SqliteCommand cmd = db.CreateCommand();
-            cmd.CommandText = sql;
-            return cmd.ExecuteScalar();
-        }
-    }
+    object Db(string sql) => GameData.Sql(dir, sql);
 
     const string Level0Solved = "INSERT INTO mystatlevels (stage,levelid,accountid,mystars,myscore,myshots) VALUES ('1','101','tester',3,34100,2);";
 

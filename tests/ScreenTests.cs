@@ -10,9 +10,7 @@ public class ScreenTests
 {
     static Host Boot(string group = null)
     {
-        string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
-        Directory.CreateDirectory(dir);
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dir);
+        GameData.NewFolder();
         Environment.SetEnvironmentVariable("ABTEST_GROUP", group);
         return Host.Boot();
     }
