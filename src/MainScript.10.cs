@@ -17,8 +17,8 @@ public partial class MainScript : MonoBehaviour {
 		int i;
 		if (stageId == string.Empty) stageId = "1";
 		aLevels = stageLevelsRead(stageId);
-		// A new stage has no level loaded yet, so the display has to load the next one.
-		if (stageId != oStage.id) oStage.levelIndex = -1;
+		// A new stage has no level loaded yet, so the display fills the inspector, which loads it.
+		if (stageId != oStage.id) force = true;
 		oStage.id = stageId;
 		oStage.force = force;
 		if (levelIndex == -1) {
@@ -28,6 +28,10 @@ public partial class MainScript : MonoBehaviour {
 			}
 		}
 		oStage.levelIndexNext = levelIndex;
+		// oLevel is the level being started at once, and so is levelIndex when the display loads it
+		// afresh: a swap still running reads the new aLevels with a valid index.
+		if (force) oStage.levelIndex = levelIndex;
+		if (aLevels.Length > 0) oLevel = aLevels[levelIndex];
 		StartCoroutine(new LevelLoadGenerator(this).GetEnumerator());
 	}
 

@@ -662,9 +662,7 @@ public partial class MainScript : MonoBehaviour
             UI.Home.background.MoveOut();
             UI.Home.logo.MoveOut();
             SkyBoxTo("space");
-            // The mode is set to "story" directly instead of through GUISwapMode, so no exit
-            // handling runs for the previous mode.
-            sGUIMode = "story";
+            StartCoroutine(GUISwapMode("story"));
 
             //	Music (Start)
             musicMenuStop(true);
@@ -679,7 +677,6 @@ public partial class MainScript : MonoBehaviour
             // The story panel supplies its own level, which replaces oLevel before LevelInit.
             oLevel = GUIStoryPanel.story;
             LevelInit();
-            StartCoroutine(storyFOV());
         }
         else
         {

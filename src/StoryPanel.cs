@@ -109,6 +109,8 @@ public class StoryPanel : MonoBehaviour
         // Waits for the fade out, so the reset below happens off screen.
         yield return new WaitForSeconds((fadeTime));
         for (int i = 0; i < UnityScript.Lang.Extensions.get_length(MainScript.aBalls); i++) this.MainScript.aBalls[i].zapFromGame(false);
+        // With its balls gone no stage is shown, so stageLoadAfter below loads the stage afresh.
+        MainScript.oStage.id = string.Empty;
         UnityEngine.Camera.main.fieldOfView = MainScript.FOVDefault;
         monolithe.SetActive(false);
         monolitheShip.SetActive(false);

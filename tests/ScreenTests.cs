@@ -56,8 +56,10 @@ public class ScreenTests
         h.Command("click MainScript.GUICloseMode");
         h.Command("wait 1");
         Assert.Equal("home", h.Main.sGUIMode);
-        // Not group B: the story is skipped and the game starts.
+        // Not group B: the story is skipped and the game starts. Stage 1 follows the editor's stage:
+        // its level is the current one at once, so a swap still running never reads index -1.
         h.Command("click MainScript.GUIMovieClick");
+        Assert.Same(h.Main.aLevels[h.Main.oStage.levelIndex], h.Main.oLevel);
         h.Command("wait 2");
         Assert.Equal("game", h.Main.sGUIMode);
         h.Command("click MainScript.btAppQuit_click");
@@ -232,19 +234,25 @@ public class ScreenTests
         Assert.Equal(2L, Sql(h, "SELECT stockundo FROM accounts"));
     }
 
-    [Fact] // J11
-    public void MovieButtonPlaysTheStoryThenTheGameAndSkipWorks()
+    [Fact] // J11: in group B, a new player's Play and the Movie tell the story (skippable), then stage 1's first level is played
+    public void PlayAndMovieTellTheStoryThenTheFirstLevelIsPlayed()
     {
-        Host h = Boot("B");
-        h.Command("click MainScript.GUIMovieClick");
-        h.Command("wait 2.1");
+        foreach (string click in new[] { "GUIPlayClick", "GUIMovieClick" })
+        {
+            Host h = Boot("B");
+            h.Command("click MainScript." + click);
+            h.Command("wait 3");
+            Assert.Equal("story", h.Main.sGUIMode);
+            Assert.False(h.Main.WallsContainer.activeSelf);
+            h.Command(click == "GUIPlayClick" ? "wait 40" : "click MainScript.GUIStorySkipClick");
+            h.Command("wait 8");
+            Assert.Equal("game", h.Main.sGUIMode);
+            Assert.True(h.Main.WallsContainer.activeSelf);
+            Assert.False(h.Main.GUIStoryPanel.monolithe.activeSelf);
+            foreach (string c in new[] { "key Keypad1", "key DownArrow", "wait 2", "key RightArrow", "wait 4" }) h.Command(c);
+            Assert.True(h.Main.GUIWinPanel.IsOpened());
+        }
         Environment.SetEnvironmentVariable("ABTEST_GROUP", null);
-        Assert.Equal("story", h.Main.sGUIMode);
-        Assert.True(h.Main.GUIStoryPanel.monolithe.activeSelf);
-        h.Command("click MainScript.GUIStorySkipClick");
-        h.Command("wait 8");
-        Assert.Equal("game", h.Main.sGUIMode);
-        Assert.False(h.Main.GUIStoryPanel.monolithe.activeSelf);
     }
 
     [Fact] // J12
