@@ -13,6 +13,9 @@ public class IT_Gesture : MonoBehaviour
 
     // host: raises a drag (delta in screen pixels) to the onDraggingE listeners
     public static void Dragging(DragInfo dragInfo) => onDraggingE?.Invoke(dragInfo);
+
+    // host: raises a pinch (magnitude: the change of the fingers' distance in pixels) to the onPinchE listeners
+    public static void Pinch(PinchInfo pinchInfo) => onPinchE?.Invoke(pinchInfo);
 }
 
 public class DragInfo

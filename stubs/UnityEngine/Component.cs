@@ -55,13 +55,6 @@ namespace UnityEngine
             co.Advance();
             return co;
         }
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            MethodInfo m = Player.Find(GetType(), methodName, value == null ? 0 : 1) ?? Player.Find(GetType(), methodName, 0);
-            if (m == null) { Debug.Log("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            return StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }));
-        }
         internal void StopAllCoroutines()
         {
             foreach (Coroutine c in coroutines) c.done = true;

@@ -1,6 +1,7 @@
-// Stand-in for UnityEngine.Input, fed by the host: keys and mouse (no axes: they stay at 0). Edges (key down/up, button down/up) last one frame.
+// Stand-in for UnityEngine.Input, fed by the host: keys, mouse, axes and one finger. Edges (key down/up, button down/up), axes and touches last one frame.
 // Host feed: Input.PressKey(KeyCode) = key down (and held) this frame, up the next frame;
 // Input.SetMouse(x, y, down) = pointer position and button 0 state (edges from the change);
+// Input.SetAxis(name, value) = an axis value this frame; Input.SetTouch(x, y, phase) = finger 0 there in that phase this frame.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -12,7 +13,7 @@ namespace UnityEngine
         Joystick1Button16 = 366, Joystick1Button17 = 367, Joystick1Button18 = 368, Joystick1Button19 = 369
     }
 
-    public enum TouchPhase { Began, Moved, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
     public struct Touch
     {
@@ -24,6 +25,8 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>(), held = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+        static readonly List<Touch> touches = new List<Touch>();
         static bool button, buttonDown, buttonUp;
 
         // host: presses a key: down and held this frame, released (GetKeyUp) the next frame
@@ -36,16 +39,20 @@ namespace UnityEngine
             if (!isDown && button) buttonUp = true;
             button = isDown;
         }
+        // host: the named axis reads that value this frame
+        public static void SetAxis(string axisName, float value) => axes[axisName] = value;
+        // host: one finger (id 0) at (x, y) in pixels, in that phase this frame
+        public static void SetTouch(float x, float y, TouchPhase phase) => touches.Add(new Touch { position = new Vector2(x, y), phase = phase });
 
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static float GetAxis(string axisName) => 0f;
+        public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;
         public static bool GetMouseButton(int b) => b == 0 && button;
         public static bool GetMouseButtonDown(int b) => b == 0 && buttonDown;
         public static bool GetMouseButtonUp(int b) => b == 0 && buttonUp;
         public static Vector3 mousePosition { get; private set; }
-        public static int touchCount => 0;
-        public static Touch GetTouch(int index) => new Touch();
+        public static int touchCount => touches.Count;
+        public static Touch GetTouch(int index) => touches[index];
 
         internal static void EndFrame()
         {
@@ -54,6 +61,8 @@ namespace UnityEngine
             held.Clear();
             down.Clear();
             buttonDown = buttonUp = false;
+            axes.Clear();
+            touches.Clear();
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's rendering, sound and old-GUI types: blank art, sounds that only keep their state.
+// Stand-in for UnityEngine's rendering, sound and old-GUI types and Social: blank art, sounds that only keep their state, a GUI button pressed by the pointer, a local user.
 using System;
 
 namespace UnityEngine
@@ -99,7 +99,12 @@ namespace UnityEngine
     {
         public static Color color { get; set; } = Color.white;
         public static int depth { get; set; }
-        public static bool Button(Rect position, string text) => false;
+        // Pressed in the frame the left button goes down inside the rect (GUI y counts from the top of the screen).
+        public static bool Button(Rect position, string text)
+        {
+            float x = Input.mousePosition.x, y = Screen.height - Input.mousePosition.y;
+            return Input.GetMouseButtonDown(0) && x >= position.x && x < position.x + position.width && y >= position.y && y < position.y + position.height;
+        }
         public static void DrawTexture(Rect position, Texture image) { }
     }
 

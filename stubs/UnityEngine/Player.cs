@@ -98,11 +98,11 @@ namespace UnityEngine
             return methods[key] = found;
         }
 
-        // Calls a Unity message (no arguments) if the behaviour has it; a returned IEnumerator runs as a coroutine.
-        internal static void Call(MonoBehaviour mb, string name)
+        // Calls a Unity message (or a listener with its arguments) if the behaviour has it; a returned IEnumerator runs as a coroutine.
+        internal static void Call(MonoBehaviour mb, string name, params object[] args)
         {
-            MethodInfo m = Find(mb.GetType(), name, 0);
-            if (m != null) Invoke(mb, m, null);
+            MethodInfo m = Find(mb.GetType(), name, args.Length);
+            if (m != null) Invoke(mb, m, args);
         }
 
         static void Invoke(MonoBehaviour mb, MethodInfo m, object[] args)

@@ -9,8 +9,8 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         static EventSystem currentF;
-        // The scene's event system; made on first use when the host sets none.
-        public static EventSystem current { get => currentF ?? (currentF = new GameObject("EventSystem").AddComponent<EventSystem>()); set => currentF = value; }
+        // The scene's event system; made on first use.
+        public static EventSystem current => currentF ?? (currentF = new GameObject("EventSystem").AddComponent<EventSystem>());
         public bool IsPointerOverGameObject() => false;
     }
 }
@@ -24,6 +24,9 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         public bool interactable { get; set; } = true;
+        // The scene's wiring of a Toggle or Slider (a persistent listener, set by the host): the method called on the target when its value changes.
+        public MonoBehaviour onValueChangedTarget;
+        public string onValueChangedMethod;
     }
 
     public class Button : Selectable { }
@@ -35,9 +38,6 @@ namespace UnityEngine.UI
         internal Toggle() { all.Add(this); }
 
         public ToggleGroup group { get; set; }
-        // The scene's wiring (a persistent listener, set by the host): the method called on the target when isOn changes.
-        public MonoBehaviour onValueChangedTarget;
-        public string onValueChangedMethod;
 
         // Turning one on turns off the others of its group.
         public bool isOn
@@ -60,7 +60,18 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public float value { get; set; }
+        float valueF;
+
+        public float value
+        {
+            get => valueF;
+            set
+            {
+                bool changed = valueF != value;
+                valueF = value;
+                if (changed && onValueChangedTarget != null) Player.Call(onValueChangedTarget, onValueChangedMethod, value);
+            }
+        }
     }
 
     public class Text : MaskableGraphic

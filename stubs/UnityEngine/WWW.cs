@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.WWW and WWWForm: HTTP through .NET (routed by the http_proxy setting) and file:// reads, run in the background.
+// Stands in for UnityEngine.WWW and WWWForm: HTTP through .NET (routed by the http_proxy setting) and file:// reads, run in the background; images read by System.Drawing.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public sealed class WWW : IDisposable
+    public sealed class WWW
     {
         readonly Task fetch;
         byte[] bytes;
@@ -60,13 +60,19 @@ namespace UnityEngine
 
         public string text => bytes == null ? "" : Encoding.UTF8.GetString(bytes);
 
-        public Texture2D texture => new Texture2D(2, 2);
+        // The downloaded image's own size (decoded by System.Drawing); data that is no image gives Unity's 8×8 question mark.
+        public Texture2D texture
+        {
+            get
+            {
+                try { using (var image = System.Drawing.Image.FromStream(new MemoryStream(bytes))) return new Texture2D(image.Width, image.Height); }
+                catch (Exception) { return new Texture2D(8, 8); }
+            }
+        }
 
         public Texture2D textureNonReadable => texture;
 
         public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
-
-        public void Dispose() { }
     }
 
     public sealed class WWWForm
@@ -74,8 +80,6 @@ namespace UnityEngine
         readonly List<string> fields = new List<string>();
 
         public void AddField(string fieldName, string value) => fields.Add(WWW.EscapeURL(fieldName) + "=" + WWW.EscapeURL(value));
-
-        public void AddField(string fieldName, int i) => AddField(fieldName, i.ToString());
 
         public byte[] data => Encoding.UTF8.GetBytes(string.Join("&", fields));
     }
