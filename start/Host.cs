@@ -118,6 +118,7 @@ namespace Start
             }
 
             foreach (Component c in slotted) Slots(c, c == m ? scene : c.gameObject);
+            foreach (Component c in slotted) Wire(c);
             scene.SetActive(true);
         }
 
@@ -227,6 +228,22 @@ namespace Start
             }
         }
 
+        // The scene's listeners: a toggle or slider of the component calls its handler (Field_Click, or as named here) when its value changes.
+        static readonly Dictionary<string, string> handlers = new Dictionary<string, string> { ["BtMiddleModeEraser"] = "BtEraser_Click", ["MusicSlider"] = "musicVolumeSet", ["SFXSlider"] = "SFXVolumeSet" };
+
+        static void Wire(Component c)
+        {
+            foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+            {
+                string handler = handlers.TryGetValue(f.Name, out string h) ? h : f.Name + "_Click";
+                if ((f.GetValue(c) is Toggle || f.GetValue(c) is Slider) && c.GetType().GetMethod(handler) != null)
+                {
+                    ((Selectable)f.GetValue(c)).onValueChangedTarget = (MonoBehaviour)c;
+                    ((Selectable)f.GetValue(c)).onValueChangedMethod = handler;
+                }
+            }
+        }
+
         static object Blank(Type type, string name, GameObject parent)
         {
             if (!typeof(UnityEngine.Object).IsAssignableFrom(type) || type.IsAbstract || type.Assembly != typeof(GameObject).Assembly) return null;
@@ -237,7 +254,8 @@ namespace Start
         }
 
         /// <summary>
-        /// One typed command: wait S, click Type[#N].Method [arg], key KeyCode, mouse X Y down|move|up.
+        /// One typed command: wait S, click Type[#N].Method [arg], set Type[#N].Field VALUE, key KeyCode, mouse X Y down|move|up,
+        /// axis VALUE NAME, pinch M, touch X Y began|moved|stationary|ended.
         /// </summary>
         public void Command(string line)
         {
@@ -250,6 +268,23 @@ namespace Start
                     break;
                 case "click":
                     Click(w[1], w.Length > 2 ? w[2] : null);
+                    break;
+                case "set":
+                    Set(w[1], w[2]);
+                    break;
+                case "axis":
+                    Input.SetAxis(w[2], float.Parse(w[1], CultureInfo.InvariantCulture));
+                    Player.Step();
+                    break;
+                case "pinch":
+                    // The gesture asset raises one pinch event per frame of a two-finger pinch.
+                    IT_Gesture.Pinch(new PinchInfo { magnitude = float.Parse(w[1], CultureInfo.InvariantCulture) });
+                    Player.Step();
+                    break;
+                case "touch":
+                    string[] t = w[2].Split(' ');
+                    Input.SetTouch(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(t[0], CultureInfo.InvariantCulture), (TouchPhase)Enum.Parse(typeof(TouchPhase), t[1], true));
+                    Player.Step();
                     break;
                 case "key":
                     Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1]));
@@ -269,34 +304,61 @@ namespace Start
             }
         }
 
-        // What a UI control wired to Type.Method does: calls it on the N-th live component of that type.
+        // What a UI control wired to Type.Method does: calls it on the N-th live component of that type; a toggle wired to
+        // it is clicked instead (it turns over and its listener calls the method).
         void Click(string target, string arg)
         {
-            int dot = target.LastIndexOf('.'), hash = target.IndexOf('#');
-            string typeName = target.Substring(0, hash < 0 ? dot : hash);
-            int n = hash < 0 ? 0 : int.Parse(target.Substring(hash + 1, dot - hash - 1));
-            Type type = typeof(MainScript).Assembly.GetType(typeName);
-            var live = new List<Component>();
-            if (type != null) foreach (GameObject root in roots) Live(root.transform, type, live);
-            if (n >= live.Count) { Debug.Log("click: no live " + target.Substring(0, dot)); return; }
+            int dot = target.LastIndexOf('.');
+            Component c = Target(target.Substring(0, dot));
+            if (c == null) return;
             MethodInfo m = null;
-            foreach (MethodInfo c in type.GetMethods(BindingFlags.Instance | BindingFlags.Public))
-                if (c.Name == target.Substring(dot + 1) && c.GetParameters().Length == (arg == null ? 0 : 1)) m = c;
+            foreach (MethodInfo candidate in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
+                if (candidate.Name == target.Substring(dot + 1) && candidate.GetParameters().Length == (arg == null ? 0 : 1)) m = candidate;
             if (m == null) { Debug.Log("click: no method " + target); return; }
+            var toggles = new List<Component>();
+            if (arg == null) Live(c.transform, typeof(Toggle), toggles, true);
+            foreach (Toggle t in toggles)
+                if (t.onValueChangedTarget == c && t.onValueChangedMethod == m.Name) { t.isOn = !t.isOn; return; }
             try
             {
-                object r = m.Invoke(live[n], arg == null ? null : new[] { m.GetParameters()[0].ParameterType == typeof(object) ? arg : Convert.ChangeType(arg, m.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) });
-                if (r is IEnumerator e) ((MonoBehaviour)live[n]).StartCoroutine(e);
+                object r = m.Invoke(c, arg == null ? null : new[] { m.GetParameters()[0].ParameterType == typeof(object) ? arg : Convert.ChangeType(arg, m.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) });
+                if (r is IEnumerator e) ((MonoBehaviour)c).StartCoroutine(e);
             }
             catch (TargetInvocationException e) { Debug.Log(e.InnerException.ToString()); }
         }
 
-        static void Live(Transform t, Type type, List<Component> found)
+        // What the pointer does to a toggle (on|off) or slider (a number) in the component's field: the value changes and its listener runs.
+        void Set(string target, string value)
         {
-            if (!t.gameObject.activeSelf) return;
+            int dot = target.LastIndexOf('.');
+            Component c = Target(target.Substring(0, dot));
+            object field = c?.GetType().GetField(target.Substring(dot + 1))?.GetValue(c);
+            if (field is Toggle t) t.isOn = value == "on";
+            else if (field is Slider s) s.value = float.Parse(value, CultureInfo.InvariantCulture);
+            else if (c != null) Debug.Log("set: no toggle or slider " + target);
+        }
+
+        // The N-th live component of Type[#N]; when none of that type is live, the scene's inactive ones (as a scene button
+        // calls its target whatever that object's state), never the prefabs' templates.
+        Component Target(string name)
+        {
+            int hash = name.IndexOf('#');
+            Type type = typeof(MainScript).Assembly.GetType(hash < 0 ? name : name.Substring(0, hash));
+            int n = hash < 0 ? 0 : int.Parse(name.Substring(hash + 1));
+            var live = new List<Component>();
+            if (type != null) foreach (GameObject root in roots) Live(root.transform, type, live);
+            if (type != null && live.Count == 0) Live(scene.transform, type, live, true);
+            if (n < live.Count) return live[n];
+            Debug.Log("no live " + name);
+            return null;
+        }
+
+        static void Live(Transform t, Type type, List<Component> found, bool inactive = false)
+        {
+            if (!inactive && !t.gameObject.activeSelf) return;
             Component c = t.GetComponent(type);
             if (c != null) found.Add(c);
-            foreach (Transform child in t) Live(child, type, found);
+            foreach (Transform child in t) Live(child, type, found, inactive);
         }
     }
 }

@@ -65,7 +65,7 @@ public class AccountTests : IDisposable
         Assert.Equal(1L, Sql("SELECT count(*) FROM accounts"));
     }
 
-    // J13: with no linked id, the account mode lists the stored social accounts.
+    // J13: with no linked id, the account mode lists the stored social accounts; the friends panel, off, is shown and hidden.
     [Fact]
     public void AccountModeListsStoredAccounts()
     {
@@ -76,6 +76,11 @@ public class AccountTests : IDisposable
         h.Command("wait 1");
         Assert.Equal("bob", h.Main.aAccountsButtons[0].label.text);
         Assert.Equal("disconnected", h.Main.oGamer.connectingState);
+        h.Command("click FriendsPanel.Show");
+        Assert.True(h.Main.GUIFriendsPanel.gameObject.activeSelf);
+        h.Command("click FriendsPanel.BtQuit_Click");
+        h.Command("wait 1");
+        Assert.False(h.Main.GUIFriendsPanel.gameObject.activeSelf);
     }
 
     // J13: entering the stages with a linked id restores that account and its picture (WebAccountInit).
@@ -93,7 +98,8 @@ public class AccountTests : IDisposable
         Assert.True(h.Main.GUIFBPanel.gameObject.activeSelf);
     }
 
-    // J14: an undo, a win and a rating are logged (encrypted); with an FB id linked, the log is posted, signed, and the reply clears it.
+    // J14: an undo, a win and a rating are logged (encrypted); with an FB id linked, the log is posted, signed, and the reply
+    // (the server's stock totals for that id) clears it and sets the stocks.
     [Fact]
     public void PlayIsLoggedThenPostedAndCleared()
     {
@@ -115,6 +121,7 @@ public class AccountTests : IDisposable
         h.Command("wait 1");
         Assert.True(Served("logSubmit.php?hash=" + MainScript.Md5("/cloud/logSubmit.php_fb1_" + h.Main.oGamer.id + "_HASH_SALT_PLACEHOLDER")));
         Assert.Equal("{}", Log(h));
+        Assert.Equal("4,3", Sql("SELECT stockundo || ',' || stockblueberries FROM accounts")); // 6 undos here, 4 posted
     }
 
     // J14: a post that fails keeps the log for a later submit.
@@ -132,19 +139,24 @@ public class AccountTests : IDisposable
         Assert.Contains(":\"2\"", Log(h));
     }
 
-    // J15: the web page's profile name is shown and its button posts to the wall.
+    // J15: the web page's profile name and photo (its own size) are shown, and a press on its button posts to the wall.
     [Fact]
     public void WebProfilePostsToWall()
     {
         Proxy(true);
         Host h = Host.Boot();
+        string photo = Path.Combine(dir, "photo.png");
+        new System.Drawing.Bitmap(50, 50).Save(photo, System.Drawing.Imaging.ImageFormat.Png);
         h.Command("click FBPHPSDKWebCommunication.SetFacebookProfileName Ann");
-        h.Command("click FBPHPSDKWebCommunication.PublishToWall");
+        h.Command("click FBPHPSDKWebCommunication.SetFacebookProfilePhoto file://" + photo);
+        h.Command("mouse 640 350 down"); // the button: 128 x 24 below the screen's middle
+        h.Command("mouse 640 350 up");
         h.Command("wait 1");
         FBPHPSDKWebCommunication web = null;
         foreach (Transform t in h.Main.GUIFBPanel.transform.parent)
             web = web ?? t.GetComponent<FBPHPSDKWebCommunication>();
         Assert.Equal("Ann", web.m_guiText.text);
+        Assert.Equal(new Rect(0, 0, 50, 50), web.m_guiTexture.pixelInset);
         Assert.True(Served("POST http://studio.example/facebook/unity3dexample/publishtowall.php 200"));
     }
 }

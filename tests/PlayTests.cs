@@ -120,6 +120,27 @@ public class PlayTests
         At(h, 0, 13, 8);
     }
 
+    // J5 by touch and zoom (2D view): a touch slid right from the ball sends it right; a pinch and the wheel zoom in,
+    // and zoomed in, a drag pans the camera.
+    [Fact]
+    public void TouchSlidesTheBallAndZoomingInLetsADragPan()
+    {
+        Host h = Boot();
+        Run(h, "click MainScript.stage01Click", "wait 5", "click InspectorPanel.Bt2D3D_Click", "wait 3");
+        Vector3 v = Camera.main.WorldToViewportPoint(h.Main.aBalls[0].transform.position);
+        float x = v.x * Screen.width, y = v.y * Screen.height, fov = Camera.main.fieldOfView;
+        Run(h, $"touch {x} {y} began", $"touch {x + 50} {y} moved", $"touch {x + 100} {y} ended", "wait 3");
+        At(h, 0, 14, 7);
+        Run(h, "pinch -20", "wait 1");
+        Assert.True(Camera.main.fieldOfView < fov);
+        fov = Camera.main.fieldOfView;
+        Run(h, "axis 0.5 Mouse ScrollWheel", "wait 1");
+        Assert.True(Camera.main.fieldOfView < fov);
+        Vector3 at = h.Main.transform.position;
+        Run(h, "mouse 300 300 down", "mouse 400 300 move", "mouse 400 300 up", "wait 1");
+        Assert.NotEqual(at, h.Main.transform.position);
+    }
+
     // J6: the ball out wins: stars and shots saved, stocks rewarded, the next level open.
     [Fact]
     public void BallOutWinsTheLevel()

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using Start;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 // The remaining screens through the start: home, settings, editor, shop, story, cloud, popins.
@@ -20,13 +19,6 @@ public class ScreenTests
         var c = h.Main.SQLConnexionStats.CreateCommand();
         c.CommandText = sql;
         return c.ExecuteScalar();
-    }
-
-    // What a toggle does when clicked on: it turns on, then calls its handler.
-    static void Toggle(Host h, Toggle t, string handler)
-    {
-        t.isOn = true;
-        h.Command("click " + handler);
     }
 
     // A press on an editor cell, as the pointer does it: button down, the cell's down and click.
@@ -70,10 +62,8 @@ public class ScreenTests
         Host h = Boot();
         h.Command("click MainScript.GUISettings_Click");
         h.Command("wait 1");
-        h.Main.UI.SettingsPanel.MusicSlider.value = -20f;
-        h.Command("click SettingsPanel.musicVolumeSet 0");
-        h.Main.UI.SettingsPanel.SFXSlider.value = -5f;
-        h.Command("click SettingsPanel.SFXVolumeSet 0");
+        h.Command("set SettingsPanel.MusicSlider -20");
+        h.Command("set SettingsPanel.SFXSlider -5");
         h.Command("click SettingsPanel.btFlagFR_Click");
         h.Command("click SettingsPanel.btIndieMode_Click");
         h.Command("click SettingsPanel.btSpeedRunMode_Click");
@@ -94,7 +84,6 @@ public class ScreenTests
     {
         Host h = Boot();
         MainScript m = h.Main;
-        EditorBarPanel bar = m.GUIEditor.Bar;
         h.Command("click MainScript.GUIEditorModeClick");
         h.Command("wait 1");
         Assert.Empty(m.aLevels);
@@ -103,29 +92,29 @@ public class ScreenTests
         h.Command("wait 3");
         Assert.Equal(1L, Sql(h, "SELECT count(*) FROM mylevels"));
 
-        Toggle(h, bar.BtModeDraw, "EditorBarPanel.BtModeDraw_Click");
+        h.Command("click EditorBarPanel.BtModeDraw_Click");
         Assert.True(m.GUIEditor.IsActive());
-        Toggle(h, bar.BtDrawMode_Wall, "EditorBarPanel.BtDrawMode_Wall_Click");
+        h.Command("click EditorBarPanel.BtDrawMode_Wall_Click");
         Press(h, 77);
         Assert.Equal(2, m.WallsOriginStates[77]);
-        Toggle(h, bar.BtDrawMode_Hole, "EditorBarPanel.BtDrawMode_Hole_Click");
+        h.Command("click EditorBarPanel.BtDrawMode_Hole_Click");
         Press(h, 78);
         Assert.Equal(0, m.WallsOriginStates[78]);
 
-        Toggle(h, bar.BtModeTriggers, "EditorBarPanel.BtModeTriggers_Click");
-        Toggle(h, bar.BtTriggersMode_Exit, "EditorBarPanel.BtTriggersMode_Exit_Click");
+        h.Command("click EditorBarPanel.BtModeTriggers_Click");
+        h.Command("click EditorBarPanel.BtTriggersMode_Exit_Click");
         Press(h, 79);
         Assert.Equal("e", m.Walls[79].trigger);
-        Toggle(h, bar.BtTriggersMode_Slider, "EditorBarPanel.BtTriggersMode_Slider_Click");
+        h.Command("click EditorBarPanel.BtTriggersMode_Slider_Click");
         Press(h, 81);
         Press(h, 81);
         Assert.Equal("2", m.Walls[81].triggerdatastr);
-        Toggle(h, bar.BtTriggersMode_Teleport, "EditorBarPanel.BtTriggersMode_Teleport_Click");
+        h.Command("click EditorBarPanel.BtTriggersMode_Teleport_Click");
         Press(h, 127);
         Press(h, 130);
         Assert.Equal(5, Convert.ToInt32(m.Walls[127].triggerdataX[0]));
         Press(h, 127);
-        Toggle(h, bar.BtTriggersMode_Switch, "EditorBarPanel.BtTriggersMode_Switch_Click");
+        h.Command("click EditorBarPanel.BtTriggersMode_Switch_Click");
         Press(h, 83);
         Press(h, 84);
         Assert.Equal("s", m.Walls[83].trigger);
@@ -140,7 +129,7 @@ public class ScreenTests
         Assert.Null(m.Walls[79].trigger);
         h.Command("click EditorBarPanel.BtEraser_Click");
 
-        Toggle(h, bar.BtModeBalls, "EditorBarPanel.BtModeBalls_Click");
+        h.Command("click EditorBarPanel.BtModeBalls_Click");
         Press(h, 7 * 25 + 11);
         Press(h, 12 * 25 + 11);
         Assert.Equal(new Vector2(11, 12), m.aBallsOrigin[0]);
@@ -179,34 +168,36 @@ public class ScreenTests
     {
         Host h = Boot();
         MainScript m = h.Main;
-        EditorBarPanel bar = m.GUIEditor.Bar;
         h.Command("click MainScript.GUIEditorModeClick");
         h.Command("wait 1");
         h.Command("click InspectorPanel.BtAddLevel_Click");
         h.Command("wait 1");
         h.Command("wait 3");
-        Toggle(h, bar.BtModeTriggers, "EditorBarPanel.BtModeTriggers_Click");
-        Toggle(h, bar.BtTriggersMode_Exit, "EditorBarPanel.BtTriggersMode_Exit_Click");
+        h.Command("click EditorBarPanel.BtModeTriggers_Click");
+        h.Command("click EditorBarPanel.BtTriggersMode_Exit_Click");
         Press(h, 79);
         h.Command("click EditorBarPanel.BtQuit_Click");
         Assert.True(m.PopinMessageSmall.isDisplayed);
         h.Command("click PopinMessageSmall.No_Click");
         Assert.True(m.GUIEditor.IsActive());
-        Toggle(h, bar.BtTriggersMode_Switch, "EditorBarPanel.BtTriggersMode_Switch_Click");
+        h.Command("click EditorBarPanel.BtTriggersMode_Switch_Click");
         Press(h, 83);
         Press(h, 84);
         Press(h, 83); // deselect
         Press(h, 90);
         Assert.Equal("s", m.Walls[90].trigger);
         Press(h, 90); // deselect
-        Press(h, 83); // select the first again
+        // The eraser turns the switch tool's toggle off, whose handler turns it back on and drops the selection: erase an invisible switch's target
+        h.Command("click EditorPanel.TriggersMode_SelectModeInvisibleSwitch");
+        Press(h, 86);
+        Press(h, 87);
         h.Command("click EditorBarPanel.BtEraser_Click");
-        Press(h, 84);
-        Assert.Equal(0, m.Walls[83].triggerdataX.length);
+        Press(h, 87);
+        Assert.Equal(0, m.Walls[86].triggerdataX.length);
         h.Command("click EditorBarPanel.BtEraser_Click");
-        Press(h, 83);
-        Press(h, 85);
-        Assert.Equal(1, m.Walls[83].triggerdataX.length);
+        Press(h, 86);
+        Press(h, 88);
+        Assert.Equal(1, m.Walls[86].triggerdataX.length);
         h.Command("click MainScript.LevelSave"); // saved: the level's row holds the exit, and quitting asks nothing
         Assert.EndsWith("e", ((string)Sql(h, "SELECT grid FROM mylevels")).Split(';')[79]);
         h.Command("click EditorBarPanel.BtQuit_Click");
