@@ -119,6 +119,13 @@ namespace Start
 
             foreach (Component c in slotted) Slots(c, c == m ? scene : c.gameObject);
             foreach (Component c in slotted) Wire(c);
+            // The bar's toggles stand in three groups: the modes, the draw tools, the trigger tools.
+            foreach (string kind in new[] { "BtMode", "BtDrawMode_", "BtTriggersMode_" })
+            {
+                ToggleGroup g = Bare<ToggleGroup>(kind, m.GUIEditor.Bar.gameObject);
+                foreach (FieldInfo f in typeof(EditorBarPanel).GetFields())
+                    if (f.Name.StartsWith(kind)) ((Toggle)f.GetValue(m.GUIEditor.Bar)).group = g;
+            }
             scene.SetActive(true);
         }
 
@@ -228,11 +235,13 @@ namespace Start
             }
         }
 
-        // The scene's listeners: a toggle or slider of the component calls its handler (Field_Click, or as named here) when its value changes.
-        static readonly Dictionary<string, string> handlers = new Dictionary<string, string> { ["BtMiddleModeEraser"] = "BtEraser_Click", ["MusicSlider"] = "musicVolumeSet", ["SFXSlider"] = "SFXVolumeSet" };
+        // The scene's listeners: a toggle or slider of the editor bar or the settings calls its handler (Field_Click, or as named
+        // here) when its value changes. The eraser's and the win panel's ratings' handlers don't read their toggle: a click calls them.
+        static readonly Dictionary<string, string> handlers = new Dictionary<string, string> { ["MusicSlider"] = "musicVolumeSet", ["SFXSlider"] = "SFXVolumeSet" };
 
         static void Wire(Component c)
         {
+            if (!(c is EditorBarPanel || c is SettingsPanel)) return;
             foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
             {
                 string handler = handlers.TryGetValue(f.Name, out string h) ? h : f.Name + "_Click";

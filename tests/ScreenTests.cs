@@ -187,17 +187,14 @@ public class ScreenTests
         Press(h, 90);
         Assert.Equal("s", m.Walls[90].trigger);
         Press(h, 90); // deselect
-        // The eraser turns the switch tool's toggle off, whose handler turns it back on and drops the selection: erase an invisible switch's target
-        h.Command("click EditorPanel.TriggersMode_SelectModeInvisibleSwitch");
-        Press(h, 86);
-        Press(h, 87);
+        Press(h, 83); // select the first again
         h.Command("click EditorBarPanel.BtEraser_Click");
-        Press(h, 87);
-        Assert.Equal(0, m.Walls[86].triggerdataX.length);
+        Press(h, 84);
+        Assert.Equal(0, m.Walls[83].triggerdataX.length);
         h.Command("click EditorBarPanel.BtEraser_Click");
-        Press(h, 86);
-        Press(h, 88);
-        Assert.Equal(1, m.Walls[86].triggerdataX.length);
+        Press(h, 83);
+        Press(h, 85);
+        Assert.Equal(1, m.Walls[83].triggerdataX.length);
         h.Command("click MainScript.LevelSave"); // saved: the level's row holds the exit, and quitting asks nothing
         Assert.EndsWith("e", ((string)Sql(h, "SELECT grid FROM mylevels")).Split(';')[79]);
         h.Command("click EditorBarPanel.BtQuit_Click");

@@ -39,17 +39,18 @@ namespace UnityEngine.UI
 
         public ToggleGroup group { get; set; }
 
-        // Turning one on turns off the others of its group.
+        // Turning one on turns off the others of its group; the one on in its group can't be turned off (no switching off).
         public bool isOn
         {
             get => isOnF;
             set
             {
+                all.RemoveAll(t => t.destroyed);
+                if (!value && group != null && !all.Exists(t => t != this && t.group == group && t.isOnF)) return;
                 bool changed = isOnF != value;
                 isOnF = value;
                 if (changed && onValueChangedTarget != null) Player.Call(onValueChangedTarget, onValueChangedMethod);
                 if (!value || group == null) return;
-                all.RemoveAll(t => t.destroyed);
                 foreach (Toggle t in all)
                     if (t != this && t.group == group) t.isOnF = false;
             }
