@@ -9,8 +9,8 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         static EventSystem currentF;
-        // The scene's event system; made on first use when the host sets none.
-        public static EventSystem current { get => currentF ?? (currentF = new GameObject("EventSystem").AddComponent<EventSystem>()); set => currentF = value; }
+        // The scene's event system; made on first use.
+        public static EventSystem current => currentF ?? (currentF = new GameObject("EventSystem").AddComponent<EventSystem>());
         public bool IsPointerOverGameObject() => false;
     }
 }
@@ -24,6 +24,9 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         public bool interactable { get; set; } = true;
+        // The scene's wiring of a Toggle or Slider (a persistent listener, set by the host): the method called on the target when its value changes.
+        public MonoBehaviour onValueChangedTarget;
+        public string onValueChangedMethod;
     }
 
     public class Button : Selectable { }
@@ -35,21 +38,19 @@ namespace UnityEngine.UI
         internal Toggle() { all.Add(this); }
 
         public ToggleGroup group { get; set; }
-        // The scene's wiring (a persistent listener, set by the host): the method called on the target when isOn changes.
-        public MonoBehaviour onValueChangedTarget;
-        public string onValueChangedMethod;
 
-        // Turning one on turns off the others of its group.
+        // Turning one on turns off the others of its group; the one on in its group can't be turned off (no switching off).
         public bool isOn
         {
             get => isOnF;
             set
             {
+                all.RemoveAll(t => t.destroyed);
+                if (!value && group != null && !all.Exists(t => t != this && t.group == group && t.isOnF)) return;
                 bool changed = isOnF != value;
                 isOnF = value;
                 if (changed && onValueChangedTarget != null) Player.Call(onValueChangedTarget, onValueChangedMethod);
                 if (!value || group == null) return;
-                all.RemoveAll(t => t.destroyed);
                 foreach (Toggle t in all)
                     if (t != this && t.group == group) t.isOnF = false;
             }
@@ -60,7 +61,18 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public float value { get; set; }
+        float valueF;
+
+        public float value
+        {
+            get => valueF;
+            set
+            {
+                bool changed = valueF != value;
+                valueF = value;
+                if (changed && onValueChangedTarget != null) Player.Call(onValueChangedTarget, onValueChangedMethod, value);
+            }
+        }
     }
 
     public class Text : MaskableGraphic
