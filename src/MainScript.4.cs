@@ -675,7 +675,7 @@ public partial class MainScript : MonoBehaviour
                 touchBallIndex = 3;
                 selector.display(touchBallIndex, string.Empty);
             }
-            if (Input.GetKeyDown(KeyCode.RightArrow) && bAllowTouch == _true)
+            if (Input.GetKeyDown(KeyCode.RightArrow) && bAllowTouch == _true && (touchBallIndex < 0 || !aBalls[touchBallIndex].isOut))
             {
                 if (scriptInstance.sGUIMode == "game" || scriptInstance.sGUIMode == "editor")
                 {
@@ -706,7 +706,7 @@ public partial class MainScript : MonoBehaviour
                     }
                 }
             }
-            if (Input.GetKeyDown(KeyCode.LeftArrow) && bAllowTouch == _true)
+            if (Input.GetKeyDown(KeyCode.LeftArrow) && bAllowTouch == _true && (touchBallIndex < 0 || !aBalls[touchBallIndex].isOut))
             {
                 if (scriptInstance.sGUIMode == "game" || scriptInstance.sGUIMode == "editor")
                 {
@@ -733,7 +733,7 @@ public partial class MainScript : MonoBehaviour
                     }
                 }
             }
-            if (Input.GetKeyDown(KeyCode.UpArrow) && bAllowTouch == _true)
+            if (Input.GetKeyDown(KeyCode.UpArrow) && bAllowTouch == _true && (touchBallIndex < 0 || !aBalls[touchBallIndex].isOut))
             {
                 if (scriptInstance.sGUIMode == "game" || scriptInstance.sGUIMode == "editor")
                 {

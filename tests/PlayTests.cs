@@ -133,7 +133,7 @@ public class PlayTests
     }
 
     // A ball at the exit out of order is refused and brought back, with no undo stock spent;
-    // then both out in order win.
+    // then both out in order win, the arrows doing nothing to the ball out.
     [Fact]
     public void WrongExitOrderIsRefused()
     {
@@ -142,7 +142,7 @@ public class PlayTests
         At(h, 1, 14, 8);
         Assert.False(h.Main.aBalls[1].isOut);
         Assert.False(h.Main.GUIWinPanel.IsOpened());
-        Run(h, "key Keypad1", "key RightArrow", "wait 3", "key Alpha2", "key UpArrow", "wait 4");
+        Run(h, "key Keypad1", "key RightArrow", "wait 3", "key RightArrow", "key LeftArrow", "key UpArrow", "wait 3", "key Alpha2", "key UpArrow", "wait 4");
         Assert.True(h.Main.GUIWinPanel.IsOpened());
     }
 
