@@ -444,13 +444,11 @@ public class WinPanel: MonoBehaviour {
 			this.Awake();
 		}
 		// Not the last level of the stage: selects the button of the first level from the current
-		// one onward with no recorded shots.
+		// one onward with no recorded shots, or of the stage's last level.
 		if (this.MainScript.oStage.levelIndex < this.MainScript.oStage.count - 1)
 		{
 			i = this.MainScript.oStage.levelIndex;
-			// The scan stops only at a level with zero shots; nothing here bounds i to the array
-			// length.
-			while (this.MainScript.aLevels[i].myStatShots > 0)
+			while (i < this.MainScript.oStage.count - 1 && this.MainScript.aLevels[i].myStatShots > 0)
 			{
 				++i;
 			}

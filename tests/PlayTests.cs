@@ -146,12 +146,14 @@ public class PlayTests
         Assert.True(h.Main.GUIWinPanel.IsOpened());
     }
 
-    // The last level of stage 1 won, "next" leads to stage 2.
+    // With stage 1 solved, level 0 replayed, "next" leads to level 1; level 1 won, to stage 2.
     [Fact]
     public void LastLevelOfAStageLeadsToTheNextStage()
     {
-        Host h = Boot(Level0Solved);
-        Run(h, "click MainScript.stage01Click", "wait 5", "key Keypad1", "key RightArrow", "wait 5");
+        Host h = Boot(Level0Solved + "INSERT INTO mystatlevels (stage,levelid,accountid,mystars,myscore,myshots) VALUES ('1','102','tester',3,1,1);");
+        Run(h, "click MainScript.stage01Click", "wait 5", "key Keypad1", "key DownArrow", "wait 2", "key RightArrow", "wait 4", "click WinPanel.NextLevelClick", "wait 4");
+        Assert.Equal(1, h.Main.oStage.levelIndex);
+        Run(h, "key Keypad1", "key RightArrow", "wait 5");
         Assert.True(h.Main.GUIWinPanel.IsOpened());
         Run(h, "click WinPanel.NextLevelClick", "wait 6");
         Assert.Equal("2", h.Main.oStage.id);
