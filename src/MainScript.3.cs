@@ -427,9 +427,8 @@ public partial class MainScript : MonoBehaviour
         }
 
 
-        // The loop runs over aBallsOrigin, so aBalls needs at least that many entries. Grid y maps
-        // to world -z at height 1: origin (3,4) is placed at (3,1,-4).
-        for (i = 0; i < Extensions.get_length(aBallsOrigin); i++) {
+        // Grid y maps to world -z at height 1: origin (3,4) is placed at (3,1,-4).
+        for (i = 0; i < nBallsCount; i++) {
             Debug.Log ("Refresh Position of BAll : " + i);
             aBalls[i].bMove = false;
             aBalls[i].gridx = (int)aBallsOrigin[i].x;

@@ -120,16 +120,20 @@ public class PlayTests
         At(h, 0, 13, 8);
     }
 
-    // J6: the ball out wins: stars and shots saved, stocks rewarded, the next level open.
+    // J6: the ball out wins: stars and shots saved, stocks rewarded, the next level open; a
+    // refresh then places this level's one ball, not stage 4's second one at its origin.
     [Fact]
     public void BallOutWinsTheLevel()
     {
         Host h = Boot();
+        Run(h, "click MainScript.stage04Click", "wait 6", "click MainScript.GUICloseMode", "wait 2");
         Run(h, "click MainScript.stage01Click", "wait 5", "key Keypad1", "key DownArrow", "wait 2", "key RightArrow", "wait 4");
         Assert.True(h.Main.GUIWinPanel.IsOpened());
         Assert.Equal("3,2", Db("SELECT mystars || ',' || myshots FROM mystatlevels WHERE levelid = '101'"));
         Assert.Equal("5,3", Db("SELECT stockundo || ',' || stockblueberries FROM accounts"));
         Assert.True(h.Main.oStage.levelbuttons[1].GetComponent<Toggle>().interactable);
+        Run(h, "click WinPanel.RefreshClick", "wait 1");
+        Assert.NotEqual(new Vector3(10, 1, -8), h.Main.aBalls[1].transform.position);
     }
 
     // A ball at the exit out of order is refused and brought back, with no undo stock spent;
