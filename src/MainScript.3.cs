@@ -266,10 +266,12 @@ public partial class MainScript : MonoBehaviour
         stringLevelWalls = (string)LevelStringified[1];
         sStageTheme = oTheme.codeName;
         // Reads the current level's id and records the theme on both oLevel and the entry in
-        // aLevels.
+        // aLevels, with the saved grid and balls.
         sCurrentLevelID = aLevels[oStage.levelIndex].id;
         oLevel.theme = oTheme.codeName;
         aLevels[oStage.levelIndex].theme = oTheme.codeName;
+        aLevels[oStage.levelIndex].itemsDef = stringLevelWalls;
+        aLevels[oStage.levelIndex].ballsDef = stageDefSplit(stringLevelBallsStartPos, ':');
         // The player's level is kept in the local mylevels table, as levelAdd made it.
         SqliteCommand SQLCommand = SQLConnexionStats.CreateCommand();
         SQLCommand.CommandText = "UPDATE mylevels SET balls = @balls, grid = @grid, theme = @theme WHERE id = @id AND accountid = @accountid;";

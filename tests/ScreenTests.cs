@@ -174,7 +174,7 @@ public class ScreenTests
         Assert.Equal(2L, Sql(h, "SELECT count(*) FROM mylevels"));
     }
 
-    [Fact] // J9 faults: a trigger alone is an unsaved change, which LevelSave saves; a deselected switch frees the tool; an erased target does not stop new ones
+    [Fact] // J9 faults: a trigger alone is an unsaved change, which LevelSave saves and quitting keeps; a deselected switch frees the tool; an erased target does not stop new ones
     public void EditorAsksAfterATriggerAndSwitchesCanBeDeselectedAndRetargeted()
     {
         Host h = Boot();
@@ -212,6 +212,8 @@ public class ScreenTests
         h.Command("click EditorBarPanel.BtQuit_Click");
         Assert.False(m.PopinMessageSmall.isDisplayed);
         Assert.False(m.GUIEditor.IsActive());
+        h.Command("wait 3"); // the level rebuilt on quitting is the saved one
+        Assert.Equal("e", m.Walls[79].trigger);
     }
 
     [Fact] // J10
