@@ -409,7 +409,7 @@ public partial class MainScript : MonoBehaviour {
 		command.Parameters.AddWithValue("@accountid", oGamer.id);
 		rowsAffected = command.ExecuteNonQuery();
 		if (rowsAffected > 0) {
-			bEditorNeedSave = false;
+			GUIEditor.WasSaved();
 			// Taken before stageLoad so the new level, appended last, is opened by its index.
 			levelCount = aLevels.Length;
 			// When only one level existed before, the drawing help arrow is shown.

@@ -152,7 +152,7 @@ public class ScreenTests
         Assert.False(m.GUIEditor.IsActive());
     }
 
-    [Fact] // J9: the player's levels added as a copy and deleted
+    [Fact] // J9: the player's levels added as a copy (which leaves no unsaved change) and deleted
     public void EditorAddsACopyAndDeletesALevel()
     {
         Host h = Boot();
@@ -163,6 +163,9 @@ public class ScreenTests
         h.Command("click InspectorPanel.BtAddLevel_Click");
         h.Command("wait 1");
         h.Command("wait 3");
+        Toggle(h, h.Main.GUIEditor.Bar.BtModeDraw, "EditorBarPanel.BtModeDraw_Click");
+        Toggle(h, h.Main.GUIEditor.Bar.BtDrawMode_Wall, "EditorBarPanel.BtDrawMode_Wall_Click");
+        Press(h, 77);
         h.Command("click InspectorPanel.BtAddLevel_Click");
         h.Command("click PopinMessageSmall.Yes_Click"); // a copy of the current level
         h.Command("wait 1");
@@ -172,6 +175,8 @@ public class ScreenTests
         h.Command("click PopinMessageSmall.Yes_Click");
         h.Command("wait 1");
         Assert.Equal(2L, Sql(h, "SELECT count(*) FROM mylevels"));
+        h.Command("click EditorBarPanel.BtQuit_Click");
+        Assert.False(h.Main.PopinMessageSmall.isDisplayed);
     }
 
     [Fact] // J9 faults: a trigger alone is an unsaved change, which LevelSave saves and quitting keeps; a deselected switch frees the tool; an erased target does not stop new ones
