@@ -670,10 +670,10 @@ public class BtGrid : MonoBehaviour
                                             this.MainScript.Walls[id].triggerdataX = new UnityScript.Lang.Array();
                                             this.MainScript.Walls[id].triggerdataY = new UnityScript.Lang.Array();
                                             // The default target is the next cell in +X. When that
-                                            // gives 24 it steps back two instead, so x = 23
-                                            // targets 22, while x = 5 targets 6.
+                                            // falls off the grid it steps back two instead, so x = 24
+                                            // targets 23, while x = 5 targets 6.
                                             teleportX = this.MainScript.Walls[id].x + 1;
-                                            if (teleportX == 24)
+                                            if (teleportX == 25)
                                             {
                                                 teleportX = teleportX - 2;
                                             }

@@ -125,6 +125,8 @@ public class ScreenTests
         Press(h, 130);
         Assert.Equal(5, Convert.ToInt32(m.Walls[127].triggerdataX[0]));
         Press(h, 127);
+        Press(h, 7 * 25 + 24); // in the last column, the default target steps back
+        Assert.Equal(23, Convert.ToInt32(m.Walls[7 * 25 + 24].triggerdataX[0]));
         Toggle(h, bar.BtTriggersMode_Switch, "EditorBarPanel.BtTriggersMode_Switch_Click");
         Press(h, 83);
         Press(h, 84);
