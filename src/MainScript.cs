@@ -992,9 +992,6 @@ public partial class MainScript : MonoBehaviour
 
     public void GUICloudClose()
     {
-        // The mode is forced to "game" so the swap to home runs the game exit branch, not the
-        // cloud one.
-        sGUIMode = "game";
         StartCoroutine(GUISwapMode("home"));
     }
 

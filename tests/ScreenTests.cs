@@ -256,7 +256,7 @@ public class ScreenTests
         Assert.False(h.Main.GUIStoryPanel.monolithe.activeSelf);
     }
 
-    [Fact] // J12
+    [Fact] // J12: closed back to the stages or home, the walls shown again
     public void CloudModeTurnsTheCameraByDraggingAndGoesBack()
     {
         Host h = Boot();
@@ -277,6 +277,12 @@ public class ScreenTests
         h.Command("click CloudPanel.GoBackButton_Click");
         h.Command("wait 3");
         Assert.Equal("stages", h.Main.sGUIMode);
+        Assert.True(h.Main.WallsContainer.activeSelf);
+        h.Command("click MainScript.stageCloudClick");
+        h.Command("wait 3");
+        h.Command("click MainScript.GUICloudClose"); // closed to home, through the cloud's exit
+        h.Command("wait 3");
+        Assert.Equal("home", h.Main.sGUIMode);
         Assert.True(h.Main.WallsContainer.activeSelf);
     }
 
