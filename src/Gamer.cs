@@ -18,7 +18,7 @@ public class Gamer
 	public string FBLocale;
 	public string FBBirthday;
 	public Texture2D FBPicture;
-	public bool isFBConnected;
+	public bool isFBConnected => connectingState == "connected";
 	public string locale;
 	public float musicVolume;
 	public float sfxVolume;

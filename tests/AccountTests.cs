@@ -91,6 +91,11 @@ public class AccountTests : IDisposable
         Assert.Equal("connected", h.Main.oGamer.connectingState);
         Assert.Equal("Ann", h.Main.oGamer.FBFirstname);
         Assert.True(h.Main.GUIFBPanel.gameObject.activeSelf);
+        h.Command("click MainScript.GUISettings_Click"); // settings hide the FB panel, home shows it again
+        h.Command("wait 1");
+        h.Command("click MainScript.GUIBackToHome_Click");
+        h.Command("wait 1");
+        Assert.True(h.Main.GUIFBPanel.isOpened);
     }
 
     // J14: an undo, a win and a rating are logged (encrypted); with an FB id linked, the log is posted, signed, and the reply clears it.
