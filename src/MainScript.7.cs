@@ -443,6 +443,7 @@ public partial class MainScript : UnityEngine.MonoBehaviour
                     return false;
                 case 2:
                     owner.oGamer.FBPicture = pictureRequest.textureNonReadable;
+                    owner.GUIFBPanel.SetPicture(owner.oGamer.FBPicture);
                     owner.GUIFBPanel.Show();
                     owner.oGamer.connectingState = "connected";
                     YieldDefault(1);

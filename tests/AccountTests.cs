@@ -91,6 +91,7 @@ public class AccountTests : IDisposable
         Assert.Equal("connected", h.Main.oGamer.connectingState);
         Assert.Equal("Ann", h.Main.oGamer.FBFirstname);
         Assert.True(h.Main.GUIFBPanel.gameObject.activeSelf);
+        Assert.NotNull(h.Main.GUIFBPanel.picture.sprite);
         h.Command("click MainScript.GUISettings_Click"); // settings hide the FB panel, home shows it again
         h.Command("wait 1");
         h.Command("click MainScript.GUIBackToHome_Click");
