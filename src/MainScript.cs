@@ -1027,12 +1027,12 @@ public partial class MainScript : MonoBehaviour
     }
     #endregion GUI AccountPanel
 
+    IT_Gesture.DraggingHandler draggingHandler;
+
     /// <summary>
     /// Gesture handlers are added here and removed in OnDisable, so a disabled object never
     /// receives drag or pinch events.
     /// </summary>
-    IT_Gesture.DraggingHandler draggingHandler;
-
     public void OnEnable()
     {
         IT_Gesture.onDraggingE += draggingHandler = CompilerGenerated.DraggingHandlerAdapter.Adapt(OnDragging);

@@ -8,7 +8,6 @@ using System;
 public class Stage
 {
 	public string id;
-	public int num;
 	public string theme;
 	public int count;
 	public bool force;

@@ -35,7 +35,6 @@ public class StoryPanel : MonoBehaviour
     /// </summary>
     public virtual IEnumerator componentsIn()
     {
-        if ((UnityEngine.Object)(MainScript) == (UnityEngine.Object)null) Awake();
         story = MainScript.oLevel;
         Show();
         monolithe.SetActive(true);
