@@ -989,9 +989,6 @@ public partial class MainScript : MonoBehaviour
 
     public void GUICloudClose()
     {
-        // The mode is forced to "game" so the swap to home runs the game exit branch, not the
-        // cloud one.
-        sGUIMode = "game";
         StartCoroutine(GUISwapMode("home"));
     }
 
@@ -1027,12 +1024,12 @@ public partial class MainScript : MonoBehaviour
     }
     #endregion GUI AccountPanel
 
+    IT_Gesture.DraggingHandler draggingHandler;
+
     /// <summary>
     /// Gesture handlers are added here and removed in OnDisable, so a disabled object never
     /// receives drag or pinch events.
     /// </summary>
-    IT_Gesture.DraggingHandler draggingHandler;
-
     public void OnEnable()
     {
         IT_Gesture.onDraggingE += draggingHandler = CompilerGenerated.DraggingHandlerAdapter.Adapt(OnDragging);

@@ -141,20 +141,24 @@ public class PlayTests
         Assert.NotEqual(at, h.Main.transform.position);
     }
 
-    // J6: the ball out wins: stars and shots saved, stocks rewarded, the next level open.
+    // J6: the ball out wins: stars and shots saved, stocks rewarded, the next level open; a
+    // refresh then places this level's one ball, not stage 4's second one at its origin.
     [Fact]
     public void BallOutWinsTheLevel()
     {
         Host h = Boot();
+        Run(h, "click MainScript.stage04Click", "wait 6", "click MainScript.GUICloseMode", "wait 2");
         Run(h, "click MainScript.stage01Click", "wait 5", "key Keypad1", "key DownArrow", "wait 2", "key RightArrow", "wait 4");
         Assert.True(h.Main.GUIWinPanel.IsOpened());
         Assert.Equal("3,2", Db("SELECT mystars || ',' || myshots FROM mystatlevels WHERE levelid = '101'"));
         Assert.Equal("5,3", Db("SELECT stockundo || ',' || stockblueberries FROM accounts"));
         Assert.True(h.Main.oStage.levelbuttons[1].GetComponent<Toggle>().interactable);
+        Run(h, "click WinPanel.RefreshClick", "wait 1");
+        Assert.NotEqual(new Vector3(10, 1, -8), h.Main.aBalls[1].transform.position);
     }
 
     // A ball at the exit out of order is refused and brought back, with no undo stock spent;
-    // then both out in order win.
+    // then both out in order win, the arrows doing nothing to the ball out.
     [Fact]
     public void WrongExitOrderIsRefused()
     {
@@ -163,16 +167,18 @@ public class PlayTests
         At(h, 1, 14, 8);
         Assert.False(h.Main.aBalls[1].isOut);
         Assert.False(h.Main.GUIWinPanel.IsOpened());
-        Run(h, "key Keypad1", "key RightArrow", "wait 3", "key Alpha2", "key UpArrow", "wait 4");
+        Run(h, "key Keypad1", "key RightArrow", "wait 3", "key RightArrow", "key LeftArrow", "key UpArrow", "wait 3", "key Alpha2", "key UpArrow", "wait 4");
         Assert.True(h.Main.GUIWinPanel.IsOpened());
     }
 
-    // The last level of stage 1 won, "next" leads to stage 2.
+    // With stage 1 solved, level 0 replayed, "next" leads to level 1; level 1 won, to stage 2.
     [Fact]
     public void LastLevelOfAStageLeadsToTheNextStage()
     {
-        Host h = Boot(Level0Solved);
-        Run(h, "click MainScript.stage01Click", "wait 5", "key Keypad1", "key RightArrow", "wait 5");
+        Host h = Boot(Level0Solved + "INSERT INTO mystatlevels (stage,levelid,accountid,mystars,myscore,myshots) VALUES ('1','102','tester',3,1,1);");
+        Run(h, "click MainScript.stage01Click", "wait 5", "key Keypad1", "key DownArrow", "wait 2", "key RightArrow", "wait 4", "click WinPanel.NextLevelClick", "wait 4");
+        Assert.Equal(1, h.Main.oStage.levelIndex);
+        Run(h, "key Keypad1", "key RightArrow", "wait 5");
         Assert.True(h.Main.GUIWinPanel.IsOpened());
         Run(h, "click WinPanel.NextLevelClick", "wait 6");
         Assert.Equal("2", h.Main.oStage.id);

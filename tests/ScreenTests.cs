@@ -116,6 +116,8 @@ public class ScreenTests
         Press(h, 130);
         Assert.Equal(5, Convert.ToInt32(m.Walls[127].triggerdataX[0]));
         Press(h, 127);
+        Press(h, 7 * 25 + 24); // in the last column, the default target steps back
+        Assert.Equal(23, Convert.ToInt32(m.Walls[7 * 25 + 24].triggerdataX[0]));
         h.Command("click EditorBarPanel.BtTriggersMode_Switch_Click");
         Press(h, 83);
         Press(h, 84);
@@ -143,7 +145,7 @@ public class ScreenTests
         Assert.False(m.GUIEditor.IsActive());
     }
 
-    [Fact] // J9: the player's levels added as a copy and deleted
+    [Fact] // J9: the player's levels added as a copy (which leaves no unsaved change) and deleted
     public void EditorAddsACopyAndDeletesALevel()
     {
         Host h = Boot();
@@ -154,6 +156,9 @@ public class ScreenTests
         h.Command("click InspectorPanel.BtAddLevel_Click");
         h.Command("wait 1");
         h.Command("wait 3");
+        h.Command("click EditorBarPanel.BtModeDraw_Click");
+        h.Command("click EditorBarPanel.BtDrawMode_Wall_Click");
+        Press(h, 77);
         h.Command("click InspectorPanel.BtAddLevel_Click");
         h.Command("click PopinMessageSmall.Yes_Click"); // a copy of the current level
         h.Command("wait 1");
@@ -163,9 +168,11 @@ public class ScreenTests
         h.Command("click PopinMessageSmall.Yes_Click");
         h.Command("wait 1");
         Assert.Equal(2L, Sql(h, "SELECT count(*) FROM mylevels"));
+        h.Command("click EditorBarPanel.BtQuit_Click");
+        Assert.False(h.Main.PopinMessageSmall.isDisplayed);
     }
 
-    [Fact] // J9 faults: a trigger alone is an unsaved change, which LevelSave saves; a deselected switch frees the tool; an erased target does not stop new ones
+    [Fact] // J9 faults: a trigger alone is an unsaved change, which LevelSave saves and quitting keeps; a deselected switch frees the tool; an erased target does not stop new ones
     public void EditorAsksAfterATriggerAndSwitchesCanBeDeselectedAndRetargeted()
     {
         Host h = Boot();
@@ -202,6 +209,8 @@ public class ScreenTests
         h.Command("click EditorBarPanel.BtQuit_Click");
         Assert.False(m.PopinMessageSmall.isDisplayed);
         Assert.False(m.GUIEditor.IsActive());
+        h.Command("wait 3"); // the level rebuilt on quitting is the saved one
+        Assert.Equal("e", m.Walls[79].trigger);
     }
 
     [Fact] // J10
@@ -243,7 +252,7 @@ public class ScreenTests
         Environment.SetEnvironmentVariable("ABTEST_GROUP", null);
     }
 
-    [Fact] // J12
+    [Fact] // J12: closed back to the stages or home, the walls shown again
     public void CloudModeTurnsTheCameraByDraggingAndGoesBack()
     {
         Host h = Boot();
@@ -264,6 +273,12 @@ public class ScreenTests
         h.Command("click CloudPanel.GoBackButton_Click");
         h.Command("wait 3");
         Assert.Equal("stages", h.Main.sGUIMode);
+        Assert.True(h.Main.WallsContainer.activeSelf);
+        h.Command("click MainScript.stageCloudClick");
+        h.Command("wait 3");
+        h.Command("click MainScript.GUICloudClose"); // closed to home, through the cloud's exit
+        h.Command("wait 3");
+        Assert.Equal("home", h.Main.sGUIMode);
         Assert.True(h.Main.WallsContainer.activeSelf);
     }
 
