@@ -45,12 +45,12 @@ namespace UnityEngine.UI
             get => isOnF;
             set
             {
-                all.RemoveAll(t => t.destroyed);
-                if (!value && group != null && !all.Exists(t => t != this && t.group == group && t.isOnF)) return;
+                if (!value && group != null && !all.Exists(t => t != this && !t.destroyed && t.group == group && t.isOnF)) return;
                 bool changed = isOnF != value;
                 isOnF = value;
                 if (changed && onValueChangedTarget != null) Player.Call(onValueChangedTarget, onValueChangedMethod);
                 if (!value || group == null) return;
+                all.RemoveAll(t => t.destroyed);
                 foreach (Toggle t in all)
                     if (t != this && t.group == group) t.isOnF = false;
             }
