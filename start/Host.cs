@@ -327,7 +327,7 @@ namespace Start
             var toggles = new List<Component>();
             if (arg == null) Live(c.transform, typeof(Toggle), toggles, true);
             foreach (Toggle t in toggles)
-                if (t.onValueChangedTarget == c && t.onValueChangedMethod == m.Name) { t.isOn = !t.isOn; return; }
+                if (t.onValueChangedTarget == c && t.onValueChangedMethod == m.Name) { Press(t, !t.isOn); return; }
             try
             {
                 object r = m.Invoke(c, arg == null ? null : new[] { m.GetParameters()[0].ParameterType == typeof(object) ? arg : Convert.ChangeType(arg, m.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) });
@@ -342,9 +342,15 @@ namespace Start
             int dot = target.LastIndexOf('.');
             Component c = Target(target.Substring(0, dot));
             object field = c?.GetType().GetField(target.Substring(dot + 1))?.GetValue(c);
-            if (field is Toggle t) t.isOn = value == "on";
+            if (field is Toggle t) Press(t, value == "on");
             else if (field is Slider s) s.value = float.Parse(value, CultureInfo.InvariantCulture);
             else if (c != null) Debug.Log("set: no toggle or slider " + target);
+        }
+
+        // The pointer on a toggle: one that is not interactable, or the one on in its group, takes no click.
+        static void Press(Toggle t, bool value)
+        {
+            if (t.interactable && !(t.isOn && t.group != null)) t.isOn = value;
         }
 
         // The N-th live component of Type[#N]; when none of that type is live, the scene's inactive ones (as a scene button

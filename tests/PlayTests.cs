@@ -55,6 +55,10 @@ public class PlayTests
         Assert.True(m.aLevels[1].locked);
         Assert.False(m.oStage.levelbuttons[1].GetComponent<Toggle>().interactable);
         Assert.Equal("102", Db("SELECT levelid FROM mystatlevels WHERE id = " + m.aLevels[1].myStatId + " AND stage = '1' AND accountid = '" + m.oGamer.id + "'"));
+        // J4: the locked level's button takes no click, so the keys still play 101.
+        Run(h, "click BtLevel#1.ChangeState", "wait 4", "key Keypad1", "key DownArrow", "wait 2", "key RightArrow", "wait 4");
+        Assert.Equal(3L, Db("SELECT mystars FROM mystatlevels WHERE levelid = '101'"));
+        Assert.Equal(0L, Db("SELECT mystars FROM mystatlevels WHERE levelid = '102'"));
     }
 
     // J4: a level chosen by its button is built: its exit, its ball placed.

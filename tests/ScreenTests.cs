@@ -102,6 +102,12 @@ public class ScreenTests
         h.Command("click EditorBarPanel.BtDrawMode_Hole_Click");
         Press(h, 78);
         Assert.Equal(0, m.WallsOriginStates[78]);
+        h.Command("click EditorBarPanel.BtEraser_Click"); // the eraser in draw mode, then a tool picked again draws
+        Press(h, 77);
+        Assert.Equal(0, m.WallsOriginStates[77]);
+        h.Command("click EditorBarPanel.BtDrawMode_Wall_Click");
+        Press(h, 80);
+        Assert.Equal(2, m.WallsOriginStates[80]);
 
         h.Command("click EditorBarPanel.BtModeTriggers_Click");
         h.Command("click EditorBarPanel.BtTriggersMode_Exit_Click");
@@ -170,6 +176,11 @@ public class ScreenTests
         Assert.Equal(2L, Sql(h, "SELECT count(*) FROM mylevels"));
         h.Command("click EditorBarPanel.BtQuit_Click");
         Assert.False(h.Main.PopinMessageSmall.isDisplayed);
+        h.Command("wait 3"); // back in the editor, Draw (on when it was left) is chosen again with one click
+        h.Command("click EditorBarPanel.BtModeDraw_Click");
+        Press(h, 62);
+        h.Command("click MainScript.LevelSave");
+        Assert.StartsWith("2", ((string)Sql(h, "SELECT grid FROM mylevels WHERE id = " + h.Main.oLevel.id)).Split(';')[62]);
     }
 
     [Fact] // J9 faults: a trigger alone is an unsaved change, which LevelSave saves and quitting keeps; a deselected switch frees the tool; an erased target does not stop new ones

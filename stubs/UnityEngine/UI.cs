@@ -39,20 +39,22 @@ namespace UnityEngine.UI
 
         public ToggleGroup group { get; set; }
 
-        // Turning one on turns off the others of its group; the one on in its group can't be turned off (no switching off).
+        // Turning one on calls its listener and turns the others of its group off; a grouped toggle turned off, by the code or
+        // by its group, calls none.
         public bool isOn
         {
             get => isOnF;
             set
             {
-                if (!value && group != null && !all.Exists(t => t != this && !t.destroyed && t.group == group && t.isOnF)) return;
-                bool changed = isOnF != value;
+                if (isOnF == value) return;
                 isOnF = value;
-                if (changed && onValueChangedTarget != null) Player.Call(onValueChangedTarget, onValueChangedMethod);
-                if (!value || group == null) return;
-                all.RemoveAll(t => t.destroyed);
-                foreach (Toggle t in all)
-                    if (t != this && t.group == group) t.isOnF = false;
+                if (value && group != null)
+                {
+                    all.RemoveAll(t => t.destroyed);
+                    foreach (Toggle t in all)
+                        if (t != this && t.group == group) t.isOnF = false;
+                }
+                if ((value || group == null) && onValueChangedTarget != null) Player.Call(onValueChangedTarget, onValueChangedMethod);
             }
         }
     }
