@@ -402,7 +402,6 @@ public class BtGrid : MonoBehaviour
                                                     go.transform.localRotation = Quaternion.Euler((float)0, (float)90, (float)90);
                                                     ;break;
                                             }
-                                            go.transform.localRotation = Quaternion.Euler((float)0, (float)180, (float)270);
                                         }
                                         this.EditorPanel.NeedSave();
                                         // Unlike exits and switches, a slider is explicitly hidden

@@ -413,6 +413,7 @@ public partial class MainScript : MonoBehaviour
             SQLCommand.Parameters.AddWithValue("@stockundo", oGamer.nStockUndo);
             SQLCommand.Parameters.AddWithValue("@localid", oGamer.id);
             SQLCommand.ExecuteNonQuery();
+            SQLCommand.Dispose();
             LocalLogStockUpdate("undos", nCpt.ToString());
             // The log is submitted only for accounts with an FBid and when submit is requested.
             if (oGamer.FBid != string.Empty && submit == ab)
@@ -703,6 +704,7 @@ public partial class MainScript : MonoBehaviour
                 // The reader is closed before the wait, so no open reader is held across the 10
                 // seconds.
                 reader.Close();
+                SQLCommand.Dispose();
                 yield return new WaitForSeconds(10.0f);
             }
             else
@@ -772,7 +774,7 @@ public partial class MainScript : MonoBehaviour
             {
                 sortie = true;
             }
-            if (oTarget.state == 2)
+            else if (oTarget.state == 2)
             {
                 sortie = true;
             }

@@ -696,10 +696,9 @@ public partial class MainScript : MonoBehaviour
             SQLCommand.Parameters.Add(new SqliteParameter("@accountid", oGamer.id));
 
             SQLReader = SQLCommand.ExecuteReader();
-            // count(...) always returns one row, so this loop sets the flag even when the count is
-            // 0. Any stage with a video is therefore treated as already won.
+            // count(...) always returns one row: the flag is set only when the count is above 0.
             while (SQLReader.Read()) {
-                bPlayerHasAlreadyWin = true;
+                bPlayerHasAlreadyWin = SQLReader.GetInt32(0) > 0;
             }
             SQLReader.Close();
 

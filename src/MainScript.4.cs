@@ -614,9 +614,9 @@ public partial class MainScript : MonoBehaviour
             {
                 if (bAllowTouch == _true)
                 {
+                    bTrackMouse = false;
                     if (touchBallIndex != -1)
                     {
-                        bTrackMouse = false;
                         selector.hide();
                         // This uses the distance from the last frame the button was held, not the
                         // release point.
@@ -655,7 +655,7 @@ public partial class MainScript : MonoBehaviour
             }
             // Keys pick balls 0 to 3 directly and skip any ball that is out. After this, an arrow
             // key sends the picked ball.
-            if (Input.GetKeyDown(KeyCode.Keypad1) && bAllowTouch == _true && !aBalls[0].isOut)
+            if ((Input.GetKeyDown(KeyCode.Keypad1) || Input.GetKeyDown(KeyCode.Alpha1)) && bAllowTouch == _true && !aBalls[0].isOut)
             {
                 touchBallIndex = 0;
                 selector.display(touchBallIndex, string.Empty);
@@ -853,11 +853,11 @@ public partial class MainScript : MonoBehaviour
                                 // is down.
                                 fClaviatureAngle = Mathf.Atan2(fClaviatureAngleY, fClaviatureAngleX) * Mathf.Rad2Deg;
                             }
-                            // The sectors are left -179 to -100, right 0 to 80, down -90 to -10
-                            // and up 90 to 170. Later checks win where ranges overlap, so -100 to
-                            // -90 counts as down. Angles in the gaps (such as 85, or 180 for pure
-                            // left) give no direction and no move.
-                            if (!(fClaviatureAngle < -179) && !(fClaviatureAngle > -100))
+                            // The sectors are left -180 to -100 and 180, right 0 to 80, down -90 to
+                            // -10 and up 90 to 170. Later checks win where ranges overlap, so -100
+                            // to -90 counts as down. Angles in the gaps (such as 85) give no
+                            // direction and no move.
+                            if (!(fClaviatureAngle < -180) && !(fClaviatureAngle > -100) || fClaviatureAngle == 180)
                             {
                                 sDirection = "left";
                             }

@@ -202,6 +202,7 @@ public partial class MainScript : UnityEngine.MonoBehaviour
                         IsDone = true;
                         break;
                     }
+                Reader.Close();
                 if (!IsDone) {
                     UnityEngine.Debug.Log("DATABASE STRUCTURE FIX : Adding theme column to mylevels table");
                     Command = Script.SQLConnexionStats.CreateCommand();
@@ -219,6 +220,7 @@ public partial class MainScript : UnityEngine.MonoBehaviour
                         IsDone = true;
                         break;
                     }
+                Reader.Close();
                 if (!IsDone) {
                     UnityEngine.Debug.Log("DATABASE STRUCTURE FIX : Adding mynote column to mystatlevels table");
                     Command = Script.SQLConnexionStats.CreateCommand();
@@ -519,8 +521,8 @@ public partial class MainScript : UnityEngine.MonoBehaviour
                     command.CommandText = "SELECT fbid,fbfirstname,fbname,fblocale,stockundo,stockblueberries,localid,music,sfx,stocksolutions,locale FROM accounts WHERE fbid != \"\";";
                     reader = command.ExecuteReader();
                     accountIndex = 0;
-                    // There are only four account slots; a fifth stored social account would index
-                    // past the end of aAccounts and aAccountsButtons.
+                    // There are only four account slots, so at most four stored social accounts
+                    // are listed.
                     owner.aAccounts = new Gamer[4];
                     owner.aAccounts[0] = new Gamer();
                     owner.aAccounts[1] = new Gamer();
@@ -529,7 +531,7 @@ public partial class MainScript : UnityEngine.MonoBehaviour
                 }
                 // pictureLoaded re-enters the loop for the account whose picture just arrived,
                 // without reading a new row, so the reader stays open across the yield.
-                while (pictureLoaded || reader.Read()) {
+                while (pictureLoaded || accountIndex < owner.aAccounts.Length && reader.Read()) {
                     if (!pictureLoaded) {
                         UnityEngine.Debug.Log("GamerFBidFixAttempt : list accounts found " + accountIndex);
                         owner.aAccounts[accountIndex] = new Gamer();

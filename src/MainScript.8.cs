@@ -61,7 +61,7 @@ public partial class MainScript : MonoBehaviour
 						this.signedUrl = this.signedUrl + "_HASH_SALT_PLACEHOLDER";
 						Debug.Log("WebPost FINAL URL: " + this.postUrl);
 						this.md5Hash = MainScript.Md5(this.signedUrl);
-						this.requestUrl = this.postUrl + "?hash=" + WWW.EscapeURL(this.md5Hash) + "&test=" + WWW.EscapeURL(this.signedUrl);
+						this.requestUrl = this.postUrl + "?hash=" + WWW.EscapeURL(this.md5Hash);
 						this.encodedBody = this.postJson.ToString();
 						this.encodedBody = Convert.ToBase64String(Encoding.ASCII.GetBytes(this.encodedBody));
 						this.requestForm = new WWWForm();
@@ -132,6 +132,8 @@ public partial class MainScript : MonoBehaviour
 							this.ownerComponent.SendMessage("WebPostSubmit");
 						}
 						Debug.Log("********** Error BBB : " + exception.ToString());
+						this.postJson.Add("e", exception.Message);
+						this.ownerComponent.SendMessage(this.callbackName, this.postJson.ToString());
 						if (!this.owner.bIsModal)
 						{
 							this.owner.GUIModalPanel.SetActive(false);

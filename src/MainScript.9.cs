@@ -159,10 +159,6 @@ public partial class MainScript : MonoBehaviour {
 										case "3": currentObject.transform.localRotation = Quaternion.Euler(90, 90, 90); break;
 										case "4": currentObject.transform.localRotation = Quaternion.Euler(0, 90, 90); break;
 									}
-									// This overrides the rotation chosen just above, so in this
-									// rotation every bumper code ends up with the same
-									// orientation.
-									currentObject.transform.localRotation = Quaternion.Euler(0, 0-180, 270);
 									break;
 							}
 							Walls[scratchIntA].trigger = scratchTextI;
@@ -244,7 +240,7 @@ public partial class MainScript : MonoBehaviour {
 									currentObject.transform.localRotation = Quaternion.Euler(1, 0-0, 180);
 									break;
 								default:
-									currentObject.transform.localPosition = new Vector3(1, 0, 0);
+									currentObject.transform.localPosition = new Vector3(-1, 0, 0);
 									currentObject.transform.localRotation = Quaternion.Euler(0, 0-180, 270);
 									break;
 							}
@@ -338,9 +334,8 @@ public partial class MainScript : MonoBehaviour {
 						// Grid Y is negated here, matching the -y world placement used for walls.
 						if (aBalls[scratchIntA].needDrop == true) aDrones[scratchIntA].dropTheBall(ballX, 0 - ballY, levelIndex);
 						if (animationName != "direct") yield return new WaitForSeconds(0.2f);
-						// A newer swap ends ball placement, but the remaining cleanup below still
-						// runs.
-						if (nSwappingIndex != levelIndex) break;
+						// A newer swap ends this one, which leaves the cleanup below to it.
+						if (nSwappingIndex != levelIndex) yield break;
 					}
 				}
 				if (sGUIMode == "game" && AdIsActive == true) {

@@ -381,6 +381,7 @@ public partial class MainScript : MonoBehaviour
                 SQLCommand.Parameters.AddWithValue("@locale", oGamer.locale);
                 SQLCommand.Parameters.AddWithValue("@localid", oGamer.id);
                 SQLCommand.ExecuteNonQuery();
+                SQLCommand.Dispose();
 
                 DICO_Init(oGamer.locale);
 				UI.InspectorPanel.MainTitle.text = DICO.GetString("stage");

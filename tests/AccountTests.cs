@@ -65,16 +65,21 @@ public class AccountTests : IDisposable
         Assert.Equal(1L, Sql("SELECT count(*) FROM accounts"));
     }
 
-    // J13: with no linked id, the account mode lists the stored social accounts; the friends panel, off, is shown and hidden.
+    // J13: with no linked id, the account mode lists the stored social accounts, four at most; the friends panel, off, is
+    // shown and hidden.
     [Fact]
     public void AccountModeListsStoredAccounts()
     {
         Host.Boot();
-        Sql("INSERT INTO accounts (localid,stockundo,stockblueberries,fbid,fbname,fbfirstname,fblocale,music,sfx,stocksolutions,locale) VALUES ('other',1,2,'fb9','Bob B','Bob','en',0.5,0.7,0,'English')");
+        for (int i = 0; i < 5; i++)
+            Sql("INSERT INTO accounts (localid,stockundo,stockblueberries,fbid,fbname,fbfirstname,fblocale,music,sfx,stocksolutions,locale) VALUES ('other" + i + "',1,2,'fb" + i + "','Bob B','Bob" + i + "','en',0.5,0.7,0,'English')");
         Host h = Host.Boot();
+        Console.SetOut(output = new StringWriter());
         h.Command("click MainScript.GUIAccountClick");
         h.Command("wait 1");
-        Assert.Equal("bob", h.Main.aAccountsButtons[0].label.text);
+        Assert.Equal("bob0", h.Main.aAccountsButtons[0].label.text);
+        Assert.Equal("bob3", h.Main.aAccountsButtons[3].label.text);
+        Assert.DoesNotContain("Exception", output.ToString());
         Assert.Equal("disconnected", h.Main.oGamer.connectingState);
         h.Command("click FriendsPanel.Show");
         Assert.True(h.Main.GUIFriendsPanel.gameObject.activeSelf);
@@ -104,7 +109,7 @@ public class AccountTests : IDisposable
         Assert.True(h.Main.GUIFBPanel.isOpened);
     }
 
-    // J14: an undo, a win and a rating are logged (encrypted); with an FB id linked, the log is posted, signed, and the reply
+    // J14: an undo, a win and a rating are logged (encrypted); with an FB id linked, the log is posted, signed (the salt kept back), and the reply
     // (the server's stock totals for that id) clears it and sets the stocks.
     [Fact]
     public void PlayIsLoggedThenPostedAndCleared()
@@ -126,6 +131,7 @@ public class AccountTests : IDisposable
         h.Command("click WinPanel.Close");
         h.Command("wait 1");
         Assert.True(Served("logSubmit.php?hash=" + MainScript.Md5("/cloud/logSubmit.php_fb1_" + h.Main.oGamer.id + "_HASH_SALT_PLACEHOLDER")));
+        Assert.DoesNotContain("_HASH_SALT_PLACEHOLDER", output.ToString()); // the hash goes, not what it is made of
         Assert.Equal("{}", Log(h));
         Assert.Equal("4,3", Sql("SELECT stockundo || ',' || stockblueberries FROM accounts")); // 6 undos here, 4 posted
     }

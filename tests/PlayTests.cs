@@ -145,6 +145,31 @@ public class PlayTests
         Assert.NotEqual(at, h.Main.transform.position);
     }
 
+    // A touch on a ball, with the mouse that the device simulates from it, released: a later press off any ball leaves the
+    // keys working.
+    [Fact]
+    public void TouchWithItsSimulatedMouseLeavesNoDragBehind()
+    {
+        Host h = Boot();
+        Run(h, "click MainScript.stage01Click", "wait 5");
+        Vector3 v = Camera.main.WorldToViewportPoint(h.Main.aBalls[0].transform.position);
+        float x = v.x * Screen.width, y = v.y * Screen.height;
+        Run(h, $"mouse {x} {y} down", $"touch {x} {y} began", $"touch {x} {y} ended", $"mouse {x} {y} up", "wait 1");
+        Run(h, "mouse 10 10 down", "key Keypad1", "key RightArrow", "wait 2", "mouse 10 10 up");
+        At(h, 0, 14, 7);
+    }
+
+    // J5 by gamepad: the axes steer the picked ball, fully left too.
+    [Fact]
+    public void AxesSteerThePickedBall()
+    {
+        Host h = Boot();
+        Run(h, "click MainScript.stage01Click", "wait 5", "key Keypad1", "axis 1 Horizontal", "wait 2");
+        At(h, 0, 14, 7);
+        Run(h, "axis -1 Horizontal", "wait 2");
+        At(h, 0, 10, 7);
+    }
+
     // J6: the ball out wins: stars and shots saved, stocks rewarded, the next level open; a
     // refresh then places this level's one ball, not stage 4's second one at its origin.
     [Fact]

@@ -9,7 +9,7 @@ namespace UnityEngine
     public enum KeyCode
     {
         None = 0, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-        Alpha2 = 50, Alpha3 = 51, Alpha4 = 52, Keypad1 = 257,
+        Alpha1 = 49, Alpha2 = 50, Alpha3 = 51, Alpha4 = 52, Keypad1 = 257,
         Joystick1Button16 = 366, Joystick1Button17 = 367, Joystick1Button18 = 368, Joystick1Button19 = 369
     }
 
