@@ -207,6 +207,7 @@ public class BtGrid : MonoBehaviour
                         Debug.Log("ERASER IS ACTIVATED");
                         if (this.MainScript.Walls[id].trigger != null)
                         {
+                            this.MainScript.aLevelExits.Remove(this.MainScript.Walls[id].triggerObject);
                             Destroy(this.MainScript.Walls[id].triggerObject);
                             this.MainScript.Walls[id].trigger = null;
                             this.MainScript.Walls[id].triggerObject = null;
@@ -428,9 +429,9 @@ public class BtGrid : MonoBehaviour
                                 else if (this.MainScript.Walls[id].trigger == "b")
                                 {
                                     // Clicking an existing slider steps its direction 1 → 2 → 3 →
-                                    // 4 → 1, with rotations 0, 90, 180 and 270 degrees; "3"
-                                    // becomes "4" at 270. Any other stored value is left as it is
-                                    // and gives 0.
+                                    // 4 → 1, a quarter turn each (0, 90, 180 and 270 degrees from
+                                    // direction 1); "3" becomes "4" at 270. Any other stored value
+                                    // is left as it is.
                                     int rot = 0;
                                     switch (this.MainScript.Walls[id].triggerdatastr)
                                     {
@@ -451,10 +452,9 @@ public class BtGrid : MonoBehaviour
                                             rot = 0;
                                             break;
                                     }
-                                    // This sets the world rotation around Y, replacing the
-                                    // wall-side orientation given to the object when it was
-                                    // created.
-                                    this.MainScript.Walls[id].triggerObject.transform.rotation = Quaternion.Euler((float)0, rot, (float)0);
+                                    // Each step turns the object a quarter about its own Y axis,
+                                    // so it keeps the wall-side orientation given at creation.
+                                    this.MainScript.Walls[id].triggerObject.transform.localRotation = this.MainScript.Walls[id].triggerObject.transform.localRotation * Quaternion.Euler((float)0, (float)90, (float)0);
                                     // "b" plus the direction gives the toggle key, such as "b2"
                                     // for trigger_b2.
                                     this.SetToggleState("b"+this.MainScript.Walls[id].triggerdatastr);

@@ -323,7 +323,7 @@ public class EditorPanel : MonoBehaviour
                     // selection remains.
                     if (currentTriggerMode == "switch" || currentTriggerMode == "invisibleswitch")
                     {
-                        SwapModeClearSelection();
+                        EditorSwapModeClearSelection();
                     }
                     if (forcePrevious == flag)
                     {
@@ -656,7 +656,7 @@ public class EditorPanel : MonoBehaviour
                 btGrid.SetSwitchTarget("active");
             }
         }
-        else if (btGrid.GetState() == "active")
+        else if (btGrid.GetSwitchTargetState() == "active")
         {
             i = 0;
             while (i < aEditorSwitchTargetsSelection.length)
@@ -745,6 +745,7 @@ public class EditorPanel : MonoBehaviour
         if (MainScript.Walls[gridId].trigger != null)
         {
             BtGrid btGrid = Grid.items[gridId];
+            MainScript.aLevelExits.Remove(MainScript.Walls[gridId].triggerObject);
             UnityEngine.Object.Destroy(MainScript.Walls[gridId].triggerObject);
             MainScript.Walls[gridId].trigger = null;
             MainScript.Walls[gridId].triggerObject = null;

@@ -115,8 +115,11 @@ public class ScreenTests
         Assert.Equal("e", m.Walls[79].trigger);
         h.Command("click EditorBarPanel.BtTriggersMode_Slider_Click");
         Press(h, 81);
-        Press(h, 81);
+        Quaternion turn = m.Walls[81].triggerObject.transform.localRotation;
+        Press(h, 81); // a new direction, on the same wall side
         Assert.Equal("2", m.Walls[81].triggerdatastr);
+        Assert.NotEqual(turn, m.Walls[81].triggerObject.transform.localRotation);
+        Assert.True(turn * Vector3.up == m.Walls[81].triggerObject.transform.localRotation * Vector3.up);
         h.Command("click EditorBarPanel.BtTriggersMode_Teleport_Click");
         Press(h, 127);
         Press(h, 130);
@@ -135,8 +138,10 @@ public class ScreenTests
         Assert.Equal("i", m.Walls[86].trigger);
         Assert.Equal(1, m.Walls[86].triggerdataX.length);
         h.Command("click EditorBarPanel.BtEraser_Click");
+        GameObject exit = m.Walls[79].triggerObject;
         Press(h, 79);
         Assert.Null(m.Walls[79].trigger);
+        Assert.DoesNotContain(exit, m.aLevelExits);
         h.Command("click EditorBarPanel.BtEraser_Click");
 
         h.Command("click EditorBarPanel.BtModeBalls_Click");
@@ -206,6 +211,10 @@ public class ScreenTests
         Press(h, 83); // deselect
         Press(h, 90);
         Assert.Equal("s", m.Walls[90].trigger);
+        Press(h, 84); // the first switch's target picked, then unpicked
+        Assert.Equal("active", m.Walls[84].gridButtonB.GetSwitchTargetState());
+        Press(h, 84);
+        Assert.Equal("on", m.Walls[84].gridButtonB.GetSwitchTargetState());
         Press(h, 90); // deselect
         Press(h, 83); // select the first again
         h.Command("click EditorBarPanel.BtEraser_Click");

@@ -63,6 +63,8 @@ namespace UnityEngine
         // Unity's order: rotate about Z, then X, then Y (q = qy * qx * qz).
         public static Quaternion Euler(float x, float y, float z) => Mul(Mul(AngleAxis(y, Vector3.up), AngleAxis(x, new Vector3(1f, 0f, 0f))), AngleAxis(z, Vector3.forward));
 
+        public static Quaternion operator *(Quaternion a, Quaternion b) => Mul(a, b);
+
         public static Vector3 operator *(Quaternion q, Vector3 v)
         {
             // v' = v + 2w(u x v) + 2u x (u x v)
