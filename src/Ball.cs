@@ -383,9 +383,9 @@ public class Ball : MonoBehaviour {
 	
 	public new virtual void fall()
 	{	
-		uncrawl (true);
-		
 		bMove = false;
+		
+		uncrawl (true);
 		rigidb.isKinematic = false;
 		rigidb.useGravity = true;
 		// The fall target height of -15 is where FixedUpdate removes the ball.

@@ -297,9 +297,9 @@ public class Drone : MonoBehaviour
 			}
 			TweenCallback action = delegate
 			{
-				// Passes the current swap index rather than the argument, so drop's check always
-				// matches unless the index changes during the 0.5 s tween.
-				this.drop(MainScript.nSwappingIndex);
+				// Passes the swap index it was started for, so drop stops if a newer swap began during
+				// the 0.5 s tween.
+				this.drop(index);
 			};
 			transform.DOPause();
 			transform.DOMove(vector, 0.5f).SetEase(Ease.OutSine).OnComplete(action);

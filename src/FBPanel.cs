@@ -39,6 +39,7 @@ public class FBPanel : MonoBehaviour
 
     public virtual void Show()
     {
+        Init();
         if (!isOpened)
         {
             // The modal panel is hidden while this panel is open.

@@ -129,7 +129,7 @@ public class Selector : MonoBehaviour
 			}
 			else
 			{
-				DOTween.Pause(arrow);
+				DOTween.Pause(arrow.transform);
 				// Unlike the other directions, "up" rotates over 0.4 s instead of instantly while
 				// the arrow grows.
 				arrow.transform.DORotate(new Vector3(-90f, -90f, 0f), 0.4f);
@@ -150,7 +150,7 @@ public class Selector : MonoBehaviour
 			}
 			else
 			{
-				DOTween.Pause(arrow);
+				DOTween.Pause(arrow.transform);
 				arrow.transform.DORotate(new Vector3(-90f, 90f, 0f), 0f);
 				arrow.transform.localScale = new Vector3(0f, 1f, 1f);
 				arrow.SetActive(true);
@@ -169,7 +169,7 @@ public class Selector : MonoBehaviour
 			}
 			else
 			{
-				DOTween.Pause(arrow);
+				DOTween.Pause(arrow.transform);
 				arrow.transform.DORotate(new Vector3(-90f, 0f, 0f), 0f);
 				arrow.transform.localScale = new Vector3(0f, 1f, 1f);
 				arrow.SetActive(true);
@@ -188,7 +188,7 @@ public class Selector : MonoBehaviour
 			}
 			else
 			{
-				DOTween.Pause(arrow);
+				DOTween.Pause(arrow.transform);
 				arrow.transform.DORotate(new Vector3(-90f, 180f, 0f), 0f);
 				arrow.transform.localScale = new Vector3(0f, 1f, 1f);
 				arrow.SetActive(true);
@@ -203,7 +203,7 @@ public class Selector : MonoBehaviour
 	public virtual void arrowHide()
 	{
 		Debug.Log("SELECTOR HIDE");
-		DOTween.Pause(arrow);
+		DOTween.Pause(arrow.transform);
 		// Resets the X scale to 0 so the next show starts its grow-in from nothing.
 		arrow.transform.localScale = new Vector3(0f, 1f, 1f);
 		arrow.SetActive(false);

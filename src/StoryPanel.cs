@@ -52,8 +52,8 @@ public class StoryPanel : MonoBehaviour
         monolitheShip.SetActive(true);
         monolithe.SetActive(true);
         Show();
-        // Each Init bumps the index, so a Play started by an earlier Init sees a stale index and
-        // does nothing.
+        // Each Init bumps the index, as Stop does, so a Play started by an earlier Init sees a stale
+        // index and does nothing.
         currentInvokeIndex++;
         // Stops every running iTween tween, including camera moves, before the start poses are
         // set.
@@ -68,13 +68,14 @@ public class StoryPanel : MonoBehaviour
     {
         UnityEngine.Debug.Log("**** STORY PLAY ******************************************************************* ");
         UnityEngine.Debug.Log((invokeIndex + " ") + currentInvokeIndex);
-        // Play runs only for the index it was started with; Init must have been called first, and
-        // the caller passes the value from GetInvokeIndex.
+        // Play runs only for the index it was started with, before and after its wait; Init must
+        // have been called first, and the caller passes the value from GetInvokeIndex.
         if (invokeIndex == currentInvokeIndex)
         {
             MainScript.SkyBoxTo("space");
             fadeTime = Fading.Fade(-1);
             yield return new WaitForSeconds(2);
+            if (invokeIndex != currentInvokeIndex) yield break;
             MainScript.GUIModalPanel.SetActive(false);
             // Two full turns over 40 seconds at a constant rate.
             iTween.RotateTo(monolitheCube, new Hash { { "easetype", "linear" }, { "y", 720 }, { "time", 40 } });
@@ -103,6 +104,7 @@ public class StoryPanel : MonoBehaviour
     public virtual IEnumerator Stop()
     {
         UnityEngine.Debug.Log("**** STORY END ******************************************************************* ");
+        currentInvokeIndex++;
         this.Hide();
         fadeTime = Fading.Fade(1);
         // Waits for the fade out, so the reset below happens off screen.

@@ -382,9 +382,8 @@ public partial class Wall : MonoBehaviour
     {
         if (prop != null)
         {
-            // Shrinks the prop to 0.1 and, on completion, calls a "propHide" member looked up on
-            // the prop at run time and coerced to a callback.
-            prop.transform.DOScale(new Vector3(0.1f, 0.1f, 0.1f), 0.6f).SetEase(Ease.OutBounce).OnComplete((TweenCallback)RuntimeServices.Coerce(UnityRuntimeServices.GetProperty(prop, "propHide"), typeof(TweenCallback)));
+            // Shrinks the prop to 0.1 and, on completion, hides it through propHide.
+            prop.transform.DOScale(new Vector3(0.1f, 0.1f, 0.1f), 0.6f).SetEase(Ease.OutBounce).OnComplete(propHide);
         }
     }
 
@@ -466,11 +465,13 @@ public partial class Wall : MonoBehaviour
         }
         else if (!GetComponent<AudioSource>().isPlaying)
         {
-            pan = UnityEngine.Random.Range(-1, 1);
-            pitch = UnityEngine.Random.Range(1, 2);
+            pan = UnityEngine.Random.Range(-1f, 1f);
+            pitch = UnityEngine.Random.Range(1f, 2f);
             volume = UnityEngine.Random.Range(0.5f, 0.8f);
             GetComponent<AudioSource>().panStereo = pan;
             GetComponent<AudioSource>().pitch = pitch;
+            GetComponent<AudioSource>().volume = volume;
+            GetComponent<AudioSource>().Play();
         }
 
         return false;

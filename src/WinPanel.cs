@@ -412,6 +412,7 @@ public class WinPanel: MonoBehaviour {
 			@do.Parameters.AddWithValue("@note", myNote);
 			@do.Parameters.AddWithValue("@id", this.MainScript.aLevels[this.MainScript.oStage.levelIndex].myStatId);
 			@do.ExecuteNonQuery();
+			@do.Dispose();
 		}
 		this.MainScript.oLevel.myNote = myNote;
 		this.MainScript.aLevels[this.MainScript.oStage.levelIndex].myNote = myNote;

@@ -261,8 +261,10 @@ public class ScreenTests
             h.Command("wait 3");
             Assert.Equal("story", h.Main.sGUIMode);
             Assert.False(h.Main.WallsContainer.activeSelf);
+            Vector3 ship = h.Main.GUIStoryPanel.monolitheShip.transform.position;
             h.Command(click == "GUIPlayClick" ? "wait 40" : "click MainScript.GUIStorySkipClick");
             h.Command("wait 8");
+            Assert.Equal(click == "GUIMovieClick", ship == h.Main.GUIStoryPanel.monolitheShip.transform.position); // skipped before it starts, the ship stays
             Assert.Equal("game", h.Main.sGUIMode);
             Assert.True(h.Main.WallsContainer.activeSelf);
             Assert.False(h.Main.GUIStoryPanel.monolithe.activeSelf);

@@ -76,9 +76,8 @@ namespace DG.Tweening
 
     public static class DOTween
     {
-        // Pauses the DOTween tweens of that object (a GameObject also matches its components' tweens); they are not resumed.
-        public static int Pause(object targetOrId) =>
-            Tween.Stop(t => t.kind == null && (t.target == targetOrId || targetOrId is GameObject g && t.target is Component c && c.gameObject == g));
+        // Pauses the DOTween tweens of that target; they are not resumed.
+        public static int Pause(object targetOrId) => Tween.Stop(t => t.kind == null && t.target == targetOrId);
     }
 
     public static class ShortcutExtensions

@@ -1,7 +1,6 @@
 // Stands in for the UnityScript runtime library (UnityScript.Lang: Array, Extensions, UnityBuiltins, UnityRuntimeServices).
 using System;
 using System.Collections;
-using System.Reflection;
 
 namespace UnityScript.Lang
 {
@@ -52,26 +51,5 @@ namespace UnityScript.Lang
         }
 
         public static void Update(IEnumerator e, object newValue) { }
-
-        // A member of that name on the target, else on its components or its parents' components; a method comes back as a delegate.
-        public static object GetProperty(object target, string name)
-        {
-            if (Member(target, name, out var value)) return value;
-            for (var t = (target as UnityEngine.GameObject)?.transform; t != null; t = t.parent)
-                foreach (var c in t.gameObject.components)
-                    if (Member(c, name, out value)) return value;
-            throw new MissingMemberException(target.GetType().Name, name);
-        }
-
-        static bool Member(object o, string name, out object value)
-        {
-            var type = o.GetType();
-            var flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-            var f = type.GetField(name, flags);
-            var p = type.GetProperty(name, flags);
-            var m = type.GetMethod(name, flags, null, Type.EmptyTypes, null);
-            value = f != null ? f.GetValue(o) : p != null ? p.GetValue(o) : m != null ? (object)(Action)Delegate.CreateDelegate(typeof(Action), o, m) : null;
-            return f != null || p != null || m != null;
-        }
     }
 }
