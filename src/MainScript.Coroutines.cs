@@ -10,7 +10,7 @@ public partial class MainScript : MonoBehaviour {
 
     // Unity's Start: the startup, run by StageLoadCoroutine.
     public virtual void Start() {
-        fv = scriptInstance = this;
+        mainScript = scriptInstance = this;
         StartCoroutine(new StageLoadCoroutine(this).GetEnumerator());
     }
 

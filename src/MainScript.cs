@@ -50,7 +50,7 @@ public partial class MainScript : MonoBehaviour
 	private bool ApplifierCampaignIsAvailable;
     public bool isBuying = false;
 
-	MainScript fv;
+	MainScript mainScript;
 	MainScript scriptInstance;
     public Fading Fading;
 
@@ -108,7 +108,7 @@ public partial class MainScript : MonoBehaviour
     //#####################################################################################################################
     public GameObject SkyboxCustom;
     public Material SkyboxMat;
-    public new Light LightDirectional;
+    public Light LightDirectional;
     public Light LightPoint;
 
     //#####################################################################################################################
@@ -117,11 +117,11 @@ public partial class MainScript : MonoBehaviour
     public StoryPanel GUIStoryPanel;
     public GameObject Weather;
 
-    public new ParticleSystem psWeatherFreeze;
-    public new ParticleSystem psWeatherSnow;
-    public new ParticleSystem psWeatherSandStorm;
-    public new ParticleSystem psWeatherRain;
-    public new ParticleSystem psWeatherClouds;
+    public ParticleSystem psWeatherFreeze;
+    public ParticleSystem psWeatherSnow;
+    public ParticleSystem psWeatherSandStorm;
+    public ParticleSystem psWeatherRain;
+    public ParticleSystem psWeatherClouds;
 
     //#####################################################################################################################
     // Prefabs
@@ -610,7 +610,7 @@ public partial class MainScript : MonoBehaviour
 		while (tmpFOV > FOVMax)
 		{
 			tmpFOV = (int)(tmpFOV - Time.deltaTime);
-            Camera.main.fieldOfView = (float)tmpFOV;
+            Camera.main.fieldOfView = tmpFOV;
 			yield return null;
 		}
 
@@ -809,7 +809,7 @@ public partial class MainScript : MonoBehaviour
             oUndo.nBall = RuntimeServices.UnboxInt32(nBall);
             // The grid x and y are packed into x and y. The z component carries the target point
             // state, not a depth.
-            oUndo.vPosition = new Vector3((float)nGridX, (float)nGridY, (float)nTargetPointState);
+            oUndo.vPosition = new Vector3(nGridX, nGridY, nTargetPointState);
             oUndo.item = oProp;
             oUndo.sDirection = sNewDirection;
             oUndo.bTeleport = RuntimeServices.UnboxBoolean(bTeleport);
@@ -824,7 +824,6 @@ public partial class MainScript : MonoBehaviour
     /// </summary>
     public void UndoGo()
     {
-        bool by = true;
         int i = 0;
         UndoStep oUndo = null;
         int nBall = 0;
@@ -854,7 +853,7 @@ public partial class MainScript : MonoBehaviour
 
             // A teleport step is replayed as a teleport with a column effect. The column is placed
             // at (x, 0.5, -y), so the grid y axis maps to negative world z.
-            if (bTeleport == by)
+            if (bTeleport == true)
             {
 
                 ParticleTeleportColumnEmit(new Vector3(vPosition.x, 0.5f, -vPosition.y), false);
@@ -869,7 +868,7 @@ public partial class MainScript : MonoBehaviour
 
             // Undoing an exit brings the ball back, decrements nBallsExited and swaps the exits
             // back. It then undoes the previous step as well.
-            if ((double)vPosition.z == 9.0) // Exit
+            if (vPosition.z == 9.0) // Exit
             {
                 aBalls[nBall].comeBack();
                 ParticleTeleportEmit(nBall);
@@ -882,7 +881,7 @@ public partial class MainScript : MonoBehaviour
                 selector.hide();
                 UndoGo();
             }
-            else if ((double)vPosition.z == 1.0) // Hole
+            else if (vPosition.z == 1.0) // Hole
             {
                 // Undoing a fall into a hole clears the lost state and re-enables touch before
                 // restoring the ball.
@@ -895,7 +894,7 @@ public partial class MainScript : MonoBehaviour
                 selector.hide();
                 UndoGo();
             }
-            else if ((double)vPosition.z != 10.0 && (double)vPosition.z != 8.0 && (double)vPosition.z != 12.0)
+            else if (vPosition.z != 10.0 && vPosition.z != 8.0 && vPosition.z != 12.0)
                 ShotsUpdate(-1);
         }
     }
@@ -942,7 +941,7 @@ public partial class MainScript : MonoBehaviour
                 // The vignette and grayscale effects that mark undo mode are only toggled at
                 // quality level 2 and above. UndoModeStop uses the same threshold so they stay
                 // paired.
-                if (fv.GUIQualityLevel >= 2)
+                if (mainScript.GUIQualityLevel >= 2)
                 {
                     FastVignetteScript.enabled = true;
                     GrayscaleScript.enabled = true;
@@ -959,7 +958,7 @@ public partial class MainScript : MonoBehaviour
         {
             fUndoMoveSpeed = 30f;
             bUndoMode = false;
-            if (fv.GUIQualityLevel >= 2)
+            if (mainScript.GUIQualityLevel >= 2)
             {
                 FastVignetteScript.enabled = false;
                 GrayscaleScript.enabled = false;
@@ -969,15 +968,12 @@ public partial class MainScript : MonoBehaviour
 
     public void GUICloseMode()
     {
-        bool mTrue = true;
-
         Debug.Log("GUICloseMode");
-        var open = GUIEditor.IsActive();
-        Debug.Log("Editor is Active : " + open);
+        Debug.Log("Editor is Active : " + GUIEditor.IsActive());
 
         // Closing is ignored while the editor is active. From a game it goes back to the stage
         // list, and from any other mode to home.
-        if (GUIEditor.IsActive() == mTrue)
+        if (GUIEditor.IsActive() == true)
         {
             return;
         }
