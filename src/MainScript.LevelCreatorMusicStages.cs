@@ -13,7 +13,7 @@ using Array = UnityScript.Lang.Array;
 
 public partial class MainScript : MonoBehaviour
 {
-    #region level CREಆTOR
+    #region level CREATOR
 
     /// <summary>
     /// Serialises the edited level into two strings: index 0 holds the ball start positions, index
@@ -338,10 +338,10 @@ public partial class MainScript : MonoBehaviour
         Debug.Log ("REFRESH");
 
         int i = 0;
-        int bAllWallsStatesAreWell = 0;
+        int nWallsToMove = 0;
         GameObject goExitDoor = null;
-        jsExit jsExitInalis = null;
-        int temp;
+        jsExit jsExitDoor = null;
+        int nOriginState;
         bool bSomethingIsOutOfView = false;
 
         // A reset during a wall swap is refused with an error sound, so the wall animations are
@@ -398,24 +398,24 @@ public partial class MainScript : MonoBehaviour
 
         if(GUIWinPanel.IsOpened()) GUIWinPanel.Close();
 
-        bAllWallsStatesAreWell = 0;
+        nWallsToMove = 0;
         for (i = 0; i < Extensions.get_length(WallsOriginStates); i++) {
-            temp = WallsOriginStates[i];
+            nOriginState = WallsOriginStates[i];
             Walls[i].nSwapPhase=1;
             // A wall is moved only when it differs from its origin state, or when the level
             // crashed, in which case every wall is moved with the "quick" mode. The counter only
             // counts how many walls move.
-            if ((temp != Walls[i].state) || (bLevelIsCrashed == _true)) {
-                bAllWallsStatesAreWell = bAllWallsStatesAreWell + 1;
-                Walls[i].stateTarget = temp;
+            if ((nOriginState != Walls[i].state) || (bLevelIsCrashed == _true)) {
+                nWallsToMove = nWallsToMove + 1;
+                Walls[i].stateTarget = nOriginState;
                 if (bLevelIsCrashed == _true) {
-                    Walls[i].moveToState(temp, "quick");
+                    Walls[i].moveToState(nOriginState, "quick");
                 } else {
-                    Walls[i].moveToState(temp, "fast");
+                    Walls[i].moveToState(nOriginState, "fast");
                 }
                 // When a wall that moves to a non-zero state is outside the viewport, the camera
                 // auto-zooms. This is skipped while the editor is active.
-                if ((temp != 0) && (isInsideViewport(Walls[i].gameObject) == false)) {
+                if ((nOriginState != 0) && (isInsideViewport(Walls[i].gameObject) == false)) {
                     bSomethingIsOutOfView = true;
                 }
             }
@@ -444,8 +444,8 @@ public partial class MainScript : MonoBehaviour
             aBalls[i].nextAction = 0;
             aBalls[i].bCancelAction = false;
             aBalls[i].bIsDoingAnAction = false;
-            if (((Transform)aBalls[i].transform).gameObject.activeSelf == false) {
-                ((Transform)aBalls[i].transform).gameObject.SetActive(true);
+            if (aBalls[i].transform.gameObject.activeSelf == false) {
+                aBalls[i].transform.gameObject.SetActive(true);
             }
             aBalls[i].isOut = false;
             ParticlePushEmit(i);
@@ -458,11 +458,11 @@ public partial class MainScript : MonoBehaviour
 
         if (aLevelExits.Count > 0) {
             for (i = 0; i < aLevelExits.Count; i++) {
-                goExitDoor = ((object)(aLevelExits[i] as GameObject)) as GameObject;
+                goExitDoor = aLevelExits[i];
                 if (goExitDoor != null) {
                     // Every exit door is sent back to node 0. Null entries are skipped.
-                    jsExitInalis = goExitDoor.GetComponent("jsExit") as jsExit;
-                    jsExitInalis.moveTo(0);
+                    jsExitDoor = goExitDoor.GetComponent("jsExit") as jsExit;
+                    jsExitDoor.moveTo(0);
                 }
             }
         }
@@ -537,8 +537,7 @@ public partial class MainScript : MonoBehaviour
             //read a file
             string pwd = Application.dataPath;
             if(IsFileExists(file)){
-                string S =  System.IO.File.ReadAllText(file);
-                return S;
+                return System.IO.File.ReadAllText(file);
             } else {
                 Debug.Log("Error opening: " + file + " for reading.");
                 // A missing file gives an empty string rather than an exception.
@@ -563,11 +562,10 @@ public partial class MainScript : MonoBehaviour
 
     public virtual void GUIMusicSwap()
     {
-        bool _true = true;
         SqliteCommand SQLCommand = null;
         Debug.Log ("OK");
 
-        if (bMusicIsOn == _true) {
+        if (bMusicIsOn == true) {
             bMusicIsOn = false;
             // Switching music off saves 0 for this account. Switching it on saves
             // defaultMusicVolume.
@@ -595,12 +593,11 @@ public partial class MainScript : MonoBehaviour
     #region MUSIQUE
     public virtual void musicMenuPlay()
     {
-        bool _false = false;
         Debug.Log ("musicMenuPlay");
         Debug.Log ("Music Menu is Playing : " + musicMenu.isPlaying());
         // Menu music starts only when it is not already playing. Game music is paused first, and
         // the volume is capped at the default.
-        if (musicMenu.isPlaying() == _false) {
+        if (musicMenu.isPlaying() == false) {
             if (musicGame.isPlaying() == true) {
                 StartCoroutine(musicGame.Pause());
             }
@@ -669,8 +666,6 @@ public partial class MainScript : MonoBehaviour
 
     #region Stages
     public virtual string stagePlayVideo(string sStageId) {
-        bool _true = true;
-
         SqliteCommand SQLCommand = null;
         SqliteDataReader SQLReader = null;
         bool bPlayerHasAlreadyWin = false;
@@ -702,7 +697,7 @@ public partial class MainScript : MonoBehaviour
             }
             SQLReader.Close();
 
-            if (bPlayerHasAlreadyWin == _true) {
+            if (bPlayerHasAlreadyWin == true) {
                 return sVideo;
             }
         }
@@ -722,7 +717,7 @@ public partial class MainScript : MonoBehaviour
         // The video path and fade run only when the quality level is above 0 and the game is not
         // running in the editor.
         if (GUIQualityLevel > 0) {
-            sVideoFilePath = stagePlayVideo(sSTAGEID) as string;
+            sVideoFilePath = stagePlayVideo(sSTAGEID);
             if ((sVideoFilePath != string.Empty) && (UnityEngine.Application.isEditor==false)) {
 
                 musicMenuStop(true);
