@@ -16,8 +16,8 @@ public partial class MainScript : MonoBehaviour
         bool _true = true;
         int i = default(int);
         int j = default(int);
-        RaycastHit _out = default(RaycastHit);
-        Ray _ray = default(Ray);
+        RaycastHit hit = default(RaycastHit);
+        Ray ray = default(Ray);
         if (scriptInstance.sGUIMode == "home")
         {
             transform.LookAt(new Vector3(14f, -1f, -8f));
@@ -104,20 +104,16 @@ public partial class MainScript : MonoBehaviour
             // back from a limit is still allowed.
             if (!(transform.rotation.y > 0.1f) && !(CameraRotationSpeed >= 0))
             {
-                float sw;
-                Quaternion nb = transform.rotation;
-                nb.y = sw = 0.1f;
-                Quaternion td;
-                transform.rotation = td = nb;
+                Quaternion rotation = transform.rotation;
+                rotation.y = 0.1f;
+                transform.rotation = rotation;
                 CameraRotationSpeed = 0;
             }
             if (!(transform.rotation.y < 0.8f) && !(CameraRotationSpeed <= 0))
             {
-                float tf;
-                Quaternion or = transform.rotation;
-                or.y = tf = 0.8f;
-                Quaternion tg;
-                transform.rotation = tg = or;
+                Quaternion rotation = transform.rotation;
+                rotation.y = 0.8f;
+                transform.rotation = rotation;
                 CameraRotationSpeed = 0;
             }
             // Checked again because either limit above may have just zeroed the speed this frame.
@@ -163,13 +159,13 @@ public partial class MainScript : MonoBehaviour
                             touchBallIndex = -1;
                             // The touch raycast is limited to 200 units. The mouse raycast further
                             // down has no limit.
-                            _ray = Camera.main.ScreenPointToRay(Input.GetTouch(i).position);
-                            if (Physics.Raycast(_ray, out _out, 200))
+                            ray = Camera.main.ScreenPointToRay(Input.GetTouch(i).position);
+                            if (Physics.Raycast(ray, out hit, 200))
                             {
                                 j = 0;
                                 for (; j < nBallsCount; j++)
                                 {
-                                    if (_out.collider == aBalls[j].collid)
+                                    if (hit.collider == aBalls[j].collid)
                                     {
                                         positionTouchBegin = Input.GetTouch(i).position;
                                         touchBallIndex = j;
@@ -290,13 +286,13 @@ public partial class MainScript : MonoBehaviour
                                 // point, so the 30 pixel threshold is measured from the ball.
                                 if (touchBallIndex == -1)
                                 {
-                                    _ray = Camera.main.ScreenPointToRay(Input.GetTouch(i).position);
-                                    if (Physics.Raycast(_ray, out _out, 200))
+                                    ray = Camera.main.ScreenPointToRay(Input.GetTouch(i).position);
+                                    if (Physics.Raycast(ray, out hit, 200))
                                     {
                                         j = 0;
                                         for (; j < nBallsCount; j++)
                                         {
-                                            if (_out.collider == aBalls[j].collid)
+                                            if (hit.collider == aBalls[j].collid)
                                             {
                                                 positionTouchBegin = Input.GetTouch(i).position;
                                                 touchBallIndex = j;
@@ -413,24 +409,24 @@ public partial class MainScript : MonoBehaviour
                                             sTouchDirection = "left";
                                         }
                                         aBalls[touchBallIndex].look(sTouchDirection);
-                                        string _as;
-                                        _as = sTouchDirection;
+                                        string sHelpDirection;
+                                        sHelpDirection = sTouchDirection;
                                         // Each move is recorded as the ball index followed by a
                                         // direction digit: 0 up, 1 right, 2 down, 3 left. Example:
                                         // ball 2 sent left gives "23".
-                                        if (_as == "up")
+                                        if (sHelpDirection == "up")
                                         {
                                             helpCodeTmp = touchBallIndex + "0";
                                         }
-                                        else if (_as == "down")
+                                        else if (sHelpDirection == "down")
                                         {
                                             helpCodeTmp = touchBallIndex + "2";
                                         }
-                                        else if (_as == "right")
+                                        else if (sHelpDirection == "right")
                                         {
                                             helpCodeTmp = touchBallIndex + "1";
                                         }
-                                        else if (_as == "left")
+                                        else if (sHelpDirection == "left")
                                         {
                                             helpCodeTmp = touchBallIndex + "3";
                                         }
@@ -491,16 +487,16 @@ public partial class MainScript : MonoBehaviour
                 Debug.Log("bAllowTouch : " + bAllowTouch);
                 if (bAllowTouch == _true)
                 {
-                    _ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+                    ray = Camera.main.ScreenPointToRay(Input.mousePosition);
                     // Selection is reset on every click, so clicking empty space deselects the
                     // current ball.
                     touchBallIndex = -1;
-                    if (Physics.Raycast(_ray, out _out))
+                    if (Physics.Raycast(ray, out hit))
                     {
                         j = 0;
                         for (; j < nBallsCount; j++)
                         {
-                            if (_out.collider == aBalls[j].collid)
+                            if (hit.collider == aBalls[j].collid)
                             {
                                 touchBallIndex = j;
                                 selector.display(touchBallIndex, string.Empty);
@@ -587,21 +583,21 @@ public partial class MainScript : MonoBehaviour
                         // release handler below only reads the stored sTouchDirection, helpCodeTmp
                         // and distance.
                         aBalls[touchBallIndex].look(sTouchDirection);
-                        string _as;
-                        _as = sTouchDirection;
-                        if (_as == "up")
+                        string sHelpDirection;
+                        sHelpDirection = sTouchDirection;
+                        if (sHelpDirection == "up")
                         {
                             helpCodeTmp = touchBallIndex + "0";
                         }
-                        else if (_as == "down")
+                        else if (sHelpDirection == "down")
                         {
                             helpCodeTmp = touchBallIndex + "2";
                         }
-                        else if (_as == "right")
+                        else if (sHelpDirection == "right")
                         {
                             helpCodeTmp = touchBallIndex + "1";
                         }
-                        else if (_as == "left")
+                        else if (sHelpDirection == "left")
                         {
                             helpCodeTmp = touchBallIndex + "3";
                         }
@@ -883,21 +879,21 @@ public partial class MainScript : MonoBehaviour
                                     ShotsUpdate(1);
                                     aBalls[touchBallIndex].moveTo(targetPoint, (string)sDirection, true, true);
                                     bBallIsMoving = true;
-                                    string _in;
-                                    _in = (string)sDirection;
-                                    if (_in == "up")
+                                    string sHelpDirection;
+                                    sHelpDirection = (string)sDirection;
+                                    if (sHelpDirection == "up")
                                     {
                                         helpCodeTmp = touchBallIndex + "0";
                                     }
-                                    else if (_in == "down")
+                                    else if (sHelpDirection == "down")
                                     {
                                         helpCodeTmp = touchBallIndex + "2";
                                     }
-                                    else if (_in == "right")
+                                    else if (sHelpDirection == "right")
                                     {
                                         helpCodeTmp = touchBallIndex + "1";
                                     }
-                                    else if (_in == "left")
+                                    else if (sHelpDirection == "left")
                                     {
                                         helpCodeTmp = touchBallIndex + "3";
                                     }
