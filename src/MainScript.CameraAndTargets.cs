@@ -207,8 +207,7 @@ public partial class MainScript : MonoBehaviour
             hashtable.Add("z", pos.z);
             hashtable.Add("easetype", ("easeOutSine"));
             hashtable.Add("time", 1);
-            Hashtable args = hashtable;
-            iTween.MoveTo(gameObject, args);
+            iTween.MoveTo(gameObject, hashtable);
         }
     }
     /// <summary>
@@ -271,9 +270,9 @@ public partial class MainScript : MonoBehaviour
         Vector3 v3LowerL = thecamera.ViewportToWorldPoint(new Vector3(0, 0, thecamera.nearClipPlane));
         Vector3 v3LowerR = thecamera.ViewportToWorldPoint(new Vector3(1, 0, thecamera.nearClipPlane));
         Vector3 v3UpperR = thecamera.ViewportToWorldPoint(new Vector3(1, 1, thecamera.nearClipPlane));
-        float height = (v3LowerR - v3LowerL).magnitude;
-        float width = (v3UpperR - v3LowerR).magnitude;
-        return new Vector2(height, width);
+        float width = (v3LowerR - v3LowerL).magnitude;
+        float height = (v3UpperR - v3LowerR).magnitude;
+        return new Vector2(width, height);
     }
     /// <summary>
     /// This is true only when the object lies strictly inside the viewport, minus a left and bottom
@@ -283,8 +282,8 @@ public partial class MainScript : MonoBehaviour
     {
         bool ab = true;
         Vector3 v3viewpoint = Camera.main.WorldToViewportPoint(@object.transform.position);
-        bool lol;
-        lol = default(bool);
+        bool bInside;
+        bInside = default(bool);
         Vector2 getBorder = default(Vector2);
         if (platformIsMobile == ab)
         {
@@ -311,9 +310,9 @@ public partial class MainScript : MonoBehaviour
         }
         if ((v3viewpoint.x > getBorder.x && v3viewpoint.x < 1 && v3viewpoint.y > getBorder.y && v3viewpoint.y < 1))
         {
-            lol = true;
+            bInside = true;
         }
-        return lol;
+        return bInside;
     }
     /// <summary>
     /// The pan limits are applied after all movement in the frame, so the camera never shows
@@ -425,11 +424,10 @@ public partial class MainScript : MonoBehaviour
     }
     public virtual IEnumerator CameraModeTo(string sMode, object nAngle, bool bAnimate)
     {
-        float tm = 1.5f;
         int nDemoInvokeIndex = 0;
         // This truncates 1.5 to 1, which is the tween time used by "above" and "edit" when
         // animating.
-        int nTime = (int)tm;
+        int nTime = (int)1.5f;
         Vector3 vPosition = default(Vector3);
         Vector3 vRotation = default(Vector3);
         // Incrementing nDemoModeIndex invalidates every older demo callback and swap loop, because
@@ -533,7 +531,7 @@ public partial class MainScript : MonoBehaviour
         {
             // A null angle keeps the current angle, so a mode refresh does not change the view.
             if (RuntimeServices.EqualityOperator(nAngle, null))
-                nAngle = (object)(nCameraModeAngle);
+                nAngle = nCameraModeAngle;
             // Running tweens are stopped first, so a half-finished move or rotate cannot fight the
             // new one.
             iTween.Stop(gameObject);
@@ -586,7 +584,7 @@ public partial class MainScript : MonoBehaviour
         {
             // Edit mode defaults to the top-down 90-degree view.
             if (RuntimeServices.EqualityOperator(nAngle, null))
-                nAngle = (object)(90);
+                nAngle = 90;
             iTween.Stop(gameObject);
             nCameraModeAngle = RuntimeServices.UnboxInt32(nAngle);
             if (bAnimate == false) nTime = 0;
@@ -620,8 +618,8 @@ public partial class MainScript : MonoBehaviour
             FOVTarget = FOVDefault;
         }
     }
-    public virtual void GUIHueAnimationStop() => iTween.Stop(gameObject, ("value"));
-    public virtual void GUIAmplifyBlendAnimationStop() => iTween.Stop(gameObject, ("value"));
+    public virtual void GUIHueAnimationStop() => iTween.Stop(gameObject, "value");
+    public virtual void GUIAmplifyBlendAnimationStop() => iTween.Stop(gameObject, "value");
     public virtual void GUIOnAmplifyBlendUpdateCallBack(float newValue) => AmplifyColorScript.BlendAmount = newValue;
     /// <summary>
     /// Only the demo that started this move may begin the looping path. A stale completion from an
@@ -641,8 +639,7 @@ public partial class MainScript : MonoBehaviour
             hashtable.Add(("speed"), (5));
             hashtable.Add(("looptype"), ("pingPong"));
             hashtable.Add(("looktarget"), (new Vector3(14, -1, -8)));
-            Hashtable args = hashtable;
-            iTween.MoveTo(gameObject, args);
+            iTween.MoveTo(gameObject, hashtable);
         }
     }
     /// <summary>
