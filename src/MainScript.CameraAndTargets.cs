@@ -17,7 +17,7 @@ public partial class MainScript : MonoBehaviour
         bool ab = true;
         if (bAllowTouch == ab && !bIsModal)
         {
-            if (sGUIMode == ("game"))
+            if (sGUIMode == "game")
             {
                 if (touchBallIndex == -1 && !bIsModal)
                 {
@@ -38,7 +38,7 @@ public partial class MainScript : MonoBehaviour
                     }
                 }
             }
-            else if (sGUIMode == ("cloud"))
+            else if (sGUIMode == "cloud")
             {
                 Debug.Log("Dragging during cloud : " + dragInfo.delta.x);
                 // In cloud mode, horizontal drag turns the camera. For example, a delta of 40
@@ -205,7 +205,7 @@ public partial class MainScript : MonoBehaviour
             hashtable.Add("x", pos.x);
             hashtable.Add("y", pos.y);
             hashtable.Add("z", pos.z);
-            hashtable.Add("easetype", ("easeOutSine"));
+            hashtable.Add("easetype", "easeOutSine");
             hashtable.Add("time", 1);
             iTween.MoveTo(gameObject, hashtable);
         }
@@ -323,7 +323,7 @@ public partial class MainScript : MonoBehaviour
         bool ab = true;
         if (PanningIsAllowed == ab)
         {
-            if (sGUIMode == ("game") || (sGUIMode == ("editor") && !GUIEditor.IsActive()))
+            if (sGUIMode == "game" || (sGUIMode == "editor" && !GUIEditor.IsActive()))
             {//to disable the panning in the Editor when panel is open
                 // An inverted rectangle collapses to the top-right value, so Mathf.Clamp always
                 // gets min <= max.
@@ -432,7 +432,7 @@ public partial class MainScript : MonoBehaviour
         Vector3 vRotation = default(Vector3);
         // Incrementing nDemoModeIndex invalidates every older demo callback and swap loop, because
         // they compare their captured token with it.
-        if (sMode == ("demo"))
+        if (sMode == "demo")
         {
             bAllowTouch = false;
             PanningIsAllowed = false;
@@ -441,14 +441,14 @@ public partial class MainScript : MonoBehaviour
             FOVTarget = 35;
             GameObject cameraObject = transform.gameObject;
             Hashtable moveArgs = new Hashtable();
-            moveArgs.Add(("name"), ("moveanimation"));
-            moveArgs.Add(("position"), (new Vector3(0.5f, 31, 8.5f)));
-            moveArgs.Add(("easetype"), ("easeOutSine"));
-            moveArgs.Add(("looktime"), (1));
-            moveArgs.Add(("speed"), (5));
-            moveArgs.Add(("looktarget"), (new Vector3(14, -1, -8)));
-            moveArgs.Add(("onComplete"), ("CameraModeDemoFollowPath"));
-            moveArgs.Add(("onCompleteParams"), (nDemoInvokeIndex));
+            moveArgs.Add("name", "moveanimation");
+            moveArgs.Add("position", new Vector3(0.5f, 31, 8.5f));
+            moveArgs.Add("easetype", "easeOutSine");
+            moveArgs.Add("looktime", 1);
+            moveArgs.Add("speed", 5);
+            moveArgs.Add("looktarget", new Vector3(14, -1, -8));
+            moveArgs.Add("onComplete", "CameraModeDemoFollowPath");
+            moveArgs.Add("onCompleteParams", nDemoInvokeIndex);
             iTween.MoveTo(cameraObject, moveArgs);
             // With no stage loaded, level swapping starts at once. Otherwise the current level is
             // shown for 10 seconds first.
@@ -462,7 +462,7 @@ public partial class MainScript : MonoBehaviour
                 StartCoroutine(CameraModeDemoLevelSwap(nDemoInvokeIndex));
             }
         }
-        else if (sMode == ("story"))
+        else if (sMode == "story")
         {
             FOVTarget = 60;
             bAllowTouch = false;
@@ -471,23 +471,23 @@ public partial class MainScript : MonoBehaviour
             vRotation = new Vector3(2, 272, 3);
             GameObject rotateObject = transform.gameObject;
             Hashtable rotateArgs = new Hashtable();
-            rotateArgs.Add(("easetype"), ("easeInOutSine"));
-            rotateArgs.Add(("rotation"), (vRotation));
-            rotateArgs.Add(("time"), (0));
+            rotateArgs.Add("easetype", "easeInOutSine");
+            rotateArgs.Add("rotation", vRotation);
+            rotateArgs.Add("time", 0);
             iTween.RotateTo(rotateObject, rotateArgs);
             GameObject moveObject = transform.gameObject;
             Hashtable moveArgs = new Hashtable();
-            moveArgs.Add(("position"), (vPosition));
-            moveArgs.Add(("easetype"), ("easeOutSine"));
-            moveArgs.Add(("looktime"), (0));
-            moveArgs.Add(("looktarget"), (new Vector3(14, -1, -8)));
-            moveArgs.Add(("time"), (0));
-            moveArgs.Add(("oncompletetarget"), (GUIStoryPanel.gameObject));
-            moveArgs.Add(("oncomplete"), ("Play"));
-            moveArgs.Add(("oncompleteparams"), (nDemoInvokeIndex));
+            moveArgs.Add("position", vPosition);
+            moveArgs.Add("easetype", "easeOutSine");
+            moveArgs.Add("looktime", 0);
+            moveArgs.Add("looktarget", new Vector3(14, -1, -8));
+            moveArgs.Add("time", 0);
+            moveArgs.Add("oncompletetarget", GUIStoryPanel.gameObject);
+            moveArgs.Add("oncomplete", "Play");
+            moveArgs.Add("oncompleteparams", nDemoInvokeIndex);
             iTween.MoveTo(moveObject, moveArgs);
         }
-        else if (sMode == ("cloud"))
+        else if (sMode == "cloud")
         {
             FOVTarget = 70;
             bAllowTouch = true;
@@ -495,21 +495,21 @@ public partial class MainScript : MonoBehaviour
             vRotation = new Vector3(32, 38, 0);
             GameObject rotateObject = transform.gameObject;
             Hashtable rotateArgs = new Hashtable();
-            rotateArgs.Add(("easetype"), ("easeInOutSine"));
-            rotateArgs.Add(("rotation"), (vRotation));
-            rotateArgs.Add(("time"), (1));
+            rotateArgs.Add("easetype", "easeInOutSine");
+            rotateArgs.Add("rotation", vRotation);
+            rotateArgs.Add("time", 1);
             iTween.RotateTo(rotateObject, rotateArgs);
             GameObject moveObject = transform.gameObject;
             Hashtable moveArgs = new Hashtable();
-            moveArgs.Add(("position"), (vPosition));
-            moveArgs.Add(("easetype"), ("easeOutSine"));
-            moveArgs.Add(("looktime"), (1));
-            moveArgs.Add(("looktarget"), (new Vector3(14, -1, -8)));
-            moveArgs.Add(("time"), (1));
-            moveArgs.Add(("oncompletetarget"), (GUIStoryPanel.gameObject));
+            moveArgs.Add("position", vPosition);
+            moveArgs.Add("easetype", "easeOutSine");
+            moveArgs.Add("looktime", 1);
+            moveArgs.Add("looktarget", new Vector3(14, -1, -8));
+            moveArgs.Add("time", 1);
+            moveArgs.Add("oncompletetarget", GUIStoryPanel.gameObject);
             iTween.MoveTo(moveObject, moveArgs);
         }
-        else if (sMode == ("below"))
+        else if (sMode == "below")
         {
             if (bAnimate == false)
                 nTime = 0;
@@ -519,15 +519,15 @@ public partial class MainScript : MonoBehaviour
             PanningIsAllowed = false;
             GameObject moveObject = transform.gameObject;
             Hashtable moveArgs = new Hashtable();
-            moveArgs.Add(("position"), (new Vector3(transform.position.x, -8, transform.position.z)));
-            moveArgs.Add(("easetype"), ("easeOutSine"));
-            moveArgs.Add(("looktime"), (0.5f));
-            moveArgs.Add(("time"), (nTime));
-            moveArgs.Add(("looktarget"), (new Vector3(14, -1, -8)));
-            moveArgs.Add(("onComplete"), ("CameraSwapAngle_Callback"));
+            moveArgs.Add("position", new Vector3(transform.position.x, -8, transform.position.z));
+            moveArgs.Add("easetype", "easeOutSine");
+            moveArgs.Add("looktime", 0.5f);
+            moveArgs.Add("time", nTime);
+            moveArgs.Add("looktarget", new Vector3(14, -1, -8));
+            moveArgs.Add("onComplete", "CameraSwapAngle_Callback");
             iTween.MoveTo(moveObject, moveArgs);
         }
-        else if (sMode == ("above"))
+        else if (sMode == "above")
         {
             // A null angle keeps the current angle, so a mode refresh does not change the view.
             if (RuntimeServices.EqualityOperator(nAngle, null))
@@ -544,13 +544,13 @@ public partial class MainScript : MonoBehaviour
             object angle = nAngle;
             // An angle other than 45 or 90 leaves position and rotation at zero and keeps the
             // previous drag speed.
-            if (RuntimeServices.EqualityOperator(angle, (45)))
+            if (RuntimeServices.EqualityOperator(angle, 45))
             {
                 vPosition = new Vector3(-8, 23, -27);
                 vRotation = new Vector3(45, 45, 0);
                 fCameraMoveSpeedModifier = 0.5f;
             }
-            else if (RuntimeServices.EqualityOperator(angle, (90)))
+            else if (RuntimeServices.EqualityOperator(angle, 90))
             {
                 vPosition = new Vector3(12, 31, -9);
                 vRotation = new Vector3(90, 0, 0);
@@ -566,21 +566,21 @@ public partial class MainScript : MonoBehaviour
             {
                 GameObject moveObject = transform.gameObject;
                 Hashtable moveArgs = new Hashtable();
-                moveArgs.Add(("position"), (vPosition));
-                moveArgs.Add(("easetype"), ("easeOutSine"));
-                moveArgs.Add(("time"), (nTime));
+                moveArgs.Add("position", vPosition);
+                moveArgs.Add("easetype", "easeOutSine");
+                moveArgs.Add("time", nTime);
                 iTween.MoveTo(moveObject, moveArgs);
             }
             GameObject rotateObject = transform.gameObject;
             Hashtable rotateArgs = new Hashtable();
-            rotateArgs.Add(("easetype"), ("easeOutCubic"));
-            rotateArgs.Add(("rotation"), (vRotation));
-            rotateArgs.Add(("looktime"), (nTime));
-            rotateArgs.Add(("time"), (nTime));
-            rotateArgs.Add(("onComplete"), ("CameraSwapAngle_Callback"));
+            rotateArgs.Add("easetype", "easeOutCubic");
+            rotateArgs.Add("rotation", vRotation);
+            rotateArgs.Add("looktime", nTime);
+            rotateArgs.Add("time", nTime);
+            rotateArgs.Add("onComplete", "CameraSwapAngle_Callback");
             iTween.RotateTo(rotateObject, rotateArgs);
         }
-        else if (sMode == ("edit"))
+        else if (sMode == "edit")
         {
             // Edit mode defaults to the top-down 90-degree view.
             if (RuntimeServices.EqualityOperator(nAngle, null))
@@ -590,13 +590,13 @@ public partial class MainScript : MonoBehaviour
             if (bAnimate == false) nTime = 0;
             bAllowTouch = true;
             object angle = nAngle;
-            if (RuntimeServices.EqualityOperator(angle, (45)))
+            if (RuntimeServices.EqualityOperator(angle, 45))
             {
                 vPosition = new Vector3(-8, 23, -27);
                 vRotation = new Vector3(45, 45, 0);
                 fCameraMoveSpeedModifier = 0.5f;
             }
-            else if (RuntimeServices.EqualityOperator(angle, (90)))
+            else if (RuntimeServices.EqualityOperator(angle, 90))
             {
                 vPosition = new Vector3(12, 31, -9);
                 vRotation = new Vector3(90, 0, 0);
@@ -604,16 +604,16 @@ public partial class MainScript : MonoBehaviour
             }
             GameObject moveObject = transform.gameObject;
             Hashtable moveArgs = new Hashtable();
-            moveArgs.Add(("position"), (vPosition));
-            moveArgs.Add(("easetype"), ("easeOutSine"));
-            moveArgs.Add(("time"), (nTime));
+            moveArgs.Add("position", vPosition);
+            moveArgs.Add("easetype", "easeOutSine");
+            moveArgs.Add("time", nTime);
             iTween.MoveTo(moveObject, moveArgs);
             GameObject rotateObject = transform.gameObject;
             Hashtable rotateArgs = new Hashtable();
-            rotateArgs.Add(("easetype"), ("easeOutCubic"));
-            rotateArgs.Add(("rotation"), (vRotation));
-            rotateArgs.Add(("looktime"), (nTime));
-            rotateArgs.Add(("time"), (nTime));
+            rotateArgs.Add("easetype", "easeOutCubic");
+            rotateArgs.Add("rotation", vRotation);
+            rotateArgs.Add("looktime", nTime);
+            rotateArgs.Add("time", nTime);
             iTween.RotateTo(rotateObject, rotateArgs);
             FOVTarget = FOVDefault;
         }
@@ -631,14 +631,14 @@ public partial class MainScript : MonoBehaviour
         {
             GameObject gameObject = transform.gameObject;
             Hashtable hashtable = new Hashtable();
-            hashtable.Add(("name"), ("movepath"));
-            hashtable.Add(("movetopath"), (true));
-            hashtable.Add(("path"), (iTweenPath.GetPath(("camPath"))));
-            hashtable.Add(("easetype"), ("easeInOutSine"));
-            hashtable.Add(("looktime"), (0));
-            hashtable.Add(("speed"), (5));
-            hashtable.Add(("looptype"), ("pingPong"));
-            hashtable.Add(("looktarget"), (new Vector3(14, -1, -8)));
+            hashtable.Add("name", "movepath");
+            hashtable.Add("movetopath", true);
+            hashtable.Add("path", iTweenPath.GetPath("camPath"));
+            hashtable.Add("easetype", "easeInOutSine");
+            hashtable.Add("looktime", 0);
+            hashtable.Add("speed", 5);
+            hashtable.Add("looptype", "pingPong");
+            hashtable.Add("looktarget", new Vector3(14, -1, -8));
             iTween.MoveTo(gameObject, hashtable);
         }
     }
@@ -658,7 +658,7 @@ public partial class MainScript : MonoBehaviour
     }
     public virtual void CameraSwapAngle_Callback()
     {
-        if (sGUIMode == ("game"))
+        if (sGUIMode == "game")
             PanningIsAllowed = true;
     }
     /// <summary>
@@ -669,7 +669,7 @@ public partial class MainScript : MonoBehaviour
     {
         while (nInvokeIndex == nDemoModeIndex)
         {
-            if (sGUIMode == ("stages") || sGUIMode == ("home"))
+            if (sGUIMode == "stages" || sGUIMode == "home")
             {
                 SqliteCommand SQLCommand = null;
                 SqliteDataReader reader = null;
@@ -733,25 +733,25 @@ public partial class MainScript : MonoBehaviour
         while (!(sortie))
         {
             object direction = sDirection;
-            if (RuntimeServices.EqualityOperator(direction, ("right")))
+            if (RuntimeServices.EqualityOperator(direction, "right"))
             {
                 _posX++;
                 if (_posX >= nWidthMax)
                     borderOver = true;
             }
-            else if (RuntimeServices.EqualityOperator(direction, ("left")))
+            else if (RuntimeServices.EqualityOperator(direction, "left"))
             {
                 _posX--;
                 if (_posX < 0)
                     borderOver = true;
             }
-            else if (RuntimeServices.EqualityOperator(direction, ("up")))
+            else if (RuntimeServices.EqualityOperator(direction, "up"))
             {
                 _posY--;
                 if (_posY < 0)
                     borderOver = true;
             }
-            else if (RuntimeServices.EqualityOperator(direction, ("down")))
+            else if (RuntimeServices.EqualityOperator(direction, "down"))
             {
                 _posY++;
                 if (_posY >= nHeightMax)
@@ -779,7 +779,7 @@ public partial class MainScript : MonoBehaviour
             // skipped by index.
             for (int i = 0; i < nBallsCount; i++)
             {
-                if (!RuntimeServices.EqualityOperator((i), ballIndex) && aBalls[i].gridx == _posX && aBalls[i].gridy == _posY)
+                if (!RuntimeServices.EqualityOperator(i, ballIndex) && aBalls[i].gridx == _posX && aBalls[i].gridy == _posY)
                 {
                     sortie = true;
                 }
@@ -789,19 +789,19 @@ public partial class MainScript : MonoBehaviour
             if (sortie == false)
             {
                 object stepDirection = sDirection;
-                if (RuntimeServices.EqualityOperator(stepDirection, ("right")))
+                if (RuntimeServices.EqualityOperator(stepDirection, "right"))
                 {
                     posX++;
                 }
-                else if (RuntimeServices.EqualityOperator(stepDirection, ("left")))
+                else if (RuntimeServices.EqualityOperator(stepDirection, "left"))
                 {
                     posX--;
                 }
-                else if (RuntimeServices.EqualityOperator(stepDirection, ("up")))
+                else if (RuntimeServices.EqualityOperator(stepDirection, "up"))
                 {
                     posY--;
                 }
-                else if (RuntimeServices.EqualityOperator(stepDirection, ("down")))
+                else if (RuntimeServices.EqualityOperator(stepDirection, "down"))
                 {
                     posY++;
                 }
@@ -811,7 +811,7 @@ public partial class MainScript : MonoBehaviour
                 string trigger;
                 if ((trigger = oTarget.trigger) != null)
                 {
-                    if (trigger == ("b") || trigger == ("s") || trigger == ("i") || trigger == ("d") || trigger == ("e"))
+                    if (trigger == "b" || trigger == "s" || trigger == "i" || trigger == "d" || trigger == "e")
                     {
                         sortie = true;
                     }
@@ -859,25 +859,25 @@ public partial class MainScript : MonoBehaviour
             else
             {
                 string trigger = w.trigger;
-                if (trigger == ("b"))
+                if (trigger == "b")
                 {
                     // triggerdatastr must hold an integer here, because int.Parse throws on
                     // anything else.
                     returnvalue = int.Parse(w.triggerdatastr) + 3;
                 }
-                else if (trigger == ("s"))
+                else if (trigger == "s")
                 {
                     returnvalue = 8;
                 }
-                else if (trigger == ("i"))
+                else if (trigger == "i")
                 {
                     returnvalue = 12;
                 }
-                else if (trigger == ("d"))
+                else if (trigger == "d")
                 {
                     returnvalue = 3;
                 }
-                else if (trigger == ("e"))
+                else if (trigger == "e")
                 {
                     returnvalue = 9;
                 }
