@@ -30,12 +30,12 @@ public partial class MainScript : MonoBehaviour {
 			int ballY;
 			string itemCode;
 			string binaryStates;
-			int scratchIntG;
-			int scratchIntF; int scratchIntE;
+			int stateDigit;
+			int targetState; int swapMode;
 			string propType;
 			int baseAngle = 0;
-			string scratchTextI;
-			string scratchTextJ;
+			string triggerCode;
+			string triggerData;
 			int dataX = 0;
 			int dataY = 0;
 			if(nSwappingIndex == levelIndex) {
@@ -46,12 +46,12 @@ public partial class MainScript : MonoBehaviour {
 				// instances on stale ones.
 				for (scratchIntA = 0; scratchIntA < Walls.Length ; scratchIntA++) {
 					if (Walls[scratchIntA].trigger != null) {
-						Destroy(Walls[scratchIntA].triggerObject as GameObject);
+						Destroy(Walls[scratchIntA].triggerObject);
 						Walls[scratchIntA].triggerObject = null;
 					}
 					if (Walls[scratchIntA].prop != null) {
 						Walls[scratchIntA].sPropType = "0";
-						Destroy(Walls[scratchIntA].prop as GameObject);
+						Destroy(Walls[scratchIntA].prop);
 						Walls[scratchIntA].prop = null;
 					}
 				}
@@ -72,15 +72,15 @@ public partial class MainScript : MonoBehaviour {
 					// Item layout: char 0 target state, char 1 prop type, char 2 swap mode, char 3
 					// state bits, char 4 trigger letter, rest trigger data. Example "2103b2"
 					// targets state 2, no prop, swap mode 1, bits "011", bumper with data "2".
-					scratchIntF = int.Parse(itemCode.Substring(0,1));
-					scratchIntE = int.Parse(itemCode.Substring(2,1));
+					targetState = int.Parse(itemCode.Substring(0,1));
+					swapMode = int.Parse(itemCode.Substring(2,1));
 					// Swap mode 0 is stored as 3.
-					if (scratchIntE == 0) scratchIntE =3;
+					if (swapMode == 0) swapMode =3;
 					binaryStates = itemCode.Substring(3,1);
-					scratchIntG = int.Parse(binaryStates);
+					stateDigit = int.Parse(binaryStates);
 					// Digit to three-bit string, left padded: 5 gives "101", 1 gives "001". Digits
 					// 8 and 9 yield four bits and are not padded.
-					binaryStates = System.Convert.ToString(scratchIntG, 2);
+					binaryStates = System.Convert.ToString(stateDigit, 2);
 					if (binaryStates.Length == 1) binaryStates = "00"+binaryStates;
 					if (binaryStates.Length ==  2) binaryStates = "0"+binaryStates;
 					if (binaryStates.Length ==  0) binaryStates = "000";
@@ -91,13 +91,13 @@ public partial class MainScript : MonoBehaviour {
 					Walls[scratchIntA].trigger = null;
 					Walls[scratchIntA].triggerdatastr = "";
 					Walls[scratchIntA].triggerObject = null;
-					Walls[scratchIntA].swap = scratchIntE;
-					Walls[scratchIntA].nSwapMode = scratchIntE;
+					Walls[scratchIntA].swap = swapMode;
+					Walls[scratchIntA].nSwapMode = swapMode;
 					Walls[scratchIntA].nSwapPhase = 1;
 					bLevelIsCrashed = false;
 					propType = itemCode.Substring(1,1);
 					if (propType != "0") {
-						currentObject = Instantiate(oTheme.props[ propType ], new Vector3( (float)Walls[scratchIntA].x, 0.5f, -(float)Walls[scratchIntA].y), Quaternion.Euler(0,0,0)) as GameObject;
+						currentObject = Instantiate(oTheme.props[ propType ], new Vector3( Walls[scratchIntA].x, 0.5f, -Walls[scratchIntA].y), Quaternion.Euler(0,0,0));
 						// The prop is hidden while the wall is in state 0 or 1 and shown through
 						// propShow only in state 2.
 						if (Walls[scratchIntA].state == 0 || Walls[scratchIntA].state == 1) currentObject.SetActive(false);
@@ -109,11 +109,11 @@ public partial class MainScript : MonoBehaviour {
 						currentObject.transform.localRotation = Quaternion.Euler(0,0,0);
 						if (Walls[scratchIntA].state == 2) Walls[scratchIntA].propShow();
 					}
-					scratchTextI = itemCode.Substring(4,1);
-					scratchTextJ = itemCode.Substring(5);
-					switch (scratchTextI) {
+					triggerCode = itemCode.Substring(4,1);
+					triggerData = itemCode.Substring(5);
+					switch (triggerCode) {
 						case "b" :
-							switch (scratchTextJ) {
+							switch (triggerData) {
 								// baseAngle is not reset per wall, so an unmatched bumper code, or
 								// a later switch, teleporter or exit, reuses the last angle set.
 								case "1": baseAngle = 0; break;
@@ -121,12 +121,12 @@ public partial class MainScript : MonoBehaviour {
 								case "3": baseAngle = 180; break;
 								case "4": baseAngle = 270; break;
 							}
-							currentObject = Instantiate(oBumper, new Vector3((float)Walls[scratchIntA].x, 1, -(float)Walls[scratchIntA].y), Quaternion.Euler(0, baseAngle ,0)) as GameObject;
+							currentObject = Instantiate(oBumper, new Vector3(Walls[scratchIntA].x, 1, -Walls[scratchIntA].y), Quaternion.Euler(0, baseAngle ,0));
 							currentObject.transform.parent = Walls[scratchIntA].transform;
 							switch (Walls[scratchIntA].nRotation) {
 								case 1:
 									currentObject.transform.localPosition = new Vector3(0, 0, -1);
-									switch (scratchTextJ) {
+									switch (triggerData) {
 										case "1": currentObject.transform.localRotation = Quaternion.Euler(270, 0, 0); break;
 										case "2": currentObject.transform.localRotation = Quaternion.Euler(0, 90, 270); break;
 										case "3": currentObject.transform.localRotation = Quaternion.Euler(90, 180, 0); break;
@@ -135,7 +135,7 @@ public partial class MainScript : MonoBehaviour {
 									break;
 								case 2:
 									currentObject.transform.localPosition = new Vector3(1, 0, 0);
-									switch (scratchTextJ) {
+									switch (triggerData) {
 										case "1": currentObject.transform.localRotation = Quaternion.Euler(270, 270, 0); break;
 										case "2": currentObject.transform.localRotation = Quaternion.Euler(0, 0, 270); break;
 										case "3": currentObject.transform.localRotation = Quaternion.Euler(90, 90, 0); break;
@@ -144,7 +144,7 @@ public partial class MainScript : MonoBehaviour {
 									break;
 								case 3:
 									currentObject.transform.localPosition = new Vector3(0, -1, 0);
-									switch (scratchTextJ) {
+									switch (triggerData) {
 										case "1": currentObject.transform.localRotation = Quaternion.Euler(0, 0, 180); break;
 										case "2": currentObject.transform.localRotation = Quaternion.Euler(0, 270, 180); break;
 										case "3": currentObject.transform.localRotation = Quaternion.Euler(0, 180, 180); break;
@@ -153,7 +153,7 @@ public partial class MainScript : MonoBehaviour {
 									break;
 								default:
 									currentObject.transform.localPosition = new Vector3(-1, 0, 0);
-									switch (scratchTextJ) {
+									switch (triggerData) {
 										case "1": currentObject.transform.localRotation = Quaternion.Euler(270, 180, 0); break;
 										case "2": currentObject.transform.localRotation = Quaternion.Euler(0, 270, 270); break;
 										case "3": currentObject.transform.localRotation = Quaternion.Euler(90, 90, 90); break;
@@ -161,14 +161,14 @@ public partial class MainScript : MonoBehaviour {
 									}
 									break;
 							}
-							Walls[scratchIntA].trigger = scratchTextI;
+							Walls[scratchIntA].trigger = triggerCode;
 							Walls[scratchIntA].triggerObject = currentObject;
-							Walls[scratchIntA].triggerdatastr = scratchTextJ;
+							Walls[scratchIntA].triggerdatastr = triggerData;
 							currentObject.SetActive(true);
 							break;
 						case "s" :
-							currentObject = Instantiate(oSwitch, new Vector3(Walls[scratchIntA].x, 1, -Walls[scratchIntA].y), Quaternion.Euler(0, baseAngle ,0)) as GameObject;
-							Walls[scratchIntA].trigger = scratchTextI;
+							currentObject = Instantiate(oSwitch, new Vector3(Walls[scratchIntA].x, 1, -Walls[scratchIntA].y), Quaternion.Euler(0, baseAngle ,0));
+							Walls[scratchIntA].trigger = triggerCode;
 							Walls[scratchIntA].triggerObject = currentObject;
 							Walls[scratchIntA].triggerdataX = new Array();
 							Walls[scratchIntA].triggerdataY = new Array();
@@ -191,8 +191,8 @@ public partial class MainScript : MonoBehaviour {
 									currentObject.transform.localRotation = Quaternion.Euler(0, 0-180, 270);
 									break;
 							}
-							if (scratchTextJ != "") {
-								itemParts = scratchTextJ.Split(',');
+							if (triggerData != "") {
+								itemParts = triggerData.Split(',');
 								// Switch data is a comma list of four-digit targets, two digits X
 								// then two digits Y; "0305,1002" targets (3,5) and (10,2). The
 								// loop header stores Y and the pair after the body parses X.
@@ -203,20 +203,20 @@ public partial class MainScript : MonoBehaviour {
 							currentObject.SetActive(true);
 							break;
 						case "i" :
-							Walls[scratchIntA].trigger = scratchTextI;
+							Walls[scratchIntA].trigger = triggerCode;
 							Walls[scratchIntA].triggerObject = null;
 							Walls[scratchIntA].triggerdataX = new Array();
 							Walls[scratchIntA].triggerdataY = new Array();
-							if (scratchTextJ != "") {
+							if (triggerData != "") {
 								// For "i" triggers the first two characters go to triggerdatastr;
 								// the rest is the same four-digit target list used by switches.
-								Walls[scratchIntA].triggerdatastr = scratchTextJ.Substring(0,2);
+								Walls[scratchIntA].triggerdatastr = triggerData.Substring(0,2);
 								Debug.Log("triggerdatastr : " + Walls[scratchIntA].triggerdatastr);
-								Debug.Log("sLevelItemTriggerData A : " + scratchTextJ);
-								scratchTextJ = scratchTextJ.Substring(2);
-								Debug.Log("sLevelItemTriggerData B : " + scratchTextJ);
-								itemParts = scratchTextJ.Split(',');
-								if (scratchTextJ != "") {
+								Debug.Log("sLevelItemTriggerData A : " + triggerData);
+								triggerData = triggerData.Substring(2);
+								Debug.Log("sLevelItemTriggerData B : " + triggerData);
+								itemParts = triggerData.Split(',');
+								if (triggerData != "") {
 									for (dataIndex = 0 ; dataIndex < itemParts.Length ; dataY = int.Parse(itemParts[dataIndex].Substring(2,2)), Walls[scratchIntA].triggerdataX[dataIndex] = dataX, Walls[scratchIntA].triggerdataY[dataIndex] = dataY, dataIndex++) {
 										dataX = int.Parse(itemParts[dataIndex].Substring(0,2));
 									}
@@ -224,7 +224,7 @@ public partial class MainScript : MonoBehaviour {
 							}
 							break;
 						case "d" :
-							currentObject = Instantiate(oTeleporter, new Vector3(Walls[scratchIntA].x, 1, -Walls[scratchIntA].y), Quaternion.Euler(0, baseAngle ,0)) as GameObject;
+							currentObject = Instantiate(oTeleporter, new Vector3(Walls[scratchIntA].x, 1, -Walls[scratchIntA].y), Quaternion.Euler(0, baseAngle ,0));
 							currentObject.transform.parent = Walls[scratchIntA].transform;
 							switch (Walls[scratchIntA].nRotation) {
 								case 1:
@@ -244,18 +244,18 @@ public partial class MainScript : MonoBehaviour {
 									currentObject.transform.localRotation = Quaternion.Euler(0, 0-180, 270);
 									break;
 							}
-							Walls[scratchIntA].trigger = scratchTextI;
+							Walls[scratchIntA].trigger = triggerCode;
 							Walls[scratchIntA].triggerObject = currentObject;
 							Walls[scratchIntA].triggerdataX = new Array();
 							Walls[scratchIntA].triggerdataY = new Array();
 							// Teleporter data must start with four digits: X in the first two, Y
 							// in the next two.
-							Walls[scratchIntA].triggerdataX[0] = int.Parse(scratchTextJ.Substring(0,2));
-							Walls[scratchIntA].triggerdataY[0] = int.Parse(scratchTextJ.Substring(2,2));
+							Walls[scratchIntA].triggerdataX[0] = int.Parse(triggerData.Substring(0,2));
+							Walls[scratchIntA].triggerdataY[0] = int.Parse(triggerData.Substring(2,2));
 							currentObject.SetActive(true);
 							break;
 						case "e" :
-							currentObject = Instantiate(oExit, new Vector3(Walls[scratchIntA].x, 1, -Walls[scratchIntA].y), Quaternion.Euler(0, baseAngle ,0)) as GameObject;
+							currentObject = Instantiate(oExit, new Vector3(Walls[scratchIntA].x, 1, -Walls[scratchIntA].y), Quaternion.Euler(0, baseAngle ,0));
 							currentObject.transform.parent = Walls[scratchIntA].transform;
 							switch (Walls[scratchIntA].nRotation) {
 								case 1:
@@ -275,7 +275,7 @@ public partial class MainScript : MonoBehaviour {
 									currentObject.transform.localRotation = Quaternion.Euler(0, 0-180, 270);
 									break;
 							}
-							Walls[scratchIntA].trigger = scratchTextI;
+							Walls[scratchIntA].trigger = triggerCode;
 							Walls[scratchIntA].triggerObject = currentObject;
 							Walls[scratchIntA].triggerdatastr = "";
 							// Each exit object is collected so exits can be tracked for the level;
@@ -290,7 +290,7 @@ public partial class MainScript : MonoBehaviour {
 						if ( Walls[scratchIntA].state == 2) Walls[scratchIntA].triggerObject.SetActive(false);
 					}
 					// Set last so the second pass compares the current state against this target.
-					Walls[scratchIntA].stateTarget = scratchIntF;
+					Walls[scratchIntA].stateTarget = targetState;
 				}
 				if (sGUIMode == "game" || sGUIMode == "editor" ) AutoZoom();
 				// Second pass animates walls toward their targets, pausing 0.02 s after every 9
