@@ -234,7 +234,7 @@ public partial class MainScript : MonoBehaviour
 			internal int ballIndex;
 			internal string stageIdValue;
 			internal int rotationValue;
-			internal GameObject triggerObject;
+			internal GameObject wallCube;
 			internal MainScript owner;
 
 			public LevelLoadEnumerator(MainScript self_)
@@ -321,8 +321,8 @@ public partial class MainScript : MonoBehaviour
 						for (this.ballIndex = 0; this.ballIndex < this.owner.Walls.Length; this.ballIndex++)
 						{
 							this.rotationValue = UnityEngine.Random.Range(0, 4);
-							this.triggerObject = this.owner.Walls[this.ballIndex].gameObject.transform.Find("Cube").gameObject;
-							this.triggerObject.GetComponent<Renderer>().material.mainTexture = this.owner.oTheme.textures[this.rotationValue];
+							this.wallCube = this.owner.Walls[this.ballIndex].gameObject.transform.Find("Cube").gameObject;
+							this.wallCube.GetComponent<Renderer>().material.mainTexture = this.owner.oTheme.textures[this.rotationValue];
 							this.owner.Walls[this.ballIndex].texture = this.owner.oTheme.textures[this.rotationValue];
 							this.rotationValue = UnityEngine.Random.Range(2, 4);
 							this.owner.Walls[this.ballIndex].rotation = this.rotationValue;
@@ -549,13 +549,13 @@ public partial class MainScript : MonoBehaviour
 			internal UnityScript.Lang.Array levelItems;
 			internal UnityScript.Lang.Array itemParts;
 			internal string itemCode;
-			internal int scratchIntE;
+			internal int swapMode;
 			internal string propType;
-			internal int scratchIntF;
+			internal int targetState;
 			internal string binaryStates;
-			internal int scratchIntG;
-			internal string scratchTextI;
-			internal string scratchTextJ;
+			internal int stateDigit;
+			internal string triggerCode;
+			internal string triggerData;
 			internal int baseAngle;
 			internal string emptyText;
 			internal int dataX;
