@@ -23,7 +23,7 @@ public partial class MainScript: MonoBehaviour
 				{
 					case 0:
 					{
-						Debug.Log((object) RuntimeServices.op_Addition(
+						Debug.Log(RuntimeServices.op_Addition(
 							RuntimeServices.op_Addition(
 								RuntimeServices.op_Addition("GUISwapMode To :", this.modeName), " Current Mode is : "),
 							this.owner.sGUIMode));
@@ -70,9 +70,9 @@ public partial class MainScript: MonoBehaviour
 							// The dictionary is reloaded with the possibly changed locale before
 							// the texts below are refreshed, so they come out in the new language.
 							this.owner.DICO_Init(this.owner.oGamer.locale);
-							((TMP_Text) this.owner.UI.InspectorPanel.MainTitle).text =
+							this.owner.UI.InspectorPanel.MainTitle.text =
 								this.owner.DICO.GetString("stage");
-							((TMP_Text) this.owner.UI.WinPanel.PerfectText).text =
+							this.owner.UI.WinPanel.PerfectText.text =
 								this.owner.DICO.GetString("perfect");
 							this.owner.GUIBackHome.MoveOut();
 							this.owner.UI.SettingsPanel.hide();
@@ -222,7 +222,7 @@ public partial class MainScript: MonoBehaviour
 							{
 								// The demo camera is started as a separate coroutine, so the stage
 								// menu animations below run while the camera moves.
-								this.owner.StartCoroutine(this.owner.CameraModeTo("demo", (object) null, true));
+								this.owner.StartCoroutine(this.owner.CameraModeTo("demo", null, true));
 							}
 							this.owner.UI.Home.background.MoveOut();
 							// The web account is initialised only when a Facebook id has been
@@ -284,10 +284,10 @@ public partial class MainScript: MonoBehaviour
 							// for.
 							if (this.owner.platformIsMobile == true)
 								this.owner.StartCoroutine(
-									this.owner.CameraModeTo("above", (object) 90, true));
+									this.owner.CameraModeTo("above", 90, true));
 							else
 								this.owner.StartCoroutine(
-									this.owner.CameraModeTo("above", (object) 45, true));
+									this.owner.CameraModeTo("above", 45, true));
 							this.owner.musicGamePlay();
 						}
 						else if (this.mode == "story") //story
@@ -313,7 +313,7 @@ public partial class MainScript: MonoBehaviour
 							this.owner.GUIInspectorPanel.SetMode("editor");
 
 							this.owner.musicMenuStop(true);
-							this.owner.StartCoroutine(this.owner.CameraModeTo("above", (object) 45,
+							this.owner.StartCoroutine(this.owner.CameraModeTo("above", 45,
 								true));
 
 							this.owner.GUIEditor.Bar.Show();
@@ -339,7 +339,7 @@ public partial class MainScript: MonoBehaviour
 						this.owner.GUIBlueberriePanel.Show();
 
 						this.owner.GUIInspectorPanel.SetMode("game");
-						this.owner.StartCoroutine(this.owner.CameraModeTo("cloud", (object) null,
+						this.owner.StartCoroutine(this.owner.CameraModeTo("cloud", null,
 							true));
 						this.owner.Fading.Fade(-1);
 						return Yield(3, new WaitForSeconds(1));
@@ -476,7 +476,7 @@ public partial class MainScript: MonoBehaviour
 						this.reader = null;
 						this.needsTutorial = false;
 						this.unusedText = string.Empty;
-						this.unusedFloat = (float) 0;
+						this.unusedFloat = 0;
 						this.wallTextureIndex = default(int);
 						this.wallCube = null;
 						this.wallIndex = default(int);
@@ -573,7 +573,7 @@ public partial class MainScript: MonoBehaviour
 								this.wallCube =
 									this.owner.Walls[
 											this.wallIndex].gameObject.transform.Find("Cube")
-										.gameObject as GameObject;
+										.gameObject;
 								this.wallCube.GetComponent<Renderer>().material.mainTexture =
 									this.owner.oTheme.textures[this.wallTextureIndex];
 								this.owner.Walls[this.wallIndex].texture = this.owner.oTheme.textures[this.wallTextureIndex];
