@@ -816,32 +816,32 @@ public partial class MainScript : MonoBehaviour {
         internal sealed partial class StageLoadEnumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.WaitForSeconds>, System.Collections.IEnumerator {
             internal int Level;
             internal int Count;
-            internal string Name;
-            internal string Url;
-            internal string Version;
+            internal string GamerFile;
+            internal string LogFile;
+            internal string LogText;
             internal float Progress;
             internal float Timeout;
             internal SqliteCommand Command;
             internal SqliteDataReader Reader;
-            internal UnityEngine.GameObject Stage;
-            internal string Data;
-            internal string Error;
-            internal string Hash;
+            internal UnityEngine.GameObject WallCube;
+            internal string AppPath;
+            internal string DocPath;
+            internal string StreamPath;
             internal UnityEngine.WWW Download;
-            internal bool IsDone;
-            internal int Attempts;
+            internal bool HasColumn;
+            internal int WallIndex;
             internal int Retries;
             internal int Index;
-            internal UnityEngine.Vector3 Position;
+            internal UnityEngine.Vector3 WallAngles;
             internal UnityEngine.Quaternion Rotation;
-            internal UnityEngine.Vector3 Scale;
+            internal UnityEngine.Vector3 WallPosition;
             internal int Width;
             internal int Height;
             internal int Depth;
             internal int Columns;
             internal int Rows;
             internal UnityEngine.GameObject Marker;
-            internal int Total;
+            internal int WallRotation;
             internal MainScript Script;
             public StageLoadEnumerator(MainScript self_)
             {

@@ -156,26 +156,24 @@ public partial class MainScript : UnityEngine.MonoBehaviour
                 Script.aDrones[1].hide(null);
                 Script.aDrones[2].hide(null);
                 Script.aDrones[3].hide(null);
-                // Data holds the app path, Error the persistent path and Hash the streaming-assets
-                // path; the names do not match what they store.
-                Data = UnityEngine.Application.dataPath;
-                Error = UnityEngine.Application.persistentDataPath;
-                Hash = UnityEngine.Application.streamingAssetsPath;
+                AppPath = UnityEngine.Application.dataPath;
+                DocPath = UnityEngine.Application.persistentDataPath;
+                StreamPath = UnityEngine.Application.streamingAssetsPath;
                 Script.isPremium = true;
-                UnityEngine.Debug.Log("appPath : " + Data);
-                UnityEngine.Debug.Log("docPath : " + Error);
-                UnityEngine.Debug.Log("streamPath : " + Hash);
+                UnityEngine.Debug.Log("appPath : " + AppPath);
+                UnityEngine.Debug.Log("docPath : " + DocPath);
+                UnityEngine.Debug.Log("streamPath : " + StreamPath);
                 // The stats database lives in the persistent path so it stays writable; the stages
                 // database is opened straight from streaming assets.
-                Script.SQLDBStatsPath = Error + "/stats.db";
-                Script.SQLDBStagesPath = Hash + "/swapswap.db";
+                Script.SQLDBStatsPath = DocPath + "/stats.db";
+                Script.SQLDBStagesPath = StreamPath + "/swapswap.db";
                 if (!Script.IsFileExists(Script.SQLDBStatsPath)) {
                     UnityEngine.Debug.Log("STATS DB IS NOT THERE");
                     // On first launch a seed copy of stats.db is copied from streaming assets into
                     // the persistent path.
-                    if (Script.IsFileExists(Hash + "/stats.db")) {
+                    if (Script.IsFileExists(StreamPath + "/stats.db")) {
                         UnityEngine.Debug.Log(">> I FOUND THE STATS DB IN THE APP PATH");
-                        Script.CopyFile(Hash + "/stats.db", Error + "/stats.db");
+                        Script.CopyFile(StreamPath + "/stats.db", DocPath + "/stats.db");
                     }
                     else
                         UnityEngine.Debug.Log(">> I DID NOT FIND THE STATS DB IN THE STREAM PATH !!");
@@ -193,17 +191,17 @@ public partial class MainScript : UnityEngine.MonoBehaviour
                 UnityEngine.Debug.Log("OUVERTURE DE LA BASE PRINCIPALE : " + Script.SQLDBStagesPath);
                 Script.SQLConnexionStages = new Mono.Data.Sqlite.SqliteConnection("URI=file:" + Script.SQLDBStagesPath + ";");
                 Script.SQLConnexionStages.Open();
-                IsDone = false;
+                HasColumn = false;
                 Command = Script.SQLConnexionStats.CreateCommand();
                 Command.CommandText = "PRAGMA table_info(mylevels);";
                 Reader = Command.ExecuteReader();
                 while (Reader.Read())
                     if (Reader.GetString(1) == "theme") {
-                        IsDone = true;
+                        HasColumn = true;
                         break;
                     }
                 Reader.Close();
-                if (!IsDone) {
+                if (!HasColumn) {
                     UnityEngine.Debug.Log("DATABASE STRUCTURE FIX : Adding theme column to mylevels table");
                     Command = Script.SQLConnexionStats.CreateCommand();
                     // ALTER TABLE ADD COLUMN leaves existing rows NULL for theme, since no default
@@ -211,17 +209,17 @@ public partial class MainScript : UnityEngine.MonoBehaviour
                     Command.CommandText = "ALTER TABLE mylevels ADD COLUMN theme VARCHAR;";
                     Command.ExecuteNonQuery();
                 }
-                IsDone = false;
+                HasColumn = false;
                 Command = Script.SQLConnexionStats.CreateCommand();
                 Command.CommandText = "PRAGMA table_info(mystatlevels);";
                 Reader = Command.ExecuteReader();
                 while (Reader.Read())
                     if (Reader.GetString(1) == "mynote") {
-                        IsDone = true;
+                        HasColumn = true;
                         break;
                     }
                 Reader.Close();
-                if (!IsDone) {
+                if (!HasColumn) {
                     UnityEngine.Debug.Log("DATABASE STRUCTURE FIX : Adding mynote column to mystatlevels table");
                     Command = Script.SQLConnexionStats.CreateCommand();
                     // Existing rows get -1 in mynote, which takes the place of a real note value.
@@ -231,44 +229,44 @@ public partial class MainScript : UnityEngine.MonoBehaviour
                 // In the editor, save files go under the project's _AppDataPath folder so they
                 // stay apart from device storage.
                 if (UnityEngine.Application.isEditor) {
-                    Name = UnityEngine.Application.dataPath;
-                    Name = Name + "/_AppDataPath/gamer.txt";
+                    GamerFile = UnityEngine.Application.dataPath;
+                    GamerFile = GamerFile + "/_AppDataPath/gamer.txt";
                 }
                 else
-                    Name = UnityEngine.Application.persistentDataPath + "/gamer.txt";
+                    GamerFile = UnityEngine.Application.persistentDataPath + "/gamer.txt";
                 // gamer.txt holds the local player id; localIdCreate is expected to set oGamer.id
                 // when the file is missing.
-                if (!Script.IsFileExists(Name)) {
+                if (!Script.IsFileExists(GamerFile)) {
                     UnityEngine.Debug.Log("gamer.txt does not exist, try to create it");
                     Script.localIdCreate();
                 }
                 else {
                     UnityEngine.Debug.Log("gamer.txt exists, try to read it");
-                    Script.oGamer.id = Script.ReadFile(Name);
+                    Script.oGamer.id = Script.ReadFile(GamerFile);
                 }
                 UnityEngine.Debug.Log("GAMER ID : " + Script.oGamer.id);
                 Script.localLog = new LocalLog();
                 // The history log file is named after the player id, so each local id has its own
                 // log file.
                 if (UnityEngine.Application.isEditor) {
-                    Url = UnityEngine.Application.dataPath;
-                    Url = Url + ("/_AppDataPath/log" + Script.oGamer.id + ".txt");
+                    LogFile = UnityEngine.Application.dataPath;
+                    LogFile = LogFile + ("/_AppDataPath/log" + Script.oGamer.id + ".txt");
                 }
                 else
-                    Url = UnityEngine.Application.persistentDataPath + "/log" + Script.oGamer.id + ".txt";
+                    LogFile = UnityEngine.Application.persistentDataPath + "/log" + Script.oGamer.id + ".txt";
                 // A missing or empty log becomes "{}" so that Parse always gets a JSON object; a
                 // non-empty file is AES-encrypted and is decrypted first.
-                if (!Script.IsFileExists(Url))
-                    Version = "{}";
+                if (!Script.IsFileExists(LogFile))
+                    LogText = "{}";
                 else {
-                    Version = Script.ReadFile(Url);
-                    if (Version == string.Empty)
-                        Version = "{}";
+                    LogText = Script.ReadFile(LogFile);
+                    if (LogText == string.Empty)
+                        LogText = "{}";
                     else
-                        Version = Common.Cryptography.AES.Decrypt(Version);
+                        LogText = Common.Cryptography.AES.Decrypt(LogText);
                 }
-                UnityEngine.Debug.Log("Gamer Local Log : " + Version);
-                Script.oGamer.log = Boomlagoon.JSON.JSONObject.Parse(Version);
+                UnityEngine.Debug.Log("Gamer Local Log : " + LogText);
+                Script.oGamer.log = Boomlagoon.JSON.JSONObject.Parse(LogText);
                 // Defaults are set before the query because music and sfx may be NULL in the row
                 // and are then left unchanged.
                 Script.oGamer.musicVolume = Script.defaultMusicVolume;
@@ -332,9 +330,9 @@ public partial class MainScript : UnityEngine.MonoBehaviour
                 // aMyrtilles must hold at least 6 entries.
                 for (; Count < 6; Count++)
                     Script.aMyrtilles[Count].hide();
-                Attempts = 0;
+                WallIndex = 0;
                 Index = 0;
-                // 425 = 17 rows × 25 columns, matching the two loops below; Attempts is the
+                // 425 = 17 rows × 25 columns, matching the two loops below; WallIndex is the
                 // running flat index row * 25 + col.
                 Script.Walls = new Wall[425];
                 Script.WallsOriginStates = new int[425];
@@ -351,42 +349,42 @@ public partial class MainScript : UnityEngine.MonoBehaviour
                         Rows = UnityEngine.Random.Range(0, 10);
                         // The board lies flat at y = -1, with columns along +x and rows along -z;
                         // for example, row 2, column 3 sits at (3, -1, -2).
-                        Scale = new UnityEngine.Vector3(Script.nCol, -1f, -Script.nRow);
-                        Script.Walls[Attempts] = UnityEngine.Object.Instantiate(Script.pfbWall, Scale, UnityEngine.Quaternion.Euler(180f, 0f, 0f));
-                        Script.Walls[Attempts].gameObject.transform.parent = Script.WallsContainer.transform;
+                        WallPosition = new UnityEngine.Vector3(Script.nCol, -1f, -Script.nRow);
+                        Script.Walls[WallIndex] = UnityEngine.Object.Instantiate(Script.pfbWall, WallPosition, UnityEngine.Quaternion.Euler(180f, 0f, 0f));
+                        Script.Walls[WallIndex].gameObject.transform.parent = Script.WallsContainer.transform;
                         // Range(0, 4) excludes 4, so one of the theme's first four textures is
                         // picked; oTheme.textures needs at least 4 entries.
                         Index = UnityEngine.Random.Range(0, 4);
-                        Stage = Script.Walls[Attempts].gameObject.transform.Find("Cube").gameObject;
-                        Script.Walls[Attempts].texture = Script.oTheme.textures[Index];
-                        Stage.GetComponent<UnityEngine.Renderer>().material.mainTexture = Script.Walls[Attempts].texture;
-                        Script.Walls[Attempts].vInitialPosition = Scale;
-                        Script.Walls[Attempts].index = Attempts;
-                        Script.Walls[Attempts].state = 0;
-                        Script.Walls[Attempts].x = Script.nCol;
-                        Script.Walls[Attempts].y = Script.nRow;
-                        Script.Walls[Attempts].sPropType = "0";
+                        WallCube = Script.Walls[WallIndex].gameObject.transform.Find("Cube").gameObject;
+                        Script.Walls[WallIndex].texture = Script.oTheme.textures[Index];
+                        WallCube.GetComponent<UnityEngine.Renderer>().material.mainTexture = Script.Walls[WallIndex].texture;
+                        Script.Walls[WallIndex].vInitialPosition = WallPosition;
+                        Script.Walls[WallIndex].index = WallIndex;
+                        Script.Walls[WallIndex].state = 0;
+                        Script.Walls[WallIndex].x = Script.nCol;
+                        Script.Walls[WallIndex].y = Script.nRow;
+                        Script.Walls[WallIndex].sPropType = "0";
                         Index = UnityEngine.Random.Range(2, 4);
                         // The random draw just above is overwritten, so every wall gets rotation 2
                         // and is turned to (0, 90, 90).
                         Index = 2;
-                        Script.Walls[Attempts].rotation = Index;
-                        Total = Index;
-                        if (Total == 1)
-                            Position = new UnityEngine.Vector3(90f, 0f, 0f);
-                        else if (Total == 2)
-                            Position = new UnityEngine.Vector3(0f, 90f, 90f);
-                        else if (Total == 3)
-                            Position = new UnityEngine.Vector3(0f, 0f, 180f);
+                        Script.Walls[WallIndex].rotation = Index;
+                        WallRotation = Index;
+                        if (WallRotation == 1)
+                            WallAngles = new UnityEngine.Vector3(90f, 0f, 0f);
+                        else if (WallRotation == 2)
+                            WallAngles = new UnityEngine.Vector3(0f, 90f, 90f);
+                        else if (WallRotation == 3)
+                            WallAngles = new UnityEngine.Vector3(0f, 0f, 180f);
                         else
-                            Position = new UnityEngine.Vector3(0f, 270f, -90f);
+                            WallAngles = new UnityEngine.Vector3(0f, 270f, -90f);
                         // A zero-duration tween applies the rotation at once.
-                        DG.Tweening.ShortcutExtensions.DORotate(Script.Walls[Attempts].transform, Position, 0f, DG.Tweening.RotateMode.Fast);
+                        DG.Tweening.ShortcutExtensions.DORotate(Script.Walls[WallIndex].transform, WallAngles, 0f, DG.Tweening.RotateMode.Fast);
                         // The demo board is built hidden; the demo camera mode started below
                         // presents it.
-                        Script.Walls[Attempts].hide();
-                        Script.WallsOriginStates[Attempts] = 0;
-                        Attempts++;
+                        Script.Walls[WallIndex].hide();
+                        Script.WallsOriginStates[WallIndex] = 0;
+                        WallIndex++;
                         Script.nCol = Script.nCol + 1;
                     }
                     Script.nRow = Script.nRow + 1;
