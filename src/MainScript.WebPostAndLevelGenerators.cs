@@ -231,7 +231,7 @@ public partial class MainScript : MonoBehaviour
 		[System.Serializable]
 		internal sealed class LevelLoadEnumerator : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
 		{
-			internal int ballIndex;
+			internal int index;
 			internal string stageIdValue;
 			internal int rotationValue;
 			internal GameObject wallCube;
@@ -285,47 +285,47 @@ public partial class MainScript : MonoBehaviour
 						}
 						break;
 					case 2:
-						for (this.ballIndex = 0; this.ballIndex < 4; this.ballIndex++)
+						for (this.index = 0; this.index < 4; this.index++)
 						{
-							this.owner.aBalls[this.ballIndex].zapFromGame(true);
+							this.owner.aBalls[this.index].zapFromGame(true);
 						}
-						for (this.ballIndex = 0; this.ballIndex < this.owner.Walls.Length; this.ballIndex++)
+						for (this.index = 0; this.index < this.owner.Walls.Length; this.index++)
 						{
-							if (this.owner.Walls[this.ballIndex].state != 0)
+							if (this.owner.Walls[this.index].state != 0)
 							{
-								this.owner.Walls[this.ballIndex].moveToState(0, "medium");
+								this.owner.Walls[this.index].moveToState(0, "medium");
 							}
 						}
-						for (this.ballIndex = 0; this.ballIndex < this.owner.Walls.Length; this.ballIndex++)
+						for (this.index = 0; this.index < this.owner.Walls.Length; this.index++)
 						{
-							if (this.owner.Walls[this.ballIndex].trigger != null)
+							if (this.owner.Walls[this.index].trigger != null)
 							{
-								UnityEngine.Object.Destroy(this.owner.Walls[this.ballIndex].triggerObject as GameObject);
-								this.owner.Walls[this.ballIndex].triggerObject = null;
+								UnityEngine.Object.Destroy(this.owner.Walls[this.index].triggerObject as GameObject);
+								this.owner.Walls[this.index].triggerObject = null;
 							}
 						}
 						if (this.owner.aLevelExits.Count > 0)
 						{
 							this.owner.aLevelExits.Clear();
 						}
-						for (this.ballIndex = 0; this.ballIndex < this.owner.Walls.Length; this.ballIndex++)
+						for (this.index = 0; this.index < this.owner.Walls.Length; this.index++)
 						{
-							if (this.owner.Walls[this.ballIndex].sPropType != "0")
+							if (this.owner.Walls[this.index].sPropType != "0")
 							{
-								this.owner.Walls[this.ballIndex].sPropType = "0";
-								UnityEngine.Object.Destroy(this.owner.Walls[this.ballIndex].prop as GameObject);
-								this.owner.Walls[this.ballIndex].prop = null;
+								this.owner.Walls[this.index].sPropType = "0";
+								UnityEngine.Object.Destroy(this.owner.Walls[this.index].prop as GameObject);
+								this.owner.Walls[this.index].prop = null;
 							}
 						}
 						this.owner.oTheme.load(this.owner.oStage.theme);
-						for (this.ballIndex = 0; this.ballIndex < this.owner.Walls.Length; this.ballIndex++)
+						for (this.index = 0; this.index < this.owner.Walls.Length; this.index++)
 						{
 							this.rotationValue = UnityEngine.Random.Range(0, 4);
-							this.wallCube = this.owner.Walls[this.ballIndex].gameObject.transform.Find("Cube").gameObject;
+							this.wallCube = this.owner.Walls[this.index].gameObject.transform.Find("Cube").gameObject;
 							this.wallCube.GetComponent<Renderer>().material.mainTexture = this.owner.oTheme.textures[this.rotationValue];
-							this.owner.Walls[this.ballIndex].texture = this.owner.oTheme.textures[this.rotationValue];
+							this.owner.Walls[this.index].texture = this.owner.oTheme.textures[this.rotationValue];
 							this.rotationValue = UnityEngine.Random.Range(2, 4);
-							this.owner.Walls[this.ballIndex].rotation = this.rotationValue;
+							this.owner.Walls[this.index].rotation = this.rotationValue;
 						}
 						return this.Yield(3, new WaitForSeconds(0.5f));
 					case 3:
