@@ -196,7 +196,7 @@ public partial class MainScript : MonoBehaviour {
                             SwapWall.nNextState = UndoStep.nNextState;
                             SwappedWalls.Add(SwapWall);
                         }
-                        ((System.Collections.CollectionBase)Script.aUndoHistorySwitchItems).RemoveAt(UndoIndex);
+                        Script.aUndoHistorySwitchItems.RemoveAt(UndoIndex);
                         if (SwappedWalls.length > 0)
                         {
                             for (WallIndex = 0; WallIndex < SwappedWalls.length; WallIndex++)
@@ -437,7 +437,7 @@ public partial class MainScript : MonoBehaviour {
                             SwapWall.nNextState = UndoStep.nNextState;
                             SwappedWalls.Add(SwapWall);
                         }
-                        ((System.Collections.CollectionBase)Script.aUndoHistorySwitchItems).RemoveAt(UndoIndex);
+                        Script.aUndoHistorySwitchItems.RemoveAt(UndoIndex);
                         if (SwappedWalls.length > 0)
                         {
                             Script.bAllowTouch = false;
