@@ -47,7 +47,7 @@ public class BtGrid : MonoBehaviour
     /// <summary>
     /// Last value passed to SetSwitchTarget, returned by GetSwitchTargetState.
     /// </summary>
-    private string switchTargetSate;
+    private string switchTargetState;
 
     /// <summary>
     /// Maps toggle-state names to the toggles that show a trigger icon on this cell; filled in
@@ -65,7 +65,7 @@ public class BtGrid : MonoBehaviour
     {
         // Starts as "off" whatever the switch target button shows in the scene, until
         // SetSwitchTarget is first called.
-        this.switchTargetSate = "off";
+        this.switchTargetState = "off";
         this.triggers = new Dictionary<string, Toggle>();
     }
 
@@ -106,7 +106,7 @@ public class BtGrid : MonoBehaviour
         int mState;
         string WallTrigger;
         int teleportX;
-        int recursion;
+        int targetIndex;
         string mode;
 
         // doNothing is always true here, so the test below returns while a ball is moving.
@@ -484,8 +484,8 @@ public class BtGrid : MonoBehaviour
                                                 // getItem has to find a wall at every stored
                                                 // coordinate, or Wall.index fails.
                                                 Wall = this.MainScript.getItem(this.MainScript.Walls[id].triggerdataX[i], this.MainScript.Walls[id].triggerdataY[i]);
-                                                recursion = Wall.index;
-                                                BtGrid = this.MainScript.Walls[recursion].gridButtonB;
+                                                targetIndex = Wall.index;
+                                                BtGrid = this.MainScript.Walls[targetIndex].gridButtonB;
                                                 BtGrid.SetSwitchTarget("active");
                                                 this.EditorPanel.TriggersMode_Targets[i] = BtGrid;
                                             }
@@ -569,8 +569,8 @@ public class BtGrid : MonoBehaviour
                                             for (i = 0; i < this.MainScript.Walls[id].triggerdataX.length; i++)
                                             {
                                                 Wall = this.MainScript.getItem(this.MainScript.Walls[id].triggerdataX[i], this.MainScript.Walls[id].triggerdataY[i]);
-                                                recursion = Wall.index;
-                                                BtGrid = this.MainScript.Walls[recursion].gridButtonB;
+                                                targetIndex = Wall.index;
+                                                BtGrid = this.MainScript.Walls[targetIndex].gridButtonB;
                                                 BtGrid.SetSwitchTarget("active");
                                                 this.EditorPanel.TriggersMode_Targets[i] = BtGrid;
                                             }
@@ -627,11 +627,11 @@ public class BtGrid : MonoBehaviour
                                         // A teleport always has exactly one target, kept at index
                                         // 0 of its coordinate arrays.
                                         Wall = this.MainScript.getItem(this.MainScript.Walls[id].triggerdataX[0], this.MainScript.Walls[id].triggerdataY[0]);
-                                        recursion = Wall.index;
+                                        targetIndex = Wall.index;
                                         // Teleports look up their target button in
                                         // EditorPanel.Grid.items, using the wall index as the grid
                                         // index.
-                                        BtGrid = this.EditorPanel.Grid.items[recursion];
+                                        BtGrid = this.EditorPanel.Grid.items[targetIndex];
                                         BtGrid.SetTeleportTarget("active");
                                         this.EditorPanel.TriggersMode_Targets[0] = BtGrid;
                                         this.SetToggleState("Hilight");
@@ -682,8 +682,8 @@ public class BtGrid : MonoBehaviour
                                             // getItem must find a wall at the default target, or
                                             // Wall.index fails.
                                             Wall = this.MainScript.getItem(teleportX, this.MainScript.Walls[id].y);
-                                            recursion = Wall.index;
-                                            BtGrid = this.EditorPanel.Grid.items[recursion];
+                                            targetIndex = Wall.index;
+                                            BtGrid = this.EditorPanel.Grid.items[targetIndex];
                                             BtGrid.SetTeleportTarget("active");
                                             this.EditorPanel.TriggersMode_Targets[0] = BtGrid;
                                             // The new teleport is selected at once, so the next
@@ -985,7 +985,7 @@ public class BtGrid : MonoBehaviour
     {
         // Stored before the switch, so an unknown value is still returned by GetSwitchTargetState
         // even though the button is left unchanged.
-        this.switchTargetSate = state;
+        this.switchTargetState = state;
 
         switch (state)
         {
@@ -1006,6 +1006,6 @@ public class BtGrid : MonoBehaviour
 
     public virtual string GetSwitchTargetState()
     {
-        return this.switchTargetSate;
+        return this.switchTargetState;
     }
 }
