@@ -135,7 +135,7 @@ public class BtGrid : MonoBehaviour
                     // without a ball leaves the selection at -1.
                     if (this.MainScript.nBallsCount > 0)
                     {
-                        for (i = 0; i < (float)this.MainScript.nBallsCount; i++)
+                        for (i = 0; i < this.MainScript.nBallsCount; i++)
                         {
                             if (this.MainScript.aBalls[i].gridx == this.MainScript.Walls[id].x && this.MainScript.aBalls[i].gridy == this.MainScript.Walls[id].y)
                             {
@@ -157,7 +157,7 @@ public class BtGrid : MonoBehaviour
                     targetBall = -1;
                     if (this.MainScript.nBallsCount > 0)
                     {
-                        for (i = 0; i < (float)this.MainScript.nBallsCount; i++)
+                        for (i = 0; i < this.MainScript.nBallsCount; i++)
                         {
                             if (this.MainScript.aBalls[i].gridx == this.MainScript.Walls[id].x && this.MainScript.aBalls[i].gridy == this.MainScript.Walls[id].y)
                             {
@@ -185,7 +185,7 @@ public class BtGrid : MonoBehaviour
                         this.MainScript.aBalls[mSelectedBall].gridy = this.MainScript.Walls[id].y;
                         // Grid (x, y) maps to world (x, 1, -y); cell (3, 5) puts the ball at (3,
                         // 1, -5).
-                        this.MainScript.aBalls[mSelectedBall].transform.position = new Vector3(this.MainScript.aBallsOrigin[mSelectedBall].x, (float)1, -this.MainScript.aBallsOrigin[mSelectedBall].y);
+                        this.MainScript.aBalls[mSelectedBall].transform.position = new Vector3(this.MainScript.aBallsOrigin[mSelectedBall].x, 1, -this.MainScript.aBallsOrigin[mSelectedBall].y);
                         this.EditorPanel.NeedSave();
                         this.EditorPanel.TriggersMode_SelectedTriggerIndex = -1;
                         this.MainScript.selector.hide();
@@ -242,8 +242,8 @@ public class BtGrid : MonoBehaviour
                                     {
                                         // The world position given here is replaced by the
                                         // localPosition set after reparenting.
-                                        go = (GameObject)Instantiate(this.MainScript.oExit, new Vector3((float)this.MainScript.Walls[id].x, (float)1, (float)(-this.MainScript.Walls[id].y)), Quaternion.identity);
-                                        go.transform.parent = ((Component)this.MainScript.Walls[id]).transform;
+                                        go = Instantiate(this.MainScript.oExit, new Vector3(this.MainScript.Walls[id].x, 1, -this.MainScript.Walls[id].y), Quaternion.identity);
+                                        go.transform.parent = this.MainScript.Walls[id].transform;
                                         int tmpRotation;
                                         tmpRotation = this.MainScript.Walls[id].nRotation;
                                         // nRotation picks which side of the wall the object sits
@@ -251,23 +251,23 @@ public class BtGrid : MonoBehaviour
                                         // takes the -X side.
                                         if (tmpRotation == 1)
                                         {
-                                            go.transform.localPosition = new Vector3((float)0, (float)0, (float)(-1));
-                                            go.transform.localRotation = Quaternion.Euler((float)270, (float)0, (float)0);
+                                            go.transform.localPosition = new Vector3(0, 0, -1);
+                                            go.transform.localRotation = Quaternion.Euler(270, 0, 0);
                                         }
                                         else if (tmpRotation == 2)
                                         {
-                                            go.transform.localPosition = new Vector3((float)1, (float)0, (float)0);
-                                            go.transform.localRotation = Quaternion.Euler((float)0, (float)180, (float)90);
+                                            go.transform.localPosition = new Vector3(1, 0, 0);
+                                            go.transform.localRotation = Quaternion.Euler(0, 180, 90);
                                         }
                                         else if (tmpRotation == 3)
                                         {
-                                            go.transform.localPosition = new Vector3((float)0, (float)0, (float)1);
-                                            go.transform.localRotation = Quaternion.Euler((float)(-90), (float)180, (float)0);
+                                            go.transform.localPosition = new Vector3(0, 0, 1);
+                                            go.transform.localRotation = Quaternion.Euler(-90, 180, 0);
                                         }
                                         else
                                         {
-                                            go.transform.localPosition = new Vector3((float)(-1), (float)0, (float)0);
-                                            go.transform.localRotation = Quaternion.Euler((float)0, (float)180, (float)270);
+                                            go.transform.localPosition = new Vector3(-1, 0, 0);
+                                            go.transform.localRotation = Quaternion.Euler(0, 180, 270);
                                         }
 
 
@@ -303,7 +303,7 @@ public class BtGrid : MonoBehaviour
                                 else
                                 {
                                     // The cell already holds a trigger of another type.
-                                    this.EditorPanel.TriggersMode_SwapMode(id, (BtGrid)this);
+                                    this.EditorPanel.TriggersMode_SwapMode(id, this);
                                 }
                                 break;
                             case "slider":
@@ -311,96 +311,96 @@ public class BtGrid : MonoBehaviour
                                 {
                                     if (isBall(id) == false)
                                     {
-                                        go = (GameObject)Instantiate(this.MainScript.oBumper, new Vector3((float)this.MainScript.Walls[id].x, (float)1, (float)(-this.MainScript.Walls[id].y)), Quaternion.identity);
+                                        go = Instantiate(this.MainScript.oBumper, new Vector3(this.MainScript.Walls[id].x, 1, -this.MainScript.Walls[id].y), Quaternion.identity);
                                         this.MainScript.Walls[id].trigger = "b";
                                         this.MainScript.Walls[id].triggerObject = go;
                                         // A new slider always starts with direction "1", so only
                                         // the "1" cases below run on creation.
                                         this.MainScript.Walls[id].triggerdatastr = "1";
-                                        go.transform.parent = ((Component)this.MainScript.Walls[id]).transform;
+                                        go.transform.parent = this.MainScript.Walls[id].transform;
                                         int tmpRotation;
                                         tmpRotation = this.MainScript.Walls[id].nRotation;
                                         if (tmpRotation == 1)
                                         {
-                                            go.transform.localPosition = new Vector3((float)0, (float)0, (float)(-1));
+                                            go.transform.localPosition = new Vector3(0, 0, -1);
                                             string mWallDataStr;
                                             mWallDataStr = this.MainScript.Walls[id].triggerdatastr;
                                             switch (mWallDataStr)
                                             {
                                                 case "1":
-                                                    go.transform.localRotation = Quaternion.Euler((float)270, (float)0, (float)0);
+                                                    go.transform.localRotation = Quaternion.Euler(270, 0, 0);
                                                     ;break;
                                                 case "2":
-                                                    go.transform.localRotation = Quaternion.Euler((float)0, (float)90, (float)270);
+                                                    go.transform.localRotation = Quaternion.Euler(0, 90, 270);
                                                     ;break;
                                                 case "3":
-                                                    go.transform.localRotation = Quaternion.Euler((float)90, (float)180, (float)0);
+                                                    go.transform.localRotation = Quaternion.Euler(90, 180, 0);
                                                     ;break;
                                                 case "4":
-                                                    go.transform.localRotation = Quaternion.Euler((float)0, (float)270, (float)90);
+                                                    go.transform.localRotation = Quaternion.Euler(0, 270, 90);
                                                     ;break;
                                             }
                                         }
                                         else if (tmpRotation == 2)
                                         {
-                                            go.transform.localPosition = new Vector3((float)1, (float)0, (float)0);
+                                            go.transform.localPosition = new Vector3(1, 0, 0);
                                             string mWallDataStr;
                                             mWallDataStr = this.MainScript.Walls[id].triggerdatastr;
                                             switch (mWallDataStr)
                                             {
                                                 case "1":
-                                                    go.transform.localRotation = Quaternion.Euler((float)270, (float)270, (float)0);
+                                                    go.transform.localRotation = Quaternion.Euler(270, 270, 0);
                                                     ;break;
                                                 case "2":
-                                                    go.transform.localRotation = Quaternion.Euler((float)0, (float)0, (float)270);
+                                                    go.transform.localRotation = Quaternion.Euler(0, 0, 270);
                                                     ;break;
                                                 case "3":
-                                                    go.transform.localRotation = Quaternion.Euler((float)90, (float)90, (float)0);
+                                                    go.transform.localRotation = Quaternion.Euler(90, 90, 0);
                                                     ;break;
                                                 case "4":
-                                                    go.transform.localRotation = Quaternion.Euler((float)0, (float)180, (float)90);
+                                                    go.transform.localRotation = Quaternion.Euler(0, 180, 90);
                                                     ;break;
                                             }
                                         }
                                         else if (tmpRotation == 3)
                                         {
-                                            go.transform.localPosition = new Vector3((float)0, (float)0, (float)1);
+                                            go.transform.localPosition = new Vector3(0, 0, 1);
                                             string mWallDataStr;
                                             mWallDataStr = this.MainScript.Walls[id].triggerdatastr;
                                             switch (mWallDataStr)
                                             {
                                                 case "1":
-                                                    go.transform.localRotation = Quaternion.Euler((float)270, (float)180, (float)0);
+                                                    go.transform.localRotation = Quaternion.Euler(270, 180, 0);
                                                     ;break;
                                                 case "2":
-                                                    go.transform.localRotation = Quaternion.Euler((float)0, (float)270, (float)270);
+                                                    go.transform.localRotation = Quaternion.Euler(0, 270, 270);
                                                     ;break;
                                                 case "3":
-                                                    go.transform.localRotation = Quaternion.Euler((float)90, (float)90, (float)90);
+                                                    go.transform.localRotation = Quaternion.Euler(90, 90, 90);
                                                     ;break;
                                                 case "4":
-                                                    go.transform.localRotation = Quaternion.Euler((float)0, (float)90, (float)90);
+                                                    go.transform.localRotation = Quaternion.Euler(0, 90, 90);
                                                     ;break;
                                             }
                                         }
                                         else
                                         {
-                                            go.transform.localPosition = new Vector3((float)(-1), (float)0, (float)0);
+                                            go.transform.localPosition = new Vector3(-1, 0, 0);
                                             string mWallDataStr;
                                             mWallDataStr = this.MainScript.Walls[id].triggerdatastr;
                                             switch (mWallDataStr)
                                             {
                                                 case "1":
-                                                    go.transform.localRotation = Quaternion.Euler((float)270, (float)180, (float)0);
+                                                    go.transform.localRotation = Quaternion.Euler(270, 180, 0);
                                                     ;break;
                                                 case "2":
-                                                    go.transform.localRotation = Quaternion.Euler((float)0, (float)270, (float)270);
+                                                    go.transform.localRotation = Quaternion.Euler(0, 270, 270);
                                                     ;break;
                                                 case "3":
-                                                    go.transform.localRotation = Quaternion.Euler((float)90, (float)90, (float)90);
+                                                    go.transform.localRotation = Quaternion.Euler(90, 90, 90);
                                                     ;break;
                                                 case "4":
-                                                    go.transform.localRotation = Quaternion.Euler((float)0, (float)90, (float)90);
+                                                    go.transform.localRotation = Quaternion.Euler(0, 90, 90);
                                                     ;break;
                                             }
                                         }
@@ -454,7 +454,7 @@ public class BtGrid : MonoBehaviour
                                     }
                                     // Each step turns the object a quarter about its own Y axis,
                                     // so it keeps the wall-side orientation given at creation.
-                                    this.MainScript.Walls[id].triggerObject.transform.localRotation = this.MainScript.Walls[id].triggerObject.transform.localRotation * Quaternion.Euler((float)0, (float)90, (float)0);
+                                    this.MainScript.Walls[id].triggerObject.transform.localRotation = this.MainScript.Walls[id].triggerObject.transform.localRotation * Quaternion.Euler(0, 90, 0);
                                     // "b" plus the direction gives the toggle key, such as "b2"
                                     // for trigger_b2.
                                     this.SetToggleState("b"+this.MainScript.Walls[id].triggerdatastr);
@@ -464,7 +464,7 @@ public class BtGrid : MonoBehaviour
                                 }
                                 else
                                 {
-                                    this.EditorPanel.TriggersMode_SwapMode(id, (BtGrid)this);
+                                    this.EditorPanel.TriggersMode_SwapMode(id, this);
                                 }
                                 break;
                             case "switch":
@@ -478,7 +478,7 @@ public class BtGrid : MonoBehaviour
                                         {
                                             // triggers_selecttarget
                                             this.EditorPanel.TriggersMode_SelectedTriggerIndex = id;
-                                            this.EditorPanel.TriggersMode_SelectedTrigger = (BtGrid)this;
+                                            this.EditorPanel.TriggersMode_SelectedTrigger = this;
                                             for (i = 0; i < this.MainScript.Walls[id].triggerdataX.length; i++)
                                             {
                                                 // getItem has to find a wall at every stored
@@ -498,40 +498,40 @@ public class BtGrid : MonoBehaviour
                                                 // A new switch starts with no targets and goes
                                                 // straight into target selection, so the following
                                                 // drag picks its targets.
-                                                go = (GameObject)Instantiate(this.MainScript.oSwitch, new Vector3((float)this.MainScript.Walls[id].x, (float)1, (float)(-this.MainScript.Walls[id].y)), Quaternion.identity);
+                                                go = Instantiate(this.MainScript.oSwitch, new Vector3(this.MainScript.Walls[id].x, 1, -this.MainScript.Walls[id].y), Quaternion.identity);
                                                 this.MainScript.Walls[id].trigger = "s";
                                                 this.MainScript.Walls[id].triggerObject = go;
                                                 this.MainScript.Walls[id].triggerdataX = new UnityScript.Lang.Array();
                                                 this.MainScript.Walls[id].triggerdataY = new UnityScript.Lang.Array();
-                                                go.transform.parent = ((Component)this.MainScript.Walls[id]).transform;
+                                                go.transform.parent = this.MainScript.Walls[id].transform;
                                                 int tmpRotation;
                                                 tmpRotation = this.MainScript.Walls[id].nRotation;
                                                 if (tmpRotation == 1)
                                                 {
-                                                    go.transform.localPosition = new Vector3((float)0, (float)0, (float)(-1));
-                                                    go.transform.localRotation = Quaternion.Euler((float)270, (float)0, (float)0);
+                                                    go.transform.localPosition = new Vector3(0, 0, -1);
+                                                    go.transform.localRotation = Quaternion.Euler(270, 0, 0);
                                                 }
                                                 else if (tmpRotation == 2)
                                                 {
-                                                    go.transform.localPosition = new Vector3((float)1, (float)0, (float)0);
-                                                    go.transform.localRotation = Quaternion.Euler((float)0, (float)180, (float)90);
+                                                    go.transform.localPosition = new Vector3(1, 0, 0);
+                                                    go.transform.localRotation = Quaternion.Euler(0, 180, 90);
                                                 }
                                                 else if (tmpRotation == 3)
                                                 {
-                                                    go.transform.localPosition = new Vector3((float)0, (float)0, (float)1);
-                                                    go.transform.localRotation = Quaternion.Euler((float)(-90), (float)180, (float)0);
+                                                    go.transform.localPosition = new Vector3(0, 0, 1);
+                                                    go.transform.localRotation = Quaternion.Euler(-90, 180, 0);
                                                 }
                                                 else
                                                 {
-                                                    go.transform.localPosition = new Vector3((float)(-1), (float)0, (float)0);
-                                                    go.transform.localRotation = Quaternion.Euler((float)0, (float)180, (float)270);
+                                                    go.transform.localPosition = new Vector3(-1, 0, 0);
+                                                    go.transform.localRotation = Quaternion.Euler(0, 180, 270);
                                                 }
                                                 // The wall state at creation decides visibility, as
                                                 // for exits.
                                                 this.EditorPanel.NeedSave();
                                                 this.SetToggleState("s");
                                                 this.EditorPanel.TriggersMode_SelectedTriggerIndex = id;
-                                                this.EditorPanel.TriggersMode_SelectedTrigger = (BtGrid)this;
+                                                this.EditorPanel.TriggersMode_SelectedTrigger = this;
                                                 this.EditorPanel.TriggersMode_Targets[0] = this.EditorPanel.Grid.items[0];
                                                 this.SetToggleState("Hilight");
                                                 if (mState == 1)
@@ -547,7 +547,7 @@ public class BtGrid : MonoBehaviour
                                         }
                                         else
                                         {
-                                            this.EditorPanel.TriggersMode_SwapMode(id, (BtGrid)this);
+                                            this.EditorPanel.TriggersMode_SwapMode(id, this);
                                         }
                                     }
                                     else if (id == this.EditorPanel.TriggersMode_SelectedTriggerIndex)
@@ -565,7 +565,7 @@ public class BtGrid : MonoBehaviour
                                         {
                                             // triggers_selecttarget
                                             this.EditorPanel.TriggersMode_SelectedTriggerIndex = id;
-                                            this.EditorPanel.TriggersMode_SelectedTrigger = (BtGrid)this;
+                                            this.EditorPanel.TriggersMode_SelectedTrigger = this;
                                             for (i = 0; i < this.MainScript.Walls[id].triggerdataX.length; i++)
                                             {
                                                 Wall = this.MainScript.getItem(this.MainScript.Walls[id].triggerdataX[i], this.MainScript.Walls[id].triggerdataY[i]);
@@ -593,7 +593,7 @@ public class BtGrid : MonoBehaviour
                                                 this.EditorPanel.NeedSave();
                                                 this.SetToggleState("i");
                                                 this.EditorPanel.TriggersMode_SelectedTriggerIndex = id;
-                                                this.EditorPanel.TriggersMode_SelectedTrigger = (BtGrid)this;
+                                                this.EditorPanel.TriggersMode_SelectedTrigger = this;
                                                 this.EditorPanel.TriggersMode_Targets[0] = this.EditorPanel.Grid.items[0];
                                                 this.SetToggleState("Hilight");
                                             }
@@ -605,7 +605,7 @@ public class BtGrid : MonoBehaviour
                                         }
                                         else
                                         {
-                                            this.EditorPanel.TriggersMode_SwapMode(id, (BtGrid)this);
+                                            this.EditorPanel.TriggersMode_SwapMode(id, this);
                                         }
                                     }
                                     else if (id == this.EditorPanel.TriggersMode_SelectedTriggerIndex)
@@ -623,7 +623,7 @@ public class BtGrid : MonoBehaviour
                                     if (this.MainScript.Walls[id].trigger == "d")
                                     {
                                         // triggers_selecttarget
-                                        this.EditorPanel.TriggersMode_SelectedTrigger = (BtGrid)this;
+                                        this.EditorPanel.TriggersMode_SelectedTrigger = this;
                                         // A teleport always has exactly one target, kept at index
                                         // 0 of its coordinate arrays.
                                         Wall = this.MainScript.getItem(this.MainScript.Walls[id].triggerdataX[0], this.MainScript.Walls[id].triggerdataY[0]);
@@ -640,31 +640,31 @@ public class BtGrid : MonoBehaviour
                                     {
                                         if (isBall(id) == false)
                                         {
-                                            go = (GameObject)Instantiate(this.MainScript.oTeleporter, new Vector3((float)this.MainScript.Walls[id].x, (float)1, (float)(-this.MainScript.Walls[id].y)), Quaternion.identity);
+                                            go = Instantiate(this.MainScript.oTeleporter, new Vector3(this.MainScript.Walls[id].x, 1, -this.MainScript.Walls[id].y), Quaternion.identity);
                                             this.MainScript.Walls[id].trigger = "d";
                                             this.MainScript.Walls[id].triggerObject = go;
-                                            go.transform.parent = ((Component)this.MainScript.Walls[id]).transform;
+                                            go.transform.parent = this.MainScript.Walls[id].transform;
                                             int tmpRotation;
                                             tmpRotation = this.MainScript.Walls[id].nRotation;
                                             if (tmpRotation == 1)
                                             {
-                                                go.transform.localPosition = new Vector3((float)0, (float)0, (float)(-1));
-                                                go.transform.localRotation = Quaternion.Euler((float)270, (float)0, (float)0);
+                                                go.transform.localPosition = new Vector3(0, 0, -1);
+                                                go.transform.localRotation = Quaternion.Euler(270, 0, 0);
                                             }
                                             else if (tmpRotation == 2)
                                             {
-                                                go.transform.localPosition = new Vector3((float)1, (float)0, (float)0);
-                                                go.transform.localRotation = Quaternion.Euler((float)0, (float)180, (float)90);
+                                                go.transform.localPosition = new Vector3(1, 0, 0);
+                                                go.transform.localRotation = Quaternion.Euler(0, 180, 90);
                                             }
                                             else if (tmpRotation == 3)
                                             {
-                                                go.transform.localPosition = new Vector3((float)0, (float)0, (float)1);
-                                                go.transform.localRotation = Quaternion.Euler((float)(-90), (float)180, (float)0);
+                                                go.transform.localPosition = new Vector3(0, 0, 1);
+                                                go.transform.localRotation = Quaternion.Euler(-90, 180, 0);
                                             }
                                             else
                                             {
-                                                go.transform.localPosition = new Vector3((float)(-1), (float)0, (float)0);
-                                                go.transform.localRotation = Quaternion.Euler((float)0, (float)180, (float)270);
+                                                go.transform.localPosition = new Vector3(-1, 0, 0);
+                                                go.transform.localRotation = Quaternion.Euler(0, 180, 270);
                                             }
                                             this.MainScript.Walls[id].triggerdataX = new UnityScript.Lang.Array();
                                             this.MainScript.Walls[id].triggerdataY = new UnityScript.Lang.Array();
@@ -688,7 +688,7 @@ public class BtGrid : MonoBehaviour
                                             this.EditorPanel.TriggersMode_Targets[0] = BtGrid;
                                             // The new teleport is selected at once, so the next
                                             // click on another cell sets its target.
-                                            this.EditorPanel.TriggersMode_SelectedTrigger = (BtGrid)this;
+                                            this.EditorPanel.TriggersMode_SelectedTrigger = this;
                                             this.SetToggleState("Hilight");
                                             this.EditorPanel.NeedSave();
                                             if (mState == 1)
@@ -755,7 +755,7 @@ public class BtGrid : MonoBehaviour
             doTouch = false;
             // A press whose ray first hits a collider tagged "Ball" is left to ball handling and
             // edits nothing.
-            if (Physics.Raycast(ray, out hit) && ((Component)hit.collider).tag == "Ball")
+            if (Physics.Raycast(ray, out hit) && hit.collider.tag == "Ball")
             {
                 Debug.Log("ARGHHHH TOUCHING A BALL");
                 doTouch = true;
@@ -883,7 +883,7 @@ public class BtGrid : MonoBehaviour
         r = false;
         if (this.MainScript.nBallsCount > 0)
         {
-            for (i = 0; i < (float)this.MainScript.nBallsCount; i++)
+            for (i = 0; i < this.MainScript.nBallsCount; i++)
             {
                 if (this.MainScript.aBalls[i].gridx == this.MainScript.Walls[id].x && this.MainScript.aBalls[i].gridy == this.MainScript.Walls[id].y)
                 {
@@ -896,7 +896,7 @@ public class BtGrid : MonoBehaviour
         // entries whenever it is not empty.
         if (this.MainScript.aBallsOrigin.Length > 0)
         {
-            for (i = 0; i < (float)this.MainScript.nBallsCount; i++)
+            for (i = 0; i < this.MainScript.nBallsCount; i++)
             {
                 if (this.MainScript.aBallsOrigin[i].x == this.MainScript.Walls[id].x && this.MainScript.aBallsOrigin[i].y == this.MainScript.Walls[id].y)
                 {
