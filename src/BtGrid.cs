@@ -98,7 +98,6 @@ public class BtGrid : MonoBehaviour
     /// </summary>
     public virtual void ButtonClicked()
     {
-        bool doNothing;
         GameObject go;
         BtGrid BtGrid;
         Wall Wall;
@@ -109,10 +108,8 @@ public class BtGrid : MonoBehaviour
         int targetIndex;
         string mode;
 
-        // doNothing is always true here, so the test below returns while a ball is moving.
-        doNothing = true;
         Debug.Log("Grid Button Clicked : " + id);
-        if (this.MainScript.bBallIsMoving == doNothing)
+        if (this.MainScript.bBallIsMoving == true)
         {
             return;
         }
@@ -121,8 +118,7 @@ public class BtGrid : MonoBehaviour
         // when it is 1.
         mState = this.MainScript.Walls[id].state;
         Debug.Log("EditorGridClicked :" + id + " MODE : " + mode + "  TOOL MODE : " + this.EditorPanel.GetMode() + " TRIGGER : " + this.MainScript.Walls[id].trigger + ", WALL STATE : " + mState + ", SELECTEDTRIGGER : " + this.EditorPanel.TriggersMode_SelectedTriggerIndex);
-        string key = mode;
-        switch (key)
+        switch (mode)
         {
             case "draw":
                 break;
@@ -229,8 +225,7 @@ public class BtGrid : MonoBehaviour
                     else
                     {
                         WallTrigger = this.EditorPanel.GetTriggerMode();
-                        key=WallTrigger;
-                        switch (key)
+                        switch (WallTrigger)
                         {
                             // Each trigger type follows the same rule: an empty cell without a
                             // ball gets a new trigger, a cell with the same type is edited, and a
@@ -323,9 +318,7 @@ public class BtGrid : MonoBehaviour
                                         if (tmpRotation == 1)
                                         {
                                             go.transform.localPosition = new Vector3(0, 0, -1);
-                                            string mWallDataStr;
-                                            mWallDataStr = this.MainScript.Walls[id].triggerdatastr;
-                                            switch (mWallDataStr)
+                                            switch (this.MainScript.Walls[id].triggerdatastr)
                                             {
                                                 case "1":
                                                     go.transform.localRotation = Quaternion.Euler(270, 0, 0);
@@ -344,9 +337,7 @@ public class BtGrid : MonoBehaviour
                                         else if (tmpRotation == 2)
                                         {
                                             go.transform.localPosition = new Vector3(1, 0, 0);
-                                            string mWallDataStr;
-                                            mWallDataStr = this.MainScript.Walls[id].triggerdatastr;
-                                            switch (mWallDataStr)
+                                            switch (this.MainScript.Walls[id].triggerdatastr)
                                             {
                                                 case "1":
                                                     go.transform.localRotation = Quaternion.Euler(270, 270, 0);
@@ -365,9 +356,7 @@ public class BtGrid : MonoBehaviour
                                         else if (tmpRotation == 3)
                                         {
                                             go.transform.localPosition = new Vector3(0, 0, 1);
-                                            string mWallDataStr;
-                                            mWallDataStr = this.MainScript.Walls[id].triggerdatastr;
-                                            switch (mWallDataStr)
+                                            switch (this.MainScript.Walls[id].triggerdatastr)
                                             {
                                                 case "1":
                                                     go.transform.localRotation = Quaternion.Euler(270, 180, 0);
@@ -386,9 +375,7 @@ public class BtGrid : MonoBehaviour
                                         else
                                         {
                                             go.transform.localPosition = new Vector3(-1, 0, 0);
-                                            string mWallDataStr;
-                                            mWallDataStr = this.MainScript.Walls[id].triggerdatastr;
-                                            switch (mWallDataStr)
+                                            switch (this.MainScript.Walls[id].triggerdatastr)
                                             {
                                                 case "1":
                                                     go.transform.localRotation = Quaternion.Euler(270, 180, 0);
@@ -734,22 +721,20 @@ public class BtGrid : MonoBehaviour
     }
 
     /// <summary>
-    /// Press handler. It only acts when MainScript allows touch, since doNothing is always true.
+    /// Press handler. It only acts when MainScript allows touch.
     /// </summary>
     public virtual void ButtonDown()
     {
-        bool doNothing;
         RaycastHit hit;
         Ray ray;
         int mtid;
         bool doTouch;
 
-        doNothing = true;
         hit = default(RaycastHit);
         ray = default(Ray);
         mtid = 0;
         Debug.Log("ButtonDown");
-        if (this.MainScript.bAllowTouch == doNothing)
+        if (this.MainScript.bAllowTouch == true)
         {
             ray = Camera.main.ScreenPointToRay(Input.mousePosition);
             doTouch = false;
@@ -796,9 +781,6 @@ public class BtGrid : MonoBehaviour
     /// </summary>
     public virtual void ButtonEnter()
     {
-        bool doNothing;
-
-        doNothing = true;
         if (Input.GetMouseButton(0) && this.MainScript.touchBallIndex == -1)
         {
             string mode = this.EditorPanel.GetMode();
@@ -823,7 +805,7 @@ public class BtGrid : MonoBehaviour
                                 // The two checks are separate ifs, so if EditorDefineSwitchTarget
                                 // clears the flag, EditorSwapModeSelectTarget also runs for the
                                 // same cell.
-                                if (this.EditorPanel.gEditorSwitchTargetCreate == doNothing)
+                                if (this.EditorPanel.gEditorSwitchTargetCreate == true)
                                 {
                                     this.EditorPanel.EditorDefineSwitchTarget(id);
                                 }
