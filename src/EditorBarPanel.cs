@@ -81,8 +81,7 @@ public class EditorBarPanel : MonoBehaviour
 	
 	public virtual void Show()
 	{
-		bool show = true;
-		if (isHidden == show)
+		if (isHidden == true)
 		{
 			if (GUIAnim == null) GUIAnim = GetComponent("GUIAnim") as GUIAnim;
 			gameObject.SetActive(true);
@@ -166,11 +165,10 @@ public class EditorBarPanel : MonoBehaviour
 	
 	public virtual void BtModeDraw_Click()
 	{
-		bool show = true;
 		Debug.Log("BtModeDraw_Click : isOn" + BtModeDraw.isOn);
 		// A toggle in a group can be clicked off; forcing isOn back keeps exactly one mode
 		// selected instead of none.
-		if (BtModeDraw.isOn == show)
+		if (BtModeDraw.isOn == true)
 		{
 			EditorPanel.Activate("draw");
 		}
@@ -182,9 +180,8 @@ public class EditorBarPanel : MonoBehaviour
 	
 	public virtual void BtModeTriggers_Click()
 	{
-		bool show = true;
 		Debug.Log("BtModeTriggers_Click : isOn" + BtModeTriggers.isOn);
-		if (BtModeTriggers.isOn == show)
+		if (BtModeTriggers.isOn == true)
 		{
 			EditorPanel.Activate("triggers");
 		}
@@ -196,9 +193,8 @@ public class EditorBarPanel : MonoBehaviour
 	
 	public virtual void BtModeBalls_Click()
 	{
-		bool show = true;
 		Debug.Log("BtModeBalls_Click : isOn" + BtModeBalls.isOn);
-		if (BtModeBalls.isOn == show)
+		if (BtModeBalls.isOn == true)
 		{
 			EditorPanel.Activate("balls");
 		}
@@ -210,9 +206,8 @@ public class EditorBarPanel : MonoBehaviour
 	
 	public virtual void BtModeTheme_Click()
 	{
-		bool show = true;
 		Debug.Log("BtModeTheme_Click : isOn" + BtModeTheme.isOn);
-		if (BtModeTheme.isOn == show)
+		if (BtModeTheme.isOn == true)
 		{
 			EditorPanel.Activate("theme");
 		}
@@ -229,8 +224,7 @@ public class EditorBarPanel : MonoBehaviour
 	
 	public virtual void BtDrawMode_Hole_Click()
 	{
-		bool show = true;
-		if (BtDrawMode_Hole.isOn == show)
+		if (BtDrawMode_Hole.isOn == true)
 		{
 			// The draw states are 0 for hole, 1 for ground and 2 for wall.
 			EditorPanel.DrawMode_ChangeState(0);
@@ -243,8 +237,7 @@ public class EditorBarPanel : MonoBehaviour
 	
 	public virtual void BtDrawMode_Ground_Click()
 	{
-		bool show = true;
-		if (BtDrawMode_Ground.isOn == show)
+		if (BtDrawMode_Ground.isOn == true)
 		{
 			EditorPanel.DrawMode_ChangeState(1);
 		}
@@ -256,8 +249,7 @@ public class EditorBarPanel : MonoBehaviour
 	
 	public virtual void BtDrawMode_Wall_Click()
 	{
-		bool show = true;
-		if (BtDrawMode_Wall.isOn == show)
+		if (BtDrawMode_Wall.isOn == true)
 		{
 			EditorPanel.DrawMode_ChangeState(2);
 		}
@@ -269,8 +261,7 @@ public class EditorBarPanel : MonoBehaviour
 	
 	public virtual void BtTriggersMode_Slider_Click()
 	{
-		bool show = true;
-		if (BtTriggersMode_Slider.isOn == show)
+		if (BtTriggersMode_Slider.isOn == true)
 		{
 			EditorPanel.TriggersMode_SelectModeSlider();
 		}
@@ -282,8 +273,7 @@ public class EditorBarPanel : MonoBehaviour
 	
 	public virtual void BtTriggersMode_Teleport_Click()
 	{
-		bool show = true;
-		if (BtTriggersMode_Teleport.isOn == show)
+		if (BtTriggersMode_Teleport.isOn == true)
 		{
 			EditorPanel.TriggersMode_SelectModeTeleport();
 		}
@@ -295,8 +285,7 @@ public class EditorBarPanel : MonoBehaviour
 	
 	public virtual void BtTriggersMode_Switch_Click()
 	{
-		bool show = true;
-		if (BtTriggersMode_Switch.isOn == show)
+		if (BtTriggersMode_Switch.isOn == true)
 		{
 			EditorPanel.TriggersMode_SelectModeSwitch();
 		}
@@ -308,8 +297,7 @@ public class EditorBarPanel : MonoBehaviour
 	
 	public virtual void BtTriggersMode_Exit_Click()
 	{
-		bool show = true;
-		if (BtTriggersMode_Exit.isOn == show)
+		if (BtTriggersMode_Exit.isOn == true)
 		{
 			EditorPanel.TriggersMode_SelectModeExit();
 		}
