@@ -90,7 +90,7 @@ public class EditorPanel : MonoBehaviour
 
     public virtual void Awake()
     {
-        MainScript = (MainScript)((Component)((Component)Camera.main).GetComponent<Camera>()).GetComponent("MainScript");
+        MainScript = (MainScript)Camera.main.GetComponent<Camera>().GetComponent("MainScript");
     }
 
     public virtual void Start()
@@ -445,8 +445,7 @@ public class EditorPanel : MonoBehaviour
 
     public virtual void DrawMode_ChangeState(int nState)
     {
-        bool flag = true;
-        if (isEraserActive == flag)
+        if (isEraserActive == true)
         {
             SwapEraser(forcePrevious: false);
         }
@@ -459,10 +458,9 @@ public class EditorPanel : MonoBehaviour
     /// </summary>
     public virtual void DrawMode_SwapState(int gridId)
     {
-        bool flag = true;
         if (!isBall(gridId))
         {
-            if (isEraserActive == flag)
+            if (isEraserActive == true)
             {
                 MainScript.WallsOriginStates[gridId] = 0;
                 MainScript.Walls[gridId].moveToState(0, "direct");
@@ -535,12 +533,11 @@ public class EditorPanel : MonoBehaviour
 
     public virtual void TriggersMode_SelectModeSlider()
     {
-        bool flag = true;
         // The eraser and the toggle change only when the trigger type changes, but the selection
         // is always cleared. The other SelectMode methods follow the same pattern.
         if (currentTriggerMode != "slider")
         {
-            if (isEraserActive == flag)
+            if (isEraserActive == true)
             {
                 SwapEraser(forcePrevious: false);
             }
@@ -552,10 +549,9 @@ public class EditorPanel : MonoBehaviour
 
     public virtual void TriggersMode_SelectModeExit()
     {
-        bool flag = true;
         if (currentTriggerMode != "exit")
         {
-            if (isEraserActive == flag)
+            if (isEraserActive == true)
             {
                 SwapEraser(forcePrevious: false);
             }
@@ -567,10 +563,9 @@ public class EditorPanel : MonoBehaviour
 
     public virtual void TriggersMode_SelectModeSwitch()
     {
-        bool flag = true;
         if (currentTriggerMode != "switch")
         {
-            if (isEraserActive == flag)
+            if (isEraserActive == true)
             {
                 SwapEraser(forcePrevious: false);
             }
@@ -583,10 +578,9 @@ public class EditorPanel : MonoBehaviour
     // The invisible switch has no toggle of its own on the bar.
     public virtual void TriggersMode_SelectModeInvisibleSwitch()
     {
-        bool flag = true;
         if (currentTriggerMode != "invisibleswitch")
         {
-            if (isEraserActive == flag)
+            if (isEraserActive == true)
             {
                 SwapEraser(forcePrevious: false);
             }
@@ -597,10 +591,9 @@ public class EditorPanel : MonoBehaviour
 
     public virtual void TriggersMode_SelectModeTeleport()
     {
-        bool flag = true;
         if (currentTriggerMode != "teleport")
         {
-            if (isEraserActive == flag)
+            if (isEraserActive == true)
             {
                 SwapEraser(forcePrevious: false);
             }
