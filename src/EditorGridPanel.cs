@@ -47,8 +47,7 @@ public class EditorGridPanel : MonoBehaviour
 		Transform child = default(Transform);
 		while (childEnumerator.MoveNext())
 		{
-			var currentItem = childEnumerator.Current;
-			child = (Boo.Lang.Runtime.RuntimeServices.Coerce(currentItem, typeof(Transform)) as Transform);
+			child = (Boo.Lang.Runtime.RuntimeServices.Coerce(childEnumerator.Current, typeof(Transform)) as Transform);
 			// Destroy is deferred to the end of the frame, so old children still count under
 			// GridContainer during the loop below.
 			UnityEngine.Object.Destroy(child.gameObject);
@@ -89,7 +88,6 @@ public class EditorGridPanel : MonoBehaviour
 		int i = 0;
 		int j = 0;
 		int index = default(int);
-		BtGrid currentGridButton = null;
 		Wall targetWall = null;
 		for (i = 0; i < MainScript.Walls.Length; i++)
 		{
@@ -105,8 +103,7 @@ public class EditorGridPanel : MonoBehaviour
 					// length; the pair comes from getItem.
 					targetWall = MainScript.getItem(MainScript.Walls[i].triggerdataX[j], MainScript.Walls[i].triggerdataY[j]);
 					index = targetWall.index;
-					currentGridButton = targetWall.gridButtonB;
-					currentGridButton.SetSwitchTarget("on");
+					targetWall.gridButtonB.SetSwitchTarget("on");
 				}
 			}
 		}
@@ -121,7 +118,6 @@ public class EditorGridPanel : MonoBehaviour
 		int i = 0;
 		int j = 0;
 		int index = default(int);
-		BtGrid currentGridButton = null;
 		Wall targetWall = null;
 		for (i = 0; i < MainScript.Walls.Length; i++)
 		{
@@ -135,8 +131,7 @@ public class EditorGridPanel : MonoBehaviour
 				{
 					targetWall = MainScript.getItem(MainScript.Walls[i].triggerdataX[j], MainScript.Walls[i].triggerdataY[j]);
 					index = targetWall.index;
-					currentGridButton = targetWall.gridButtonB;
-					currentGridButton.SetTeleportTarget("on");
+					targetWall.gridButtonB.SetTeleportTarget("on");
 				}
 			}
 		}
