@@ -620,14 +620,12 @@ public class EditorPanel : MonoBehaviour
     public virtual void EditorSwapModeClearSelection()
     {
         int i = 0;
-        BtGrid btGrid = default(BtGrid);
         gEditorSwapModeSelectingAction = "select";
         gEditorSwapModeSelectingTargets = true;
         i = 0;
         while (i < aEditorSwitchTargetsSelection.length)
         {
-            btGrid = (aEditorSwitchTargetsSelection[i] as BtGrid);
-            btGrid.SetSwitchTarget("on");
+            (aEditorSwitchTargetsSelection[i] as BtGrid).SetSwitchTarget("on");
             i++;
         }
         aEditorSwitchTargetsSelection = new global::UnityScript.Lang.Array();
