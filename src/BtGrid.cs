@@ -322,16 +322,16 @@ public class BtGrid : MonoBehaviour
                                             {
                                                 case "1":
                                                     go.transform.localRotation = Quaternion.Euler(270, 0, 0);
-                                                    ;break;
+                                                    break;
                                                 case "2":
                                                     go.transform.localRotation = Quaternion.Euler(0, 90, 270);
-                                                    ;break;
+                                                    break;
                                                 case "3":
                                                     go.transform.localRotation = Quaternion.Euler(90, 180, 0);
-                                                    ;break;
+                                                    break;
                                                 case "4":
                                                     go.transform.localRotation = Quaternion.Euler(0, 270, 90);
-                                                    ;break;
+                                                    break;
                                             }
                                         }
                                         else if (tmpRotation == 2)
@@ -341,16 +341,16 @@ public class BtGrid : MonoBehaviour
                                             {
                                                 case "1":
                                                     go.transform.localRotation = Quaternion.Euler(270, 270, 0);
-                                                    ;break;
+                                                    break;
                                                 case "2":
                                                     go.transform.localRotation = Quaternion.Euler(0, 0, 270);
-                                                    ;break;
+                                                    break;
                                                 case "3":
                                                     go.transform.localRotation = Quaternion.Euler(90, 90, 0);
-                                                    ;break;
+                                                    break;
                                                 case "4":
                                                     go.transform.localRotation = Quaternion.Euler(0, 180, 90);
-                                                    ;break;
+                                                    break;
                                             }
                                         }
                                         else if (tmpRotation == 3)
@@ -360,16 +360,16 @@ public class BtGrid : MonoBehaviour
                                             {
                                                 case "1":
                                                     go.transform.localRotation = Quaternion.Euler(270, 180, 0);
-                                                    ;break;
+                                                    break;
                                                 case "2":
                                                     go.transform.localRotation = Quaternion.Euler(0, 270, 270);
-                                                    ;break;
+                                                    break;
                                                 case "3":
                                                     go.transform.localRotation = Quaternion.Euler(90, 90, 90);
-                                                    ;break;
+                                                    break;
                                                 case "4":
                                                     go.transform.localRotation = Quaternion.Euler(0, 90, 90);
-                                                    ;break;
+                                                    break;
                                             }
                                         }
                                         else
@@ -379,16 +379,16 @@ public class BtGrid : MonoBehaviour
                                             {
                                                 case "1":
                                                     go.transform.localRotation = Quaternion.Euler(270, 180, 0);
-                                                    ;break;
+                                                    break;
                                                 case "2":
                                                     go.transform.localRotation = Quaternion.Euler(0, 270, 270);
-                                                    ;break;
+                                                    break;
                                                 case "3":
                                                     go.transform.localRotation = Quaternion.Euler(90, 90, 90);
-                                                    ;break;
+                                                    break;
                                                 case "4":
                                                     go.transform.localRotation = Quaternion.Euler(0, 90, 90);
-                                                    ;break;
+                                                    break;
                                             }
                                         }
                                         this.EditorPanel.NeedSave();
