@@ -61,8 +61,8 @@ public class EditorBarPanel : MonoBehaviour
 	
 	public virtual void Awake()
 	{
-		MainScript = (Camera.main.GetComponent<Camera>()).GetComponent("MainScript") as MainScript;
-		EditorPanel = (transform.parent.GetComponent("EditorPanel") as EditorPanel);
+		MainScript = Camera.main.GetComponent<Camera>().GetComponent("MainScript") as MainScript;
+		EditorPanel = transform.parent.GetComponent("EditorPanel") as EditorPanel;
 		GUIAnim = GetComponent("GUIAnim") as GUIAnim;
 	}
 	

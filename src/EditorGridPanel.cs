@@ -22,8 +22,8 @@ public class EditorGridPanel : MonoBehaviour
 	
 	public virtual void Init()
 	{
-		if (MainScript == null) MainScript = (Camera.main.GetComponent<Camera>()).GetComponent("MainScript") as MainScript;
-		if (EditorPanel == null) EditorPanel = (transform.parent.gameObject.GetComponent("EditorPanel") as EditorPanel);
+		if (MainScript == null) MainScript = Camera.main.GetComponent<Camera>().GetComponent("MainScript") as MainScript;
+		if (EditorPanel == null) EditorPanel = transform.parent.gameObject.GetComponent("EditorPanel") as EditorPanel;
 	}
 	
 	public virtual void Awake()
@@ -57,10 +57,10 @@ public class EditorGridPanel : MonoBehaviour
 		i = 0;
 		for (; i < 425; i++)
 		{
-			btGrid = (UnityEngine.Object.Instantiate(btGridTemplate) as BtGrid);
+			btGrid = UnityEngine.Object.Instantiate(btGridTemplate);
 			btGrid.transform.SetParent(GridContainer.transform, false);
 			btGrid.id = i;
-			if (MainScript == null) MainScript = (Camera.main.GetComponent<Camera>()).GetComponent("MainScript") as MainScript;
+			if (MainScript == null) MainScript = Camera.main.GetComponent<Camera>().GetComponent("MainScript") as MainScript;
 			// Each cell is linked to the wall with the same index, so MainScript.Walls must hold
 			// at least 425 entries.
 			MainScript.Walls[i].gridButtonB = btGrid;

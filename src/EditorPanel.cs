@@ -760,7 +760,7 @@ public class EditorPanel : MonoBehaviour
         if (MainScript.Walls[gridId].sPropType != "0")
         {
             MainScript.Walls[gridId].sPropType = "0";
-            UnityEngine.Object.Destroy(MainScript.Walls[gridId].prop as GameObject);
+            UnityEngine.Object.Destroy(MainScript.Walls[gridId].prop);
             MainScript.SoundProp.Play();
         }
     }
