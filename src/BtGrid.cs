@@ -47,7 +47,7 @@ public class BtGrid : MonoBehaviour
     /// <summary>
     /// Last value passed to SetSwitchTarget, returned by GetSwitchTargetState.
     /// </summary>
-    private string switchTargetSate;
+    private string switchTargetState;
 
     /// <summary>
     /// Maps toggle-state names to the toggles that show a trigger icon on this cell; filled in
@@ -65,7 +65,7 @@ public class BtGrid : MonoBehaviour
     {
         // Starts as "off" whatever the switch target button shows in the scene, until
         // SetSwitchTarget is first called.
-        this.switchTargetSate = "off";
+        this.switchTargetState = "off";
         this.triggers = new Dictionary<string, Toggle>();
     }
 
@@ -98,7 +98,6 @@ public class BtGrid : MonoBehaviour
     /// </summary>
     public virtual void ButtonClicked()
     {
-        bool doNothing;
         GameObject go;
         BtGrid BtGrid;
         Wall Wall;
@@ -106,13 +105,11 @@ public class BtGrid : MonoBehaviour
         int mState;
         string WallTrigger;
         int teleportX;
-        int recursion;
+        int targetIndex;
         string mode;
 
-        // doNothing is always true here, so the test below returns while a ball is moving.
-        doNothing = true;
         Debug.Log("Grid Button Clicked : " + id);
-        if (this.MainScript.bBallIsMoving == doNothing)
+        if (this.MainScript.bBallIsMoving == true)
         {
             return;
         }
@@ -121,8 +118,7 @@ public class BtGrid : MonoBehaviour
         // when it is 1.
         mState = this.MainScript.Walls[id].state;
         Debug.Log("EditorGridClicked :" + id + " MODE : " + mode + "  TOOL MODE : " + this.EditorPanel.GetMode() + " TRIGGER : " + this.MainScript.Walls[id].trigger + ", WALL STATE : " + mState + ", SELECTEDTRIGGER : " + this.EditorPanel.TriggersMode_SelectedTriggerIndex);
-        string key = mode;
-        switch (key)
+        switch (mode)
         {
             case "draw":
                 break;
@@ -135,7 +131,7 @@ public class BtGrid : MonoBehaviour
                     // without a ball leaves the selection at -1.
                     if (this.MainScript.nBallsCount > 0)
                     {
-                        for (i = 0; i < (float)this.MainScript.nBallsCount; i++)
+                        for (i = 0; i < this.MainScript.nBallsCount; i++)
                         {
                             if (this.MainScript.aBalls[i].gridx == this.MainScript.Walls[id].x && this.MainScript.aBalls[i].gridy == this.MainScript.Walls[id].y)
                             {
@@ -157,7 +153,7 @@ public class BtGrid : MonoBehaviour
                     targetBall = -1;
                     if (this.MainScript.nBallsCount > 0)
                     {
-                        for (i = 0; i < (float)this.MainScript.nBallsCount; i++)
+                        for (i = 0; i < this.MainScript.nBallsCount; i++)
                         {
                             if (this.MainScript.aBalls[i].gridx == this.MainScript.Walls[id].x && this.MainScript.aBalls[i].gridy == this.MainScript.Walls[id].y)
                             {
@@ -185,7 +181,7 @@ public class BtGrid : MonoBehaviour
                         this.MainScript.aBalls[mSelectedBall].gridy = this.MainScript.Walls[id].y;
                         // Grid (x, y) maps to world (x, 1, -y); cell (3, 5) puts the ball at (3,
                         // 1, -5).
-                        this.MainScript.aBalls[mSelectedBall].transform.position = new Vector3(this.MainScript.aBallsOrigin[mSelectedBall].x, (float)1, -this.MainScript.aBallsOrigin[mSelectedBall].y);
+                        this.MainScript.aBalls[mSelectedBall].transform.position = new Vector3(this.MainScript.aBallsOrigin[mSelectedBall].x, 1, -this.MainScript.aBallsOrigin[mSelectedBall].y);
                         this.EditorPanel.NeedSave();
                         this.EditorPanel.TriggersMode_SelectedTriggerIndex = -1;
                         this.MainScript.selector.hide();
@@ -229,8 +225,7 @@ public class BtGrid : MonoBehaviour
                     else
                     {
                         WallTrigger = this.EditorPanel.GetTriggerMode();
-                        key=WallTrigger;
-                        switch (key)
+                        switch (WallTrigger)
                         {
                             // Each trigger type follows the same rule: an empty cell without a
                             // ball gets a new trigger, a cell with the same type is edited, and a
@@ -242,8 +237,8 @@ public class BtGrid : MonoBehaviour
                                     {
                                         // The world position given here is replaced by the
                                         // localPosition set after reparenting.
-                                        go = (GameObject)Instantiate(this.MainScript.oExit, new Vector3((float)this.MainScript.Walls[id].x, (float)1, (float)(-this.MainScript.Walls[id].y)), Quaternion.identity);
-                                        go.transform.parent = ((Component)this.MainScript.Walls[id]).transform;
+                                        go = Instantiate(this.MainScript.oExit, new Vector3(this.MainScript.Walls[id].x, 1, -this.MainScript.Walls[id].y), Quaternion.identity);
+                                        go.transform.parent = this.MainScript.Walls[id].transform;
                                         int tmpRotation;
                                         tmpRotation = this.MainScript.Walls[id].nRotation;
                                         // nRotation picks which side of the wall the object sits
@@ -251,23 +246,23 @@ public class BtGrid : MonoBehaviour
                                         // takes the -X side.
                                         if (tmpRotation == 1)
                                         {
-                                            go.transform.localPosition = new Vector3((float)0, (float)0, (float)(-1));
-                                            go.transform.localRotation = Quaternion.Euler((float)270, (float)0, (float)0);
+                                            go.transform.localPosition = new Vector3(0, 0, -1);
+                                            go.transform.localRotation = Quaternion.Euler(270, 0, 0);
                                         }
                                         else if (tmpRotation == 2)
                                         {
-                                            go.transform.localPosition = new Vector3((float)1, (float)0, (float)0);
-                                            go.transform.localRotation = Quaternion.Euler((float)0, (float)180, (float)90);
+                                            go.transform.localPosition = new Vector3(1, 0, 0);
+                                            go.transform.localRotation = Quaternion.Euler(0, 180, 90);
                                         }
                                         else if (tmpRotation == 3)
                                         {
-                                            go.transform.localPosition = new Vector3((float)0, (float)0, (float)1);
-                                            go.transform.localRotation = Quaternion.Euler((float)(-90), (float)180, (float)0);
+                                            go.transform.localPosition = new Vector3(0, 0, 1);
+                                            go.transform.localRotation = Quaternion.Euler(-90, 180, 0);
                                         }
                                         else
                                         {
-                                            go.transform.localPosition = new Vector3((float)(-1), (float)0, (float)0);
-                                            go.transform.localRotation = Quaternion.Euler((float)0, (float)180, (float)270);
+                                            go.transform.localPosition = new Vector3(-1, 0, 0);
+                                            go.transform.localRotation = Quaternion.Euler(0, 180, 270);
                                         }
 
 
@@ -303,7 +298,7 @@ public class BtGrid : MonoBehaviour
                                 else
                                 {
                                     // The cell already holds a trigger of another type.
-                                    this.EditorPanel.TriggersMode_SwapMode(id, (BtGrid)this);
+                                    this.EditorPanel.TriggersMode_SwapMode(id, this);
                                 }
                                 break;
                             case "slider":
@@ -311,97 +306,89 @@ public class BtGrid : MonoBehaviour
                                 {
                                     if (isBall(id) == false)
                                     {
-                                        go = (GameObject)Instantiate(this.MainScript.oBumper, new Vector3((float)this.MainScript.Walls[id].x, (float)1, (float)(-this.MainScript.Walls[id].y)), Quaternion.identity);
+                                        go = Instantiate(this.MainScript.oBumper, new Vector3(this.MainScript.Walls[id].x, 1, -this.MainScript.Walls[id].y), Quaternion.identity);
                                         this.MainScript.Walls[id].trigger = "b";
                                         this.MainScript.Walls[id].triggerObject = go;
                                         // A new slider always starts with direction "1", so only
                                         // the "1" cases below run on creation.
                                         this.MainScript.Walls[id].triggerdatastr = "1";
-                                        go.transform.parent = ((Component)this.MainScript.Walls[id]).transform;
+                                        go.transform.parent = this.MainScript.Walls[id].transform;
                                         int tmpRotation;
                                         tmpRotation = this.MainScript.Walls[id].nRotation;
                                         if (tmpRotation == 1)
                                         {
-                                            go.transform.localPosition = new Vector3((float)0, (float)0, (float)(-1));
-                                            string mWallDataStr;
-                                            mWallDataStr = this.MainScript.Walls[id].triggerdatastr;
-                                            switch (mWallDataStr)
+                                            go.transform.localPosition = new Vector3(0, 0, -1);
+                                            switch (this.MainScript.Walls[id].triggerdatastr)
                                             {
                                                 case "1":
-                                                    go.transform.localRotation = Quaternion.Euler((float)270, (float)0, (float)0);
-                                                    ;break;
+                                                    go.transform.localRotation = Quaternion.Euler(270, 0, 0);
+                                                    break;
                                                 case "2":
-                                                    go.transform.localRotation = Quaternion.Euler((float)0, (float)90, (float)270);
-                                                    ;break;
+                                                    go.transform.localRotation = Quaternion.Euler(0, 90, 270);
+                                                    break;
                                                 case "3":
-                                                    go.transform.localRotation = Quaternion.Euler((float)90, (float)180, (float)0);
-                                                    ;break;
+                                                    go.transform.localRotation = Quaternion.Euler(90, 180, 0);
+                                                    break;
                                                 case "4":
-                                                    go.transform.localRotation = Quaternion.Euler((float)0, (float)270, (float)90);
-                                                    ;break;
+                                                    go.transform.localRotation = Quaternion.Euler(0, 270, 90);
+                                                    break;
                                             }
                                         }
                                         else if (tmpRotation == 2)
                                         {
-                                            go.transform.localPosition = new Vector3((float)1, (float)0, (float)0);
-                                            string mWallDataStr;
-                                            mWallDataStr = this.MainScript.Walls[id].triggerdatastr;
-                                            switch (mWallDataStr)
+                                            go.transform.localPosition = new Vector3(1, 0, 0);
+                                            switch (this.MainScript.Walls[id].triggerdatastr)
                                             {
                                                 case "1":
-                                                    go.transform.localRotation = Quaternion.Euler((float)270, (float)270, (float)0);
-                                                    ;break;
+                                                    go.transform.localRotation = Quaternion.Euler(270, 270, 0);
+                                                    break;
                                                 case "2":
-                                                    go.transform.localRotation = Quaternion.Euler((float)0, (float)0, (float)270);
-                                                    ;break;
+                                                    go.transform.localRotation = Quaternion.Euler(0, 0, 270);
+                                                    break;
                                                 case "3":
-                                                    go.transform.localRotation = Quaternion.Euler((float)90, (float)90, (float)0);
-                                                    ;break;
+                                                    go.transform.localRotation = Quaternion.Euler(90, 90, 0);
+                                                    break;
                                                 case "4":
-                                                    go.transform.localRotation = Quaternion.Euler((float)0, (float)180, (float)90);
-                                                    ;break;
+                                                    go.transform.localRotation = Quaternion.Euler(0, 180, 90);
+                                                    break;
                                             }
                                         }
                                         else if (tmpRotation == 3)
                                         {
-                                            go.transform.localPosition = new Vector3((float)0, (float)0, (float)1);
-                                            string mWallDataStr;
-                                            mWallDataStr = this.MainScript.Walls[id].triggerdatastr;
-                                            switch (mWallDataStr)
+                                            go.transform.localPosition = new Vector3(0, 0, 1);
+                                            switch (this.MainScript.Walls[id].triggerdatastr)
                                             {
                                                 case "1":
-                                                    go.transform.localRotation = Quaternion.Euler((float)270, (float)180, (float)0);
-                                                    ;break;
+                                                    go.transform.localRotation = Quaternion.Euler(270, 180, 0);
+                                                    break;
                                                 case "2":
-                                                    go.transform.localRotation = Quaternion.Euler((float)0, (float)270, (float)270);
-                                                    ;break;
+                                                    go.transform.localRotation = Quaternion.Euler(0, 270, 270);
+                                                    break;
                                                 case "3":
-                                                    go.transform.localRotation = Quaternion.Euler((float)90, (float)90, (float)90);
-                                                    ;break;
+                                                    go.transform.localRotation = Quaternion.Euler(90, 90, 90);
+                                                    break;
                                                 case "4":
-                                                    go.transform.localRotation = Quaternion.Euler((float)0, (float)90, (float)90);
-                                                    ;break;
+                                                    go.transform.localRotation = Quaternion.Euler(0, 90, 90);
+                                                    break;
                                             }
                                         }
                                         else
                                         {
-                                            go.transform.localPosition = new Vector3((float)(-1), (float)0, (float)0);
-                                            string mWallDataStr;
-                                            mWallDataStr = this.MainScript.Walls[id].triggerdatastr;
-                                            switch (mWallDataStr)
+                                            go.transform.localPosition = new Vector3(-1, 0, 0);
+                                            switch (this.MainScript.Walls[id].triggerdatastr)
                                             {
                                                 case "1":
-                                                    go.transform.localRotation = Quaternion.Euler((float)270, (float)180, (float)0);
-                                                    ;break;
+                                                    go.transform.localRotation = Quaternion.Euler(270, 180, 0);
+                                                    break;
                                                 case "2":
-                                                    go.transform.localRotation = Quaternion.Euler((float)0, (float)270, (float)270);
-                                                    ;break;
+                                                    go.transform.localRotation = Quaternion.Euler(0, 270, 270);
+                                                    break;
                                                 case "3":
-                                                    go.transform.localRotation = Quaternion.Euler((float)90, (float)90, (float)90);
-                                                    ;break;
+                                                    go.transform.localRotation = Quaternion.Euler(90, 90, 90);
+                                                    break;
                                                 case "4":
-                                                    go.transform.localRotation = Quaternion.Euler((float)0, (float)90, (float)90);
-                                                    ;break;
+                                                    go.transform.localRotation = Quaternion.Euler(0, 90, 90);
+                                                    break;
                                             }
                                         }
                                         this.EditorPanel.NeedSave();
@@ -454,7 +441,7 @@ public class BtGrid : MonoBehaviour
                                     }
                                     // Each step turns the object a quarter about its own Y axis,
                                     // so it keeps the wall-side orientation given at creation.
-                                    this.MainScript.Walls[id].triggerObject.transform.localRotation = this.MainScript.Walls[id].triggerObject.transform.localRotation * Quaternion.Euler((float)0, (float)90, (float)0);
+                                    this.MainScript.Walls[id].triggerObject.transform.localRotation = this.MainScript.Walls[id].triggerObject.transform.localRotation * Quaternion.Euler(0, 90, 0);
                                     // "b" plus the direction gives the toggle key, such as "b2"
                                     // for trigger_b2.
                                     this.SetToggleState("b"+this.MainScript.Walls[id].triggerdatastr);
@@ -464,7 +451,7 @@ public class BtGrid : MonoBehaviour
                                 }
                                 else
                                 {
-                                    this.EditorPanel.TriggersMode_SwapMode(id, (BtGrid)this);
+                                    this.EditorPanel.TriggersMode_SwapMode(id, this);
                                 }
                                 break;
                             case "switch":
@@ -478,14 +465,14 @@ public class BtGrid : MonoBehaviour
                                         {
                                             // triggers_selecttarget
                                             this.EditorPanel.TriggersMode_SelectedTriggerIndex = id;
-                                            this.EditorPanel.TriggersMode_SelectedTrigger = (BtGrid)this;
+                                            this.EditorPanel.TriggersMode_SelectedTrigger = this;
                                             for (i = 0; i < this.MainScript.Walls[id].triggerdataX.length; i++)
                                             {
                                                 // getItem has to find a wall at every stored
                                                 // coordinate, or Wall.index fails.
                                                 Wall = this.MainScript.getItem(this.MainScript.Walls[id].triggerdataX[i], this.MainScript.Walls[id].triggerdataY[i]);
-                                                recursion = Wall.index;
-                                                BtGrid = this.MainScript.Walls[recursion].gridButtonB;
+                                                targetIndex = Wall.index;
+                                                BtGrid = this.MainScript.Walls[targetIndex].gridButtonB;
                                                 BtGrid.SetSwitchTarget("active");
                                                 this.EditorPanel.TriggersMode_Targets[i] = BtGrid;
                                             }
@@ -498,40 +485,40 @@ public class BtGrid : MonoBehaviour
                                                 // A new switch starts with no targets and goes
                                                 // straight into target selection, so the following
                                                 // drag picks its targets.
-                                                go = (GameObject)Instantiate(this.MainScript.oSwitch, new Vector3((float)this.MainScript.Walls[id].x, (float)1, (float)(-this.MainScript.Walls[id].y)), Quaternion.identity);
+                                                go = Instantiate(this.MainScript.oSwitch, new Vector3(this.MainScript.Walls[id].x, 1, -this.MainScript.Walls[id].y), Quaternion.identity);
                                                 this.MainScript.Walls[id].trigger = "s";
                                                 this.MainScript.Walls[id].triggerObject = go;
                                                 this.MainScript.Walls[id].triggerdataX = new UnityScript.Lang.Array();
                                                 this.MainScript.Walls[id].triggerdataY = new UnityScript.Lang.Array();
-                                                go.transform.parent = ((Component)this.MainScript.Walls[id]).transform;
+                                                go.transform.parent = this.MainScript.Walls[id].transform;
                                                 int tmpRotation;
                                                 tmpRotation = this.MainScript.Walls[id].nRotation;
                                                 if (tmpRotation == 1)
                                                 {
-                                                    go.transform.localPosition = new Vector3((float)0, (float)0, (float)(-1));
-                                                    go.transform.localRotation = Quaternion.Euler((float)270, (float)0, (float)0);
+                                                    go.transform.localPosition = new Vector3(0, 0, -1);
+                                                    go.transform.localRotation = Quaternion.Euler(270, 0, 0);
                                                 }
                                                 else if (tmpRotation == 2)
                                                 {
-                                                    go.transform.localPosition = new Vector3((float)1, (float)0, (float)0);
-                                                    go.transform.localRotation = Quaternion.Euler((float)0, (float)180, (float)90);
+                                                    go.transform.localPosition = new Vector3(1, 0, 0);
+                                                    go.transform.localRotation = Quaternion.Euler(0, 180, 90);
                                                 }
                                                 else if (tmpRotation == 3)
                                                 {
-                                                    go.transform.localPosition = new Vector3((float)0, (float)0, (float)1);
-                                                    go.transform.localRotation = Quaternion.Euler((float)(-90), (float)180, (float)0);
+                                                    go.transform.localPosition = new Vector3(0, 0, 1);
+                                                    go.transform.localRotation = Quaternion.Euler(-90, 180, 0);
                                                 }
                                                 else
                                                 {
-                                                    go.transform.localPosition = new Vector3((float)(-1), (float)0, (float)0);
-                                                    go.transform.localRotation = Quaternion.Euler((float)0, (float)180, (float)270);
+                                                    go.transform.localPosition = new Vector3(-1, 0, 0);
+                                                    go.transform.localRotation = Quaternion.Euler(0, 180, 270);
                                                 }
                                                 // The wall state at creation decides visibility, as
                                                 // for exits.
                                                 this.EditorPanel.NeedSave();
                                                 this.SetToggleState("s");
                                                 this.EditorPanel.TriggersMode_SelectedTriggerIndex = id;
-                                                this.EditorPanel.TriggersMode_SelectedTrigger = (BtGrid)this;
+                                                this.EditorPanel.TriggersMode_SelectedTrigger = this;
                                                 this.EditorPanel.TriggersMode_Targets[0] = this.EditorPanel.Grid.items[0];
                                                 this.SetToggleState("Hilight");
                                                 if (mState == 1)
@@ -547,7 +534,7 @@ public class BtGrid : MonoBehaviour
                                         }
                                         else
                                         {
-                                            this.EditorPanel.TriggersMode_SwapMode(id, (BtGrid)this);
+                                            this.EditorPanel.TriggersMode_SwapMode(id, this);
                                         }
                                     }
                                     else if (id == this.EditorPanel.TriggersMode_SelectedTriggerIndex)
@@ -565,12 +552,12 @@ public class BtGrid : MonoBehaviour
                                         {
                                             // triggers_selecttarget
                                             this.EditorPanel.TriggersMode_SelectedTriggerIndex = id;
-                                            this.EditorPanel.TriggersMode_SelectedTrigger = (BtGrid)this;
+                                            this.EditorPanel.TriggersMode_SelectedTrigger = this;
                                             for (i = 0; i < this.MainScript.Walls[id].triggerdataX.length; i++)
                                             {
                                                 Wall = this.MainScript.getItem(this.MainScript.Walls[id].triggerdataX[i], this.MainScript.Walls[id].triggerdataY[i]);
-                                                recursion = Wall.index;
-                                                BtGrid = this.MainScript.Walls[recursion].gridButtonB;
+                                                targetIndex = Wall.index;
+                                                BtGrid = this.MainScript.Walls[targetIndex].gridButtonB;
                                                 BtGrid.SetSwitchTarget("active");
                                                 this.EditorPanel.TriggersMode_Targets[i] = BtGrid;
                                             }
@@ -593,7 +580,7 @@ public class BtGrid : MonoBehaviour
                                                 this.EditorPanel.NeedSave();
                                                 this.SetToggleState("i");
                                                 this.EditorPanel.TriggersMode_SelectedTriggerIndex = id;
-                                                this.EditorPanel.TriggersMode_SelectedTrigger = (BtGrid)this;
+                                                this.EditorPanel.TriggersMode_SelectedTrigger = this;
                                                 this.EditorPanel.TriggersMode_Targets[0] = this.EditorPanel.Grid.items[0];
                                                 this.SetToggleState("Hilight");
                                             }
@@ -605,7 +592,7 @@ public class BtGrid : MonoBehaviour
                                         }
                                         else
                                         {
-                                            this.EditorPanel.TriggersMode_SwapMode(id, (BtGrid)this);
+                                            this.EditorPanel.TriggersMode_SwapMode(id, this);
                                         }
                                     }
                                     else if (id == this.EditorPanel.TriggersMode_SelectedTriggerIndex)
@@ -623,15 +610,15 @@ public class BtGrid : MonoBehaviour
                                     if (this.MainScript.Walls[id].trigger == "d")
                                     {
                                         // triggers_selecttarget
-                                        this.EditorPanel.TriggersMode_SelectedTrigger = (BtGrid)this;
+                                        this.EditorPanel.TriggersMode_SelectedTrigger = this;
                                         // A teleport always has exactly one target, kept at index
                                         // 0 of its coordinate arrays.
                                         Wall = this.MainScript.getItem(this.MainScript.Walls[id].triggerdataX[0], this.MainScript.Walls[id].triggerdataY[0]);
-                                        recursion = Wall.index;
+                                        targetIndex = Wall.index;
                                         // Teleports look up their target button in
                                         // EditorPanel.Grid.items, using the wall index as the grid
                                         // index.
-                                        BtGrid = this.EditorPanel.Grid.items[recursion];
+                                        BtGrid = this.EditorPanel.Grid.items[targetIndex];
                                         BtGrid.SetTeleportTarget("active");
                                         this.EditorPanel.TriggersMode_Targets[0] = BtGrid;
                                         this.SetToggleState("Hilight");
@@ -640,31 +627,31 @@ public class BtGrid : MonoBehaviour
                                     {
                                         if (isBall(id) == false)
                                         {
-                                            go = (GameObject)Instantiate(this.MainScript.oTeleporter, new Vector3((float)this.MainScript.Walls[id].x, (float)1, (float)(-this.MainScript.Walls[id].y)), Quaternion.identity);
+                                            go = Instantiate(this.MainScript.oTeleporter, new Vector3(this.MainScript.Walls[id].x, 1, -this.MainScript.Walls[id].y), Quaternion.identity);
                                             this.MainScript.Walls[id].trigger = "d";
                                             this.MainScript.Walls[id].triggerObject = go;
-                                            go.transform.parent = ((Component)this.MainScript.Walls[id]).transform;
+                                            go.transform.parent = this.MainScript.Walls[id].transform;
                                             int tmpRotation;
                                             tmpRotation = this.MainScript.Walls[id].nRotation;
                                             if (tmpRotation == 1)
                                             {
-                                                go.transform.localPosition = new Vector3((float)0, (float)0, (float)(-1));
-                                                go.transform.localRotation = Quaternion.Euler((float)270, (float)0, (float)0);
+                                                go.transform.localPosition = new Vector3(0, 0, -1);
+                                                go.transform.localRotation = Quaternion.Euler(270, 0, 0);
                                             }
                                             else if (tmpRotation == 2)
                                             {
-                                                go.transform.localPosition = new Vector3((float)1, (float)0, (float)0);
-                                                go.transform.localRotation = Quaternion.Euler((float)0, (float)180, (float)90);
+                                                go.transform.localPosition = new Vector3(1, 0, 0);
+                                                go.transform.localRotation = Quaternion.Euler(0, 180, 90);
                                             }
                                             else if (tmpRotation == 3)
                                             {
-                                                go.transform.localPosition = new Vector3((float)0, (float)0, (float)1);
-                                                go.transform.localRotation = Quaternion.Euler((float)(-90), (float)180, (float)0);
+                                                go.transform.localPosition = new Vector3(0, 0, 1);
+                                                go.transform.localRotation = Quaternion.Euler(-90, 180, 0);
                                             }
                                             else
                                             {
-                                                go.transform.localPosition = new Vector3((float)(-1), (float)0, (float)0);
-                                                go.transform.localRotation = Quaternion.Euler((float)0, (float)180, (float)270);
+                                                go.transform.localPosition = new Vector3(-1, 0, 0);
+                                                go.transform.localRotation = Quaternion.Euler(0, 180, 270);
                                             }
                                             this.MainScript.Walls[id].triggerdataX = new UnityScript.Lang.Array();
                                             this.MainScript.Walls[id].triggerdataY = new UnityScript.Lang.Array();
@@ -682,13 +669,13 @@ public class BtGrid : MonoBehaviour
                                             // getItem must find a wall at the default target, or
                                             // Wall.index fails.
                                             Wall = this.MainScript.getItem(teleportX, this.MainScript.Walls[id].y);
-                                            recursion = Wall.index;
-                                            BtGrid = this.EditorPanel.Grid.items[recursion];
+                                            targetIndex = Wall.index;
+                                            BtGrid = this.EditorPanel.Grid.items[targetIndex];
                                             BtGrid.SetTeleportTarget("active");
                                             this.EditorPanel.TriggersMode_Targets[0] = BtGrid;
                                             // The new teleport is selected at once, so the next
                                             // click on another cell sets its target.
-                                            this.EditorPanel.TriggersMode_SelectedTrigger = (BtGrid)this;
+                                            this.EditorPanel.TriggersMode_SelectedTrigger = this;
                                             this.SetToggleState("Hilight");
                                             this.EditorPanel.NeedSave();
                                             if (mState == 1)
@@ -734,28 +721,26 @@ public class BtGrid : MonoBehaviour
     }
 
     /// <summary>
-    /// Press handler. It only acts when MainScript allows touch, since doNothing is always true.
+    /// Press handler. It only acts when MainScript allows touch.
     /// </summary>
     public virtual void ButtonDown()
     {
-        bool doNothing;
         RaycastHit hit;
         Ray ray;
         int mtid;
         bool doTouch;
 
-        doNothing = true;
         hit = default(RaycastHit);
         ray = default(Ray);
         mtid = 0;
         Debug.Log("ButtonDown");
-        if (this.MainScript.bAllowTouch == doNothing)
+        if (this.MainScript.bAllowTouch == true)
         {
             ray = Camera.main.ScreenPointToRay(Input.mousePosition);
             doTouch = false;
             // A press whose ray first hits a collider tagged "Ball" is left to ball handling and
             // edits nothing.
-            if (Physics.Raycast(ray, out hit) && ((Component)hit.collider).tag == "Ball")
+            if (Physics.Raycast(ray, out hit) && hit.collider.tag == "Ball")
             {
                 Debug.Log("ARGHHHH TOUCHING A BALL");
                 doTouch = true;
@@ -796,9 +781,6 @@ public class BtGrid : MonoBehaviour
     /// </summary>
     public virtual void ButtonEnter()
     {
-        bool doNothing;
-
-        doNothing = true;
         if (Input.GetMouseButton(0) && this.MainScript.touchBallIndex == -1)
         {
             string mode = this.EditorPanel.GetMode();
@@ -823,7 +805,7 @@ public class BtGrid : MonoBehaviour
                                 // The two checks are separate ifs, so if EditorDefineSwitchTarget
                                 // clears the flag, EditorSwapModeSelectTarget also runs for the
                                 // same cell.
-                                if (this.EditorPanel.gEditorSwitchTargetCreate == doNothing)
+                                if (this.EditorPanel.gEditorSwitchTargetCreate == true)
                                 {
                                     this.EditorPanel.EditorDefineSwitchTarget(id);
                                 }
@@ -883,7 +865,7 @@ public class BtGrid : MonoBehaviour
         r = false;
         if (this.MainScript.nBallsCount > 0)
         {
-            for (i = 0; i < (float)this.MainScript.nBallsCount; i++)
+            for (i = 0; i < this.MainScript.nBallsCount; i++)
             {
                 if (this.MainScript.aBalls[i].gridx == this.MainScript.Walls[id].x && this.MainScript.aBalls[i].gridy == this.MainScript.Walls[id].y)
                 {
@@ -896,7 +878,7 @@ public class BtGrid : MonoBehaviour
         // entries whenever it is not empty.
         if (this.MainScript.aBallsOrigin.Length > 0)
         {
-            for (i = 0; i < (float)this.MainScript.nBallsCount; i++)
+            for (i = 0; i < this.MainScript.nBallsCount; i++)
             {
                 if (this.MainScript.aBallsOrigin[i].x == this.MainScript.Walls[id].x && this.MainScript.aBallsOrigin[i].y == this.MainScript.Walls[id].y)
                 {
@@ -985,7 +967,7 @@ public class BtGrid : MonoBehaviour
     {
         // Stored before the switch, so an unknown value is still returned by GetSwitchTargetState
         // even though the button is left unchanged.
-        this.switchTargetSate = state;
+        this.switchTargetState = state;
 
         switch (state)
         {
@@ -1006,6 +988,6 @@ public class BtGrid : MonoBehaviour
 
     public virtual string GetSwitchTargetState()
     {
-        return this.switchTargetSate;
+        return this.switchTargetState;
     }
 }
