@@ -6,8 +6,8 @@ public partial class Music : UnityEngine.MonoBehaviour
     private UnityEngine.AudioSource music; //AudioSource for music
     public virtual void Awake()
     {
-        this.MainScript = ((MainScript)((UnityEngine.Component)(((UnityEngine.Component)UnityEngine.Camera.main).GetComponent<UnityEngine.Camera>())).GetComponent("MainScript"));
-        this.music = ((UnityEngine.Component)(this)).GetComponent<UnityEngine.AudioSource>();
+        this.MainScript = (MainScript)UnityEngine.Camera.main.GetComponent<UnityEngine.Camera>().GetComponent("MainScript");
+        this.music = this.GetComponent<UnityEngine.AudioSource>();
     }
 
     /// <summary>
