@@ -62,7 +62,7 @@ public class Ball : MonoBehaviour {
 	/// <summary>
 	/// Equals pi/180, the factor that turns degrees into radians.
 	/// </summary>
-	protected float 			toDegrees				= 0.017453292f;
+	protected float 			toRadians				= 0.017453292f;
 
 	//sound
 	public AudioSource[] 		SoundsMove;
@@ -169,7 +169,7 @@ public class Ball : MonoBehaviour {
 			// The first distance ignores height and drives the jump trigger; the second is full 3D
 			// and drives arrival, so a ball still in the air cannot arrive.
 			float distanceWithTarget 		= Vector3.Distance (new Vector3 (transform.position.x, 0, transform.position.z), new Vector3 (vTargetPosition.x, 0.0f, vTargetPosition.z));
-			float distanceTargetX			= Vector3.Distance (transform.position, vTargetPosition);
+			float distanceWithTarget3D			= Vector3.Distance (transform.position, vTargetPosition);
 
 			Debug.Log ("distanceWithTarget : " + distanceWithTarget);
 			Debug.Log ("distanceWithTheGround : " + transform.position.y);	
@@ -243,7 +243,7 @@ public class Ball : MonoBehaviour {
 						}
 					}
 				}
-				else if (jumpTriggered == false && distanceTargetX <= 0.2f)
+				else if (jumpTriggered == false && distanceWithTarget3D <= 0.2f)
 				{
 					Debug.Log ("******************************************* DO ACTION 2 !! *******************");	
 					doAction (false);
@@ -1086,7 +1086,7 @@ public class Ball : MonoBehaviour {
 		{
 			// isLooking is updated before rotating, so repeating the same direction starts no new
 			// tween. A non-string argument would fail this cast.
-			isLooking = ((string)((object)sDirection));
+			isLooking = (string)sDirection;
 			if( object.Equals( sDirection, "up" ) )
 			{
 			sphere.transform.DORotate(new Vector3 (0, 0, 0), 0.15f, RotateMode.Fast);
