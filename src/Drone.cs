@@ -32,8 +32,7 @@ public class Drone : MonoBehaviour
 	{
 		MainScript = (MainScript)Camera.main.GetComponent("MainScript");
 		Ball = (Ball)oBall.GetComponent("Ball");
-		int nBallIndex = Ball.nBallIndex;
-		switch (nBallIndex)
+		switch (Ball.nBallIndex)
 		{
 		case 0:
 			vDestinationOrigin = new Vector3(10, 10, 22);
@@ -61,11 +60,10 @@ public class Drone : MonoBehaviour
 	/// </summary>
 	public int startSequence(int index, int nBallX, int nBallY)
 	{
-		const bool isTrue = true;
 		Ball.needDrop = false;
 		// A ball that is out of the grid is attached directly to the drone by pickupTheBall
 		// without any tween.
-		if (Ball.isOut == isTrue)
+		if (Ball.isOut == true)
 		{
 			if (MainScript.nSwappingIndex == index)
 			{
@@ -113,9 +111,8 @@ public class Drone : MonoBehaviour
 	/// </summary>
 	public int pickupTheBall(int index, int vDropPointX, int vDropPointY)
 	{
-		const bool isTrue = true;
 		Vector3 vector = default(Vector3);
-		Vector3 vector2 = default(Vector3);
+		Vector3 vDropPoint = default(Vector3);
 		sStatus = "pickupTheBall";
 		int result;
 		if (MainScript.nSwappingIndex == index)
@@ -130,13 +127,13 @@ public class Drone : MonoBehaviour
 			{
 				SoundMovePlay(0);
 			}
-			vector2 = new Vector3((float)vDropPointX, 2f, (float)vDropPointY);
-			vDestinationDrop = new Vector3((float)vDropPointX, 2f, (float)vDropPointY);
-			if (bPickedUp == isTrue)
+			vDropPoint = new Vector3(vDropPointX, 2f, vDropPointY);
+			vDestinationDrop = new Vector3(vDropPointX, 2f, vDropPointY);
+			if (bPickedUp == true)
 			{
 				result = 0;
 			}
-			else if (Ball.isOut == isTrue)
+			else if (Ball.isOut == true)
 			{
 				Ball.bMove = false;
 				Ball.uncrawl(true);
@@ -151,10 +148,7 @@ public class Drone : MonoBehaviour
 			}
 			else
 			{
-				float x = oBall.transform.position.x;
-				float y = oBall.transform.position.y + 3f;
-				Vector3 position = oBall.transform.position;
-				vector = new Vector3(x, y, position.z);
+				vector = new Vector3(oBall.transform.position.x, oBall.transform.position.y + 3f, oBall.transform.position.z);
 				TweenCallback action = delegate
 				{
 					this.pick(index);
@@ -175,19 +169,19 @@ public class Drone : MonoBehaviour
 
 	public void SoundMovePlay(int index)
 	{
-		float num = default(float);
+		float pan = default(float);
 		// nIndex is never assigned in the shown code, so it stays 0 and pan is always centred
 		// here.
 		if (nIndex == 0)
 		{
-			num = 0f;
+			pan = 0f;
 		}
 		else
 		{
-			num = UnityEngine.Random.Range(-0.5f, 0.5f);
+			pan = UnityEngine.Random.Range(-0.5f, 0.5f);
 		}
 		float pitch = UnityEngine.Random.Range(1.3f, 1.6f);
-		Sounds[index].panStereo = num;
+		Sounds[index].panStereo = pan;
 		Sounds[index].pitch = pitch;
 		Sounds[index].Play();
 	}
@@ -204,10 +198,7 @@ public class Drone : MonoBehaviour
 		// used to compare it with the int swap index.
 		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(MainScript.nSwappingIndex, index))
 		{
-			float x = transform.position.x;
-			float y = 2f;
-			Vector3 position = transform.position;
-			vector = new Vector3(x, y, position.z);
+			vector = new Vector3(transform.position.x, 2f, transform.position.z);
 			TweenCallback action = delegate
 			{
 				this.pickup(index);
@@ -231,19 +222,16 @@ public class Drone : MonoBehaviour
 				bPickedUp = true;
 			}
 			Ball.needDrop = true;
-			float x = transform.position.x;
-			float y = 3f;
-			Vector3 position = transform.position;
-			vector = new Vector3(x, y, position.z);
+			vector = new Vector3(transform.position.x, 3f, transform.position.z);
 			// Parenting makes the ball follow every later drone tween until leaveUp detaches it.
 			oBall.transform.parent = this.transform;
 			oBall.transform.localPosition = new Vector3(0, -1f, 0);
-			TweenCallback action2 = delegate
+			TweenCallback action = delegate
 			{
 				this.carry(index);
 			};
 			transform.DOPause();
-			transform.DOMove(vector, 0.5f).SetEase(Ease.InSine).OnComplete(action2);
+			transform.DOMove(vector, 0.5f).SetEase(Ease.InSine).OnComplete(action);
 		}
 	}
 
@@ -253,10 +241,7 @@ public class Drone : MonoBehaviour
 		sStatus = "carry";
 		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(MainScript.nSwappingIndex, index))
 		{
-			float x = oBall.transform.position.x;
-			float y = oBall.transform.position.y + 2f;
-			Vector3 position = oBall.transform.position;
-			vector = new Vector3(x, y, position.z);
+			vector = new Vector3(oBall.transform.position.x, oBall.transform.position.y + 2f, oBall.transform.position.z);
 			transform.DOPause();
 			transform.DOMove(vector, 1f).SetEase(Ease.OutSine);
 		}
@@ -268,7 +253,7 @@ public class Drone : MonoBehaviour
 		sStatus = "reroute";
 		if (MainScript.nSwappingIndex == index)
 		{
-			vDestinationDrop = new Vector3((float)vDropPointX, 2f, (float)vDropPointY);
+			vDestinationDrop = new Vector3(vDropPointX, 2f, vDropPointY);
 			if (MainScript.sGUIMode != "home")
 			{
 				SoundMovePlay(1);
@@ -284,7 +269,7 @@ public class Drone : MonoBehaviour
 		sStatus = "dropTheBall";
 		if (MainScript.nSwappingIndex == index)
 		{
-			vDestinationDrop = new Vector3((float)vDropPointX, 2f, (float)vDropPointY);
+			vDestinationDrop = new Vector3(vDropPointX, 2f, vDropPointY);
 			Quaternion rotation = Ball.sphere.transform.rotation;
 			// Assigns the raw quaternion component, not an Euler angle; the result is not a
 			// 90-degree rotation.
@@ -327,18 +312,14 @@ public class Drone : MonoBehaviour
 
 	public void leaveUp(object index)
 	{
-		const bool isTrue = true;
 		Vector3 vector = default(Vector3);
 		sStatus = "leaveUp";
 		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(MainScript.nSwappingIndex, index))
 		{
-			float x = transform.position.x;
-			float y = 3f;
-			Vector3 position = transform.position;
-			vector = new Vector3(x, y, position.z);
+			vector = new Vector3(transform.position.x, 3f, transform.position.z);
 			// Releasing the ball before the drone rises leaves it at the drop point.
 			oBall.transform.parent = null;
-			if (bPickedUp == isTrue)
+			if (bPickedUp == true)
 			{
 				bPickedUp = false;
 			}
@@ -365,12 +346,12 @@ public class Drone : MonoBehaviour
 			{
 				SoundMovePlay(3);
 			}
-			TweenCallback action2 = delegate
+			TweenCallback action = delegate
 			{
 				hide(index);
 			};
 			transform.DOPause();
-			transform.DOMove(vDestinationOrigin, 0.5f).SetEase(Ease.OutSine).OnComplete(action2);
+			transform.DOMove(vDestinationOrigin, 0.5f).SetEase(Ease.OutSine).OnComplete(action);
 		}
 	}
 
