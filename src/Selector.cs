@@ -37,7 +37,6 @@ public class Selector : MonoBehaviour
 
 	public void display(int nBallIndex, string sDirection)
 	{
-		const bool isTrue = true;
 		Vector3 position = MainScript.aBalls[nBallIndex].transform.position;
 		Color color = default(Color);
 		selectedBallIndex = nBallIndex;
@@ -76,7 +75,7 @@ public class Selector : MonoBehaviour
 		Particles.Play();
 		if (sDirection == "none")
 		{
-			if (arrow.activeSelf == isTrue)
+			if (arrow.activeSelf == true)
 			{
 				this.arrowHide();
 			}
@@ -89,7 +88,6 @@ public class Selector : MonoBehaviour
 
 	public void hide()
 	{
-		const bool isTrue = true;
 		if (selectedBallIndex != -1)
 		{
 			// A ball that is moving is not told to uncrawl.
@@ -102,7 +100,7 @@ public class Selector : MonoBehaviour
 		}
 		Particles.Stop();
 		Particles.Clear();
-		if (arrow.activeSelf == isTrue)
+		if (arrow.activeSelf == true)
 		{
 			this.arrowHide();
 		}
@@ -110,17 +108,16 @@ public class Selector : MonoBehaviour
 
 	public virtual void arrowDisplay(object sDirection)
 	{
-		const bool isTrue = true;
 		// Same index-to-colour mapping as display(), with 60% alpha.
 		Color color = (selectedBallIndex != 0) ? ((selectedBallIndex != 1) ? ((selectedBallIndex != 2) ? ((selectedBallIndex != 3) ? default(Color) : Color.yellow) : Color.green) : Color.blue) : Color.red;
 		color.a = 0.6f;
 		arrowSprite.color = color;
-		object obj = sDirection;
-		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(obj, "up"))
+		object oDirection = sDirection;
+		if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(oDirection, "up"))
 		{
 			// A visible arrow only rotates, and only when the direction changed; a hidden one is
 			// shown with its X scale grown from 0 with a bounce.
-			if (arrow.activeSelf == isTrue)
+			if (arrow.activeSelf == true)
 			{
 				if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(arrowDirection, sDirection))
 				{
@@ -135,13 +132,12 @@ public class Selector : MonoBehaviour
 				arrow.transform.DORotate(new Vector3(-90f, -90f, 0f), 0.4f);
 				arrow.transform.localScale = new Vector3(0f, 1f, 1f);
 				arrow.SetActive(true);
-				TweenCallback action = endScale;
-				arrow.transform.DOScaleX(1f, 0.25f).SetEase(Ease.OutBounce).OnComplete(action);
+				arrow.transform.DOScaleX(1f, 0.25f).SetEase(Ease.OutBounce).OnComplete(endScale);
 			}
 		}
-		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(obj, "down"))
+		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(oDirection, "down"))
 		{
-			if (arrow.activeSelf == isTrue)
+			if (arrow.activeSelf == true)
 			{
 				if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(arrowDirection, sDirection))
 				{
@@ -154,13 +150,12 @@ public class Selector : MonoBehaviour
 				arrow.transform.DORotate(new Vector3(-90f, 90f, 0f), 0f);
 				arrow.transform.localScale = new Vector3(0f, 1f, 1f);
 				arrow.SetActive(true);
-				TweenCallback action2 = endScale;
-				arrow.transform.DOScaleX(1f, 0.25f).SetEase(Ease.OutBounce).OnComplete(action2);
+				arrow.transform.DOScaleX(1f, 0.25f).SetEase(Ease.OutBounce).OnComplete(endScale);
 			}
 		}
-		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(obj, "right"))
+		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(oDirection, "right"))
 		{
-			if (arrow.activeSelf == isTrue)
+			if (arrow.activeSelf == true)
 			{
 				if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(arrowDirection, sDirection))
 				{
@@ -173,13 +168,12 @@ public class Selector : MonoBehaviour
 				arrow.transform.DORotate(new Vector3(-90f, 0f, 0f), 0f);
 				arrow.transform.localScale = new Vector3(0f, 1f, 1f);
 				arrow.SetActive(true);
-				TweenCallback action3 = endScale;
-				arrow.transform.DOScaleX(1f, 0.25f).SetEase(Ease.OutBounce).OnComplete(action3);
+				arrow.transform.DOScaleX(1f, 0.25f).SetEase(Ease.OutBounce).OnComplete(endScale);
 			}
 		}
-		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(obj, "left"))
+		else if (Boo.Lang.Runtime.RuntimeServices.EqualityOperator(oDirection, "left"))
 		{
-			if (arrow.activeSelf == isTrue)
+			if (arrow.activeSelf == true)
 			{
 				if (!Boo.Lang.Runtime.RuntimeServices.EqualityOperator(arrowDirection, sDirection))
 				{
@@ -192,12 +186,11 @@ public class Selector : MonoBehaviour
 				arrow.transform.DORotate(new Vector3(-90f, 180f, 0f), 0f);
 				arrow.transform.localScale = new Vector3(0f, 1f, 1f);
 				arrow.SetActive(true);
-				TweenCallback action4 = endScale;
-				arrow.transform.DOScaleX(1f, 0.25f).SetEase(Ease.OutBounce).OnComplete(action4);
+				arrow.transform.DOScaleX(1f, 0.25f).SetEase(Ease.OutBounce).OnComplete(endScale);
 			}
 		}
 		// Remembered so the next call can skip rotating to the same direction.
-		this.arrowDirection = (string)(Boo.Lang.Runtime.RuntimeServices.Coerce(sDirection, typeof(string)));
+		this.arrowDirection = (string)Boo.Lang.Runtime.RuntimeServices.Coerce(sDirection, typeof(string));
 	}
 
 	public virtual void arrowHide()
