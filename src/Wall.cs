@@ -434,8 +434,6 @@ public partial class Wall : MonoBehaviour
     /// </summary>
     public virtual bool SoundSwapPlay(bool bRumble)
     {
-        bool expected;
-        expected = true;
         int soundIndex;
         // Random index from 0 to 2 (integer Range excludes the max), so soundSwapRumbles needs at
         // least three entries.
@@ -452,7 +450,7 @@ public partial class Wall : MonoBehaviour
             return false;
         }
 
-        if (bRumble == expected)
+        if (bRumble == true)
         {
             // A rumble already playing is not restarted.
             if (!soundSwapRumbles[soundIndex].isPlaying)
@@ -573,16 +571,15 @@ public partial class Wall : MonoBehaviour
                 IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(transform);
                 while (enumerator.MoveNext())
                 {
-                    object current = enumerator.Current;
                     Transform child;
-                    child = (Transform)RuntimeServices.Coerce(current, typeof(Transform));
+                    child = (Transform)RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
                     // The prop child is skipped so its own shrink animation and propHide control
                     // it.
-                    if ((UnityEngine.Object)child.gameObject != (UnityEngine.Object)prop)
+                    if (child.gameObject != prop)
                     {
                         // Children with a renderer are made invisible but stay active; children
                         // without one are deactivated.
-                        if ((bool)child.GetComponent<Renderer>())
+                        if (child.GetComponent<Renderer>())
                         {
                             child.GetComponent<Renderer>().enabled = false;
                             UnityRuntimeServices.Update(enumerator, child);
@@ -642,14 +639,13 @@ public partial class Wall : MonoBehaviour
         IEnumerator enumerator = UnityRuntimeServices.GetEnumerator(transform);
         while (enumerator.MoveNext())
         {
-            object current = enumerator.Current;
             Transform child;
-            child = (Transform)RuntimeServices.Coerce(current, typeof(Transform));
+            child = (Transform)RuntimeServices.Coerce(enumerator.Current, typeof(Transform));
             // Prop and particle container are left alone: propShow and particleEmit activate them
             // on their own.
-            if ((UnityEngine.Object)child.gameObject != (UnityEngine.Object)prop && (UnityEngine.Object)child.gameObject != (UnityEngine.Object)particleContainer)
+            if (child.gameObject != prop && child.gameObject != particleContainer)
             {
-                if ((bool)child.GetComponent<Renderer>())
+                if (child.GetComponent<Renderer>())
                 {
                     child.GetComponent<Renderer>().enabled = true;
                     UnityRuntimeServices.Update(enumerator, child);
