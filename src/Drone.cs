@@ -170,7 +170,7 @@ public class Drone : MonoBehaviour
 	public void SoundMovePlay(int index)
 	{
 		float pan = default(float);
-		// nIndex is never assigned in the shown code, so it stays 0 and pan is always centred
+		// nIndex is never assigned, so it stays 0 and pan is always centred
 		// here.
 		if (nIndex == 0)
 		{
