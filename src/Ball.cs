@@ -784,9 +784,9 @@ public class Ball : MonoBehaviour {
 			
 			// **** MOVE ****
 			case 11:
-				Vector3 targetPoint2 = MainScript.getTargetPoint(nBallIndex, sDirection);
+				Vector3 moveTargetPoint = MainScript.getTargetPoint(nBallIndex, sDirection);
 				startMoving();
-				moveTo(targetPoint2, sDirection, false , false);
+				moveTo(moveTargetPoint, sDirection, false , false);
 				break;
 		
 			// **** INVISIBLE SWITCH ****
