@@ -23,7 +23,7 @@ public partial class FBPHPSDKWebCommunication : UnityEngine.MonoBehaviour
         UnityEngine.WWW www = new UnityEngine.WWW(a_photoUrl);
         yield return www;
 
-        if (www.error != (string)null)
+        if (www.error != null)
         {
             UnityEngine.Debug.Log(www.error);
         }
@@ -51,13 +51,13 @@ public partial class FBPHPSDKWebCommunication : UnityEngine.MonoBehaviour
     public virtual System.Collections.IEnumerator PublishToWall()
     {
         UnityEngine.WWWForm form = new UnityEngine.WWWForm();
-        string url = (string)"http://studio.example/facebook/unity3dexample/publishtowall.php";
-        form.AddField("description", (string)"PLACE DESCRIPTION HERE");
-        form.AddField("msg", (string)"PLACE MESSAGE HERE");
+        string url = "http://studio.example/facebook/unity3dexample/publishtowall.php";
+        form.AddField("description", "PLACE DESCRIPTION HERE");
+        form.AddField("msg", "PLACE MESSAGE HERE");
         UnityEngine.WWW www = new UnityEngine.WWW(url, form);
         yield return www;
 
-        if (www.error != (string)null)
+        if (www.error != null)
             UnityEngine.Debug.Log(www.error);
 
         UnityEngine.Debug.Log("FaceBook Publish");

@@ -21,8 +21,7 @@ public partial class SocialAPI : UnityEngine.MonoBehaviour
         {
             this.isAuthenticated = true;
             UnityEngine.Debug.Log("Authentication successful");
-            string text = "Username: " + UnityEngine.Social.localUser.userName + "\nUser ID: " + UnityEngine.Social.localUser.id + "\nIsUnderage: " + UnityEngine.Social.localUser.underage;
-            UnityEngine.Debug.Log(text);
+            UnityEngine.Debug.Log("Username: " + UnityEngine.Social.localUser.userName + "\nUser ID: " + UnityEngine.Social.localUser.id + "\nIsUnderage: " + UnityEngine.Social.localUser.underage);
         }
         else
         {
