@@ -19,7 +19,7 @@ public class BtLevel : UnityEngine.MonoBehaviour
 	#region Methods
 	public void Awake()
 	{
-		this.MainScript = ((MainScript)((UnityEngine.Camera)UnityEngine.Camera.main).GetComponent<UnityEngine.Camera>().GetComponent("MainScript"));
+		this.MainScript = ((MainScript)UnityEngine.Camera.main.GetComponent<UnityEngine.Camera>().GetComponent("MainScript"));
 		this.toggleButton = ((UnityEngine.UI.Toggle)this.GetComponent(typeof(UnityEngine.UI.Toggle)));
 		this.blueBackground.SetActive(false);
 		this.iconPerfect.SetActive(false);

@@ -24,11 +24,11 @@ public class FBPanel : MonoBehaviour
     {
         if (MainScript == null)
         {
-            MainScript = (MainScript)((Component)((Component)Camera.main).GetComponent<Camera>()).GetComponent("MainScript");
+            MainScript = (MainScript)Camera.main.GetComponent<Camera>().GetComponent("MainScript");
         }
         if (GUIAnim == null)
         {
-            GUIAnim = (((Component)this).GetComponent("GUIAnim") as GUIAnim);
+            GUIAnim = (GetComponent("GUIAnim") as GUIAnim);
         }
     }
 
@@ -46,9 +46,9 @@ public class FBPanel : MonoBehaviour
             MainScript.GUIModalPanel.SetActive(value: false);
             if (GUIAnim == null)
             {
-                GUIAnim = (((Component)this).GetComponent("GUIAnim") as GUIAnim);
+                GUIAnim = (GetComponent("GUIAnim") as GUIAnim);
             }
-            ((Component)this).gameObject.SetActive(value: true);
+            gameObject.SetActive(value: true);
             GUIAnim.MoveIn();
             isOpened = true;
         }
@@ -61,7 +61,7 @@ public class FBPanel : MonoBehaviour
         {
             if (GUIAnim == null)
             {
-                GUIAnim = (((Component)this).GetComponent("GUIAnim") as GUIAnim);
+                GUIAnim = (GetComponent("GUIAnim") as GUIAnim);
             }
             GUIAnim.MoveOut();
             isOpened = false;

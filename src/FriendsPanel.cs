@@ -21,9 +21,9 @@ public class FriendsPanel : MonoBehaviour
 
     public virtual void Awake()
     {
-        MainScript = (MainScript)((Component)((Component)Camera.main).GetComponent<Camera>()).GetComponent("MainScript");
-        GUIAnim = (((Component)this).GetComponent("GUIAnim") as GUIAnim);
-        ScrollToSelected = (((Component)LevelsScrollRect).GetComponent("ScrollToSelected") as ScrollToSelected);
+        MainScript = (MainScript)Camera.main.GetComponent<Camera>().GetComponent("MainScript");
+        GUIAnim = (GetComponent("GUIAnim") as GUIAnim);
+        ScrollToSelected = (LevelsScrollRect.GetComponent("ScrollToSelected") as ScrollToSelected);
     }
 
     /// <summary>
@@ -33,9 +33,9 @@ public class FriendsPanel : MonoBehaviour
     {
         if (GUIAnim == null)
         {
-            GUIAnim = (((Component)this).GetComponent("GUIAnim") as GUIAnim);
+            GUIAnim = (GetComponent("GUIAnim") as GUIAnim);
         }
-        ((Component)this).gameObject.SetActive(value: true);
+        gameObject.SetActive(value: true);
         GUIAnim.MoveIn();
     }
 
@@ -43,7 +43,7 @@ public class FriendsPanel : MonoBehaviour
     {
         if (GUIAnim == null)
         {
-            GUIAnim = (((Component)this).GetComponent("GUIAnim") as GUIAnim);
+            GUIAnim = (GetComponent("GUIAnim") as GUIAnim);
         }
         GUIAnim.MoveOut();
     }

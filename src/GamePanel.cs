@@ -37,7 +37,7 @@ public class GamePanel : MonoBehaviour
 
     public virtual void Awake()
     {
-        MainScript = (MainScript)((Component)((Component)Camera.main).GetComponent<Camera>()).GetComponent("MainScript");
+        MainScript = (MainScript)Camera.main.GetComponent<Camera>().GetComponent("MainScript");
     }
 
     public virtual void Show()
@@ -45,13 +45,13 @@ public class GamePanel : MonoBehaviour
         bool flag = true;
         if (!_isVisible)
         {
-            ((Component)Bar).gameObject.SetActive(value: true);
+            Bar.gameObject.SetActive(value: true);
             Bar.MoveIn();
             BtQuit.MoveIn();
             GaugePanel.Show();
             if (MainScript.IsSpeedRunMode == flag)
             {
-                ((Component)SpeedRunTimer).gameObject.SetActive(value: true);
+                SpeedRunTimer.gameObject.SetActive(value: true);
                 SpeedRunTimer.StartTimer();
             }
             _isVisible = true;
@@ -80,7 +80,7 @@ public class GamePanel : MonoBehaviour
             {
                 SpeedRunTimer.StopTimer();
             }
-            ((Component)SpeedRunTimer).gameObject.SetActive(value: false);
+            SpeedRunTimer.gameObject.SetActive(value: false);
             _isVisible = false;
         }
     }
@@ -93,12 +93,12 @@ public class GamePanel : MonoBehaviour
     public virtual void SetUndo(int nUndos)
     {
         Debug.Log(">>>>>> SetUndo : " + nUndos);
-        ((TMP_Text)UndoCountLabel).text = nUndos.ToString();
+        UndoCountLabel.text = nUndos.ToString();
     }
 
     public virtual void BtQuit_Show()
     {
-        ((Component)BtQuit).gameObject.SetActive(value: true);
+        BtQuit.gameObject.SetActive(value: true);
         BtQuit.MoveIn();
     }
 

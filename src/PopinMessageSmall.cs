@@ -11,7 +11,7 @@ public partial class PopinMessageSmall : UnityEngine.MonoBehaviour
 
     public virtual void Start()
     {
-        this.MainScript = ((MainScript)((UnityEngine.Camera.main)).GetComponent("MainScript"));
+        this.MainScript = ((MainScript)UnityEngine.Camera.main.GetComponent("MainScript"));
         this.GUIFBPicture.SetActive(false);
     }
 

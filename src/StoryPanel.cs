@@ -20,8 +20,8 @@ public class StoryPanel : MonoBehaviour
 
     public virtual void Awake()
     {
-        if ((UnityEngine.Object)(MainScript) == (UnityEngine.Object)null) MainScript = (MainScript)(UnityEngine.Camera.main.GetComponent<Camera>().GetComponent("MainScript"));
-        if ((UnityEngine.Object)(Fading) == (UnityEngine.Object)null) Fading = MainScript.Fading;
+        if (MainScript == null) MainScript = (MainScript)UnityEngine.Camera.main.GetComponent<Camera>().GetComponent("MainScript");
+        if (Fading == null) Fading = MainScript.Fading;
     }
     public virtual void Show() { }
     public virtual void Hide() { }
@@ -79,12 +79,12 @@ public class StoryPanel : MonoBehaviour
             MainScript.GUIModalPanel.SetActive(false);
             // Two full turns over 40 seconds at a constant rate.
             iTween.RotateTo(monolitheCube, new Hash { { "easetype", "linear" }, { "y", 720 }, { "time", 40 } });
-            iTween.MoveTo(((GameObject)(UnityEngine.Camera.main.transform).gameObject),
+            iTween.MoveTo(UnityEngine.Camera.main.transform.gameObject,
                 new Hash { 
                 { "position", new Vector3(-39, 0, -21) }, 
                 { "delay", 3 },  { "easetype", "easeInOutSine" }, { "speed", 19 } 
             });
-            iTween.RotateTo(((GameObject)(UnityEngine.Camera.main.transform).gameObject),
+            iTween.RotateTo(UnityEngine.Camera.main.transform.gameObject,
                 new Hash { 
                 { "easetype", "easeInOutSine" },
                 { "rotation", new Vector3(360, 70, 3) }, 
@@ -108,7 +108,7 @@ public class StoryPanel : MonoBehaviour
         this.Hide();
         fadeTime = Fading.Fade(1);
         // Waits for the fade out, so the reset below happens off screen.
-        yield return new WaitForSeconds((fadeTime));
+        yield return new WaitForSeconds(fadeTime);
         for (int i = 0; i < UnityScript.Lang.Extensions.get_length(MainScript.aBalls); i++) this.MainScript.aBalls[i].zapFromGame(false);
         // With its balls gone no stage is shown, so stageLoadAfter below loads the stage afresh.
         MainScript.oStage.id = string.Empty;
@@ -120,8 +120,8 @@ public class StoryPanel : MonoBehaviour
         // Clears any tweens still running from Play, so none keeps moving the camera or ship after
         // the instant reset below.
         iTween.Stop();
-        iTween.MoveTo(((GameObject)(UnityEngine.Camera.main.transform).gameObject), new Hash { { "position", new Vector3(-8, 23, -27) }, { "easetype", "easeOutSine" }, { "time", 0 } });
-        iTween.RotateTo(((GameObject)(UnityEngine.Camera.main.transform).gameObject), new Hash { { "easetype", "easeOutCubic" }, { "rotation", new Vector3(45, 45, 0) }, { "looktime", 0 }, { "time", 0 } });
+        iTween.MoveTo(UnityEngine.Camera.main.transform.gameObject, new Hash { { "position", new Vector3(-8, 23, -27) }, { "easetype", "easeOutSine" }, { "time", 0 } });
+        iTween.RotateTo(UnityEngine.Camera.main.transform.gameObject, new Hash { { "easetype", "easeOutCubic" }, { "rotation", new Vector3(45, 45, 0) }, { "looktime", 0 }, { "time", 0 } });
         StartCoroutine(MainScript.CameraModeTo("above", 45, false));
         fadeTime = Fading.Fade(-1);
         yield return new WaitForSeconds(2);

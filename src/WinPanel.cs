@@ -28,7 +28,7 @@ public class WinPanel: MonoBehaviour {
 	public TMPro.TextMeshProUGUI PerfectText;
 	public void Awake ()
 	{
-		this.MainScript = (MainScript)((Component)Camera.main.GetComponent<Camera>()).GetComponent("MainScript");
+		this.MainScript = (MainScript)Camera.main.GetComponent<Camera>().GetComponent("MainScript");
 		this.GUIAnim = this.GetComponent("GUIAnim") as GUIAnim;
 	}
 	public void Start ()
@@ -47,7 +47,7 @@ public class WinPanel: MonoBehaviour {
 		bool @do = true;
 		// Open can run before Awake when the object starts inactive, so the references are fetched
 		// here.
-		if ((UnityEngine.Object)this.MainScript == (UnityEngine.Object)null)
+		if (this.MainScript == null)
 		{
 			this.Awake();
 		}
@@ -440,7 +440,7 @@ public class WinPanel: MonoBehaviour {
 		int nCurrentStage = default(int);
 		int nCurrentLevel;
 		int nNextStage = default(int);
-		if ((UnityEngine.Object)this.MainScript == (UnityEngine.Object)null)
+		if (this.MainScript == null)
 		{
 			this.Awake();
 		}
