@@ -47,14 +47,13 @@ public class BlueberriePanel : MonoBehaviour
 
 	public virtual void Hide()
 	{
-		const bool isTrue = true;
 		// Hide may be called before this object's Awake has run, so the MainScript lookup is done
 		// here on demand.
 		if (MainScript == null)
 		{
 			Awake();
 		}
-		if (_isVisible == isTrue)
+		if (_isVisible == true)
 		{
 			SplashAnim.gameObject.SetActive(false);
 			BtBlueberrie.MoveOut();

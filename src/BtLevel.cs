@@ -27,9 +27,8 @@ public class BtLevel : UnityEngine.MonoBehaviour
 
 	public void ChangeState()
 	{
-		bool a = true;
 		// Only the on state loads a level. Turning a toggle off does nothing here.
-		if (this.toggleButton.isOn == a) this.MainScript.levelLoad(this.MainScript.oStage.id, this.levelIndex, (this.MainScript.nSwappingIndex + 1), "medium");
+		if (this.toggleButton.isOn == true) this.MainScript.levelLoad(this.MainScript.oStage.id, this.levelIndex, (this.MainScript.nSwappingIndex + 1), "medium");
 	}
 
 	public void SetText(string text)
@@ -76,10 +75,9 @@ public class BtLevel : UnityEngine.MonoBehaviour
 
 	public void Select()
 	{
-		bool v = true;
 		this.container = this.transform.parent.gameObject;
 		// Disabled buttons ignore selection.
-		if (this.toggleButton.interactable == v)
+		if (this.toggleButton.interactable == true)
 		{
 			// Read the current selection before switching this one on, so the earlier button is
 			// kept and turned off afterwards.

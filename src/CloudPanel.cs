@@ -32,10 +32,9 @@ public class CloudPanel : MonoBehaviour
 	
 	public virtual void Hide()
 	{
-		bool show = true;
 		// Hide can be called before Awake has run, so the lookup is repeated here.
 		if (MainScript == null) Awake();
-		if (_isVisible == show)
+		if (_isVisible == true)
 		{
 			// MoveOut only animates; the bar object stays active, and Show reactivates it before
 			// moving it back in.

@@ -56,8 +56,7 @@ public class FBPanel : MonoBehaviour
 
     public virtual void Hide()
     {
-        bool flag = true;
-        if (isOpened == flag)
+        if (isOpened == true)
         {
             if (GUIAnim == null)
             {

@@ -59,14 +59,12 @@ public class InspectorPanel : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Toggles the panel: it hides when isOpened is true and shows otherwise. The local isOpened is
-	/// always true, so this.isOpened is the stored state.
+	/// Toggles the panel: it hides when isOpened is true and shows otherwise.
 	/// </summary>
 	public virtual void Slide()
 	{
-		var isOpened = true;
 		if (MainScript == null) Awake();
-		if (this.isOpened == isOpened)
+		if (this.isOpened == true)
 		{
 			this.isOpened = false;
 			Hide();

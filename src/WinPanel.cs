@@ -423,9 +423,8 @@ public class WinPanel: MonoBehaviour {
 	}
 	public void NextLevelClick ()
 	{
-		bool @do = true;
 				this.Close();
-		if (Application.isEditor == @do)
+		if (Application.isEditor == true)
 		{
 			this.NextLevelClick_Callback();
 			return;
@@ -434,7 +433,6 @@ public class WinPanel: MonoBehaviour {
 	}
 	public void NextLevelClick_Callback ()
 	{
-		bool @do = true;
 		int i = default(int);
 		string sErrorCodeDesc = string.Empty;
 		int nCurrentStage = default(int);
@@ -469,7 +467,7 @@ public class WinPanel: MonoBehaviour {
 		else
 		{
 			// Other stages only slide the inspector panel shut if it is open.
-			if (this.MainScript.GUIInspectorPanel.isOpened == @do)
+			if (this.MainScript.GUIInspectorPanel.isOpened == true)
 			{
 				this.MainScript.GUIInspectorPanel.Slide();
 			}
