@@ -56,7 +56,6 @@ public class GaugePanel : MonoBehaviour
 		int px;
 		int px2;
 		int tmp;
-		float val;
 		int total;
 		int star;
 		float delta;
@@ -77,10 +76,9 @@ public class GaugePanel : MonoBehaviour
 			// With total 12 and 3 shots, (12-3)/12 = 0.75, so the slider eases from its current
 			// value to 0.75.
 			delta = (float)(total - nShotsCount) / total;// DIVISION OBLIGATOIREMENT sur des FLOATS, sinon résultat sans virgule qui donne '0' toujours
-			val = (float)delta;
 			Hashtable parms = new Hashtable();
 			parms.Add("from", Slider.value);
-			parms.Add("to", val);
+			parms.Add("to", delta);
 			parms.Add("time", 0.1f);
 			// iTween calls GaugeUpdateCallback by name on this GameObject each frame. Renaming
 			// that method breaks the animation.
@@ -94,12 +92,10 @@ public class GaugePanel : MonoBehaviour
 				{
 					Stars[0].gameObject.SetActive (true);
 					delta = (float)(total - nStar1) / total;
-					float px1;
 					// Maps the slider's 0..1 scale onto 215 units. A threshold of 10 on a scale of
 					// 12 gives (2/12)*215, about 35.8.
-					px1 = delta * 215;
 					Vector3 pos = Stars[0].transform.localPosition;
-					pos.x = px1;
+					pos.x = delta * 215;
 					Stars[0].transform.localPosition = pos;
 					StarsCounters[0].text = nStar1.ToString();
 				}
@@ -110,10 +106,8 @@ public class GaugePanel : MonoBehaviour
 				if (nStar2 > 0) {
 					Stars[1].gameObject.SetActive(true);
 					delta = (float)(total - nStar2) / total;
-					float px11;
-					px11 = delta * 215;
 					Vector3 pos2 = Stars[1].transform.localPosition;
-					pos2.x = px11;
+					pos2.x = delta * 215;
 					Stars[1].transform.localPosition = pos2;
 					StarsCounters[1].text = nStar2.ToString();
 				}
@@ -125,10 +119,8 @@ public class GaugePanel : MonoBehaviour
 				if (nStar3 > 0) {
 					Stars[2].gameObject.SetActive(true);
 					delta = (float)(total - nStar3) / total;
-					float px12;
-					px12 = delta * 215;
 					Vector3 pos3 = Stars[2].transform.localPosition;
-					pos3.x = px12;
+					pos3.x = delta * 215;
 					Stars[2].transform.localPosition = pos3;
 					StarsCounters[2].text = nStar3.ToString();
 				}
