@@ -92,7 +92,7 @@ public class InspectorPanel : MonoBehaviour
 	{
 		int i;
 		// cleaning old shit
-		Toggle FirstLevel = null;
+		Toggle LevelToggle = null;
 		GameObject LevelGO = null;
 		if (MainScript == null) Awake();
 		foreach (Transform child in LevelsContainer.transform)
@@ -107,14 +107,14 @@ public class InspectorPanel : MonoBehaviour
 
 		for (i = 0; i < aLevels.Length; i++)
 		{
-			FirstLevel = Instantiate(btLevelTemplate) as Toggle;
-			FirstLevel.transform.SetParent(LevelsContainer.transform, false);
+			LevelToggle = Instantiate(btLevelTemplate) as Toggle;
+			LevelToggle.transform.SetParent(LevelsContainer.transform, false);
 
-			FirstLevel.group = ToggleGroup;
-			FirstLevel.isOn = false;
+			LevelToggle.group = ToggleGroup;
+			LevelToggle.isOn = false;
 
 			// LevelButton
-			BtLevel = FirstLevel.gameObject.GetComponent("BtLevel") as BtLevel;
+			BtLevel = LevelToggle.gameObject.GetComponent("BtLevel") as BtLevel;
 			// Buttons are labelled from 1, but levelIndex keeps the zero-based position.
 			BtLevel.SetText(Convert.ToString(i+1));
 			

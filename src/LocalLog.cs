@@ -113,9 +113,7 @@ public class LocalLog {
 			// it for a later retry.
 			if(jsonErr == string.Empty) {
 
-				JSONObject logJson = null;
-				logJson = jsonObj.GetObject("log");
-				MainScript.localLogObjectParse( logJson );
+				MainScript.localLogObjectParse( jsonObj.GetObject("log") );
 				Debug.Log("LocalLogSubmit_Callback : Ok");
 				update(string.Empty);
 			}

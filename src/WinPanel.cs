@@ -404,15 +404,15 @@ public class WinPanel: MonoBehaviour {
 		// memory and the log only.
 		if (this.MainScript.oStage.id.Length < 6)
 		{
-			Mono.Data.Sqlite.SqliteCommand @do = null;
+			Mono.Data.Sqlite.SqliteCommand SQLCommand = null;
 			Mono.Data.Sqlite.SqliteDataReader dataReader = null;
-			@do = this.MainScript.SQLConnexionStats.CreateCommand();
+			SQLCommand = this.MainScript.SQLConnexionStats.CreateCommand();
 			// Values are bound as parameters, not joined into the SQL text.
-			@do.CommandText = "UPDATE mystatlevels SET mynote = @note WHERE id = @id;";
-			@do.Parameters.AddWithValue("@note", myNote);
-			@do.Parameters.AddWithValue("@id", this.MainScript.aLevels[this.MainScript.oStage.levelIndex].myStatId);
-			@do.ExecuteNonQuery();
-			@do.Dispose();
+			SQLCommand.CommandText = "UPDATE mystatlevels SET mynote = @note WHERE id = @id;";
+			SQLCommand.Parameters.AddWithValue("@note", myNote);
+			SQLCommand.Parameters.AddWithValue("@id", this.MainScript.aLevels[this.MainScript.oStage.levelIndex].myStatId);
+			SQLCommand.ExecuteNonQuery();
+			SQLCommand.Dispose();
 		}
 		this.MainScript.oLevel.myNote = myNote;
 		this.MainScript.aLevels[this.MainScript.oStage.levelIndex].myNote = myNote;
@@ -436,7 +436,7 @@ public class WinPanel: MonoBehaviour {
 		int i = default(int);
 		string sErrorCodeDesc = string.Empty;
 		int nCurrentStage = default(int);
-		int nCurrentLevel;
+		int nNextStageId;
 		int nNextStage = default(int);
 		if (this.MainScript == null)
 		{
@@ -458,9 +458,9 @@ public class WinPanel: MonoBehaviour {
 			// Last level of a short-id stage: the id is parsed as a number and the next stage is
 			// id + 1, whose video plays before it loads.
 			nCurrentStage = UnityScript.Lang.UnityBuiltins.parseInt(this.MainScript.oStage.id);
-			nCurrentLevel = nCurrentStage + 1;
-			nNextStage = nCurrentLevel;
-			this.MainScript.sSTAGEID = nCurrentLevel.ToString();
+			nNextStageId = nCurrentStage + 1;
+			nNextStage = nNextStageId;
+			this.MainScript.sSTAGEID = nNextStageId.ToString();
 			this.MainScript.stagePlayVideo(this.MainScript.sSTAGEID);
 			this.MainScript.stageLoad(this.MainScript.sSTAGEID, -1, false);
 		}
