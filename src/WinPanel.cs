@@ -28,7 +28,7 @@ public class WinPanel: MonoBehaviour {
 	public TMPro.TextMeshProUGUI PerfectText;
 	public void Awake ()
 	{
-		this.MainScript = (MainScript)((Component)Camera.main.GetComponent<Camera>()).GetComponent("MainScript");
+		this.MainScript = (MainScript)Camera.main.GetComponent<Camera>().GetComponent("MainScript");
 		this.GUIAnim = this.GetComponent("GUIAnim") as GUIAnim;
 	}
 	public void Start ()
@@ -47,7 +47,7 @@ public class WinPanel: MonoBehaviour {
 		bool @do = true;
 		// Open can run before Awake when the object starts inactive, so the references are fetched
 		// here.
-		if ((UnityEngine.Object)this.MainScript == (UnityEngine.Object)null)
+		if (this.MainScript == null)
 		{
 			this.Awake();
 		}
@@ -404,15 +404,15 @@ public class WinPanel: MonoBehaviour {
 		// memory and the log only.
 		if (this.MainScript.oStage.id.Length < 6)
 		{
-			Mono.Data.Sqlite.SqliteCommand @do = null;
+			Mono.Data.Sqlite.SqliteCommand SQLCommand = null;
 			Mono.Data.Sqlite.SqliteDataReader dataReader = null;
-			@do = this.MainScript.SQLConnexionStats.CreateCommand();
+			SQLCommand = this.MainScript.SQLConnexionStats.CreateCommand();
 			// Values are bound as parameters, not joined into the SQL text.
-			@do.CommandText = "UPDATE mystatlevels SET mynote = @note WHERE id = @id;";
-			@do.Parameters.AddWithValue("@note", myNote);
-			@do.Parameters.AddWithValue("@id", this.MainScript.aLevels[this.MainScript.oStage.levelIndex].myStatId);
-			@do.ExecuteNonQuery();
-			@do.Dispose();
+			SQLCommand.CommandText = "UPDATE mystatlevels SET mynote = @note WHERE id = @id;";
+			SQLCommand.Parameters.AddWithValue("@note", myNote);
+			SQLCommand.Parameters.AddWithValue("@id", this.MainScript.aLevels[this.MainScript.oStage.levelIndex].myStatId);
+			SQLCommand.ExecuteNonQuery();
+			SQLCommand.Dispose();
 		}
 		this.MainScript.oLevel.myNote = myNote;
 		this.MainScript.aLevels[this.MainScript.oStage.levelIndex].myNote = myNote;
@@ -423,9 +423,8 @@ public class WinPanel: MonoBehaviour {
 	}
 	public void NextLevelClick ()
 	{
-		bool @do = true;
 				this.Close();
-		if (Application.isEditor == @do)
+		if (Application.isEditor == true)
 		{
 			this.NextLevelClick_Callback();
 			return;
@@ -434,13 +433,12 @@ public class WinPanel: MonoBehaviour {
 	}
 	public void NextLevelClick_Callback ()
 	{
-		bool @do = true;
 		int i = default(int);
 		string sErrorCodeDesc = string.Empty;
 		int nCurrentStage = default(int);
-		int nCurrentLevel;
+		int nNextStageId;
 		int nNextStage = default(int);
-		if ((UnityEngine.Object)this.MainScript == (UnityEngine.Object)null)
+		if (this.MainScript == null)
 		{
 			this.Awake();
 		}
@@ -460,16 +458,16 @@ public class WinPanel: MonoBehaviour {
 			// Last level of a short-id stage: the id is parsed as a number and the next stage is
 			// id + 1, whose video plays before it loads.
 			nCurrentStage = UnityScript.Lang.UnityBuiltins.parseInt(this.MainScript.oStage.id);
-			nCurrentLevel = nCurrentStage + 1;
-			nNextStage = nCurrentLevel;
-			this.MainScript.sSTAGEID = nCurrentLevel.ToString();
+			nNextStageId = nCurrentStage + 1;
+			nNextStage = nNextStageId;
+			this.MainScript.sSTAGEID = nNextStageId.ToString();
 			this.MainScript.stagePlayVideo(this.MainScript.sSTAGEID);
 			this.MainScript.stageLoad(this.MainScript.sSTAGEID, -1, false);
 		}
 		else
 		{
 			// Other stages only slide the inspector panel shut if it is open.
-			if (this.MainScript.GUIInspectorPanel.isOpened == @do)
+			if (this.MainScript.GUIInspectorPanel.isOpened == true)
 			{
 				this.MainScript.GUIInspectorPanel.Slide();
 			}
