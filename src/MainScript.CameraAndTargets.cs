@@ -14,14 +14,13 @@ public partial class MainScript : MonoBehaviour
     /// </summary>
     public virtual bool OnDragging(DragInfo dragInfo)
     {
-        bool ab = true;
-        if (bAllowTouch == ab && !bIsModal)
+        if (bAllowTouch == true && !bIsModal)
         {
             if (sGUIMode == "game")
             {
                 if (touchBallIndex == -1 && !bIsModal)
                 {
-                    if (GUIInspectorPanel.isOpened == ab)
+                    if (GUIInspectorPanel.isOpened == true)
                     {
                         if (EventSystem.current.IsPointerOverGameObject())
                         {
@@ -55,13 +54,12 @@ public partial class MainScript : MonoBehaviour
     /// </summary>
     public virtual void AutoZoom()
     {
-        bool ps = true;
         int i;
         float xMin;
         float xMax;
         float yMin;
         float yMax;
-        Vector3 level;
+        Vector3 vPosition;
         // xMin = -1 marks "no wall seen yet", so the first wall with a nonzero stateTarget seeds
         // all four bounds.
         xMin = -1;
@@ -74,39 +72,39 @@ public partial class MainScript : MonoBehaviour
             {
                 if (Walls[i].stateTarget != 0)
                 {
-                    level = Walls[i].transform.position;
+                    vPosition = Walls[i].transform.position;
                     if ((xMin == -1))
                     {
-                        xMin = level.x;
-                        xMax = level.x;
-                        yMin = level.z;
-                        yMax = level.z;
+                        xMin = vPosition.x;
+                        xMax = vPosition.x;
+                        yMin = vPosition.z;
+                        yMax = vPosition.z;
                     }
                     else
                     {
-                        if (level.x < xMin)
-                            xMin = level.x;
-                        if (level.x > xMax)
-                            xMax = level.x;
-                        if (level.z < yMin)
-                            yMin = level.z;
-                        if (level.z > yMax)
-                            yMax = level.z;
+                        if (vPosition.x < xMin)
+                            xMin = vPosition.x;
+                        if (vPosition.x > xMax)
+                            xMax = vPosition.x;
+                        if (vPosition.z < yMin)
+                            yMin = vPosition.z;
+                        if (vPosition.z > yMax)
+                            yMax = vPosition.z;
                     }
                 }
             }
             // Balls only widen the box that the walls set up.
             for (i = 0; i < nBallsCount; i++)
             {
-                level = aBalls[i].transform.position;
-                if (level.x < xMin)
-                    xMin = level.x;
-                if (level.x > xMax)
-                    xMax = level.x;
-                if (level.z < yMin)
-                    yMin = level.z;
-                if (level.z > yMax)
-                    yMax = level.z;
+                vPosition = aBalls[i].transform.position;
+                if (vPosition.x < xMin)
+                    xMin = vPosition.x;
+                if (vPosition.x > xMax)
+                    xMax = vPosition.x;
+                if (vPosition.z < yMin)
+                    yMin = vPosition.z;
+                if (vPosition.z > yMax)
+                    yMax = vPosition.z;
             }
             float xCenter = xMin + ((xMax - xMin) / 2);
             float yCenter = yMin + ((yMax - yMin) / 2);
@@ -138,7 +136,7 @@ public partial class MainScript : MonoBehaviour
                     pos.z = yCenter - 19;
                     break;
                 case 90:
-                    if (platformIsMobile == ps)
+                    if (platformIsMobile == true)
                     {
                         pos = new Vector3(12, 31, -8.2f);
                         pos.x = xCenter;
@@ -155,7 +153,7 @@ public partial class MainScript : MonoBehaviour
                         // desktop framing below.
                         break;
                     }
-                    if (AdIsActive == ps && sGUIMode != ("editor"))
+                    if (AdIsActive == true && sGUIMode != ("editor"))
                     {
                         pos = new Vector3(12, 31, -9);
                         pos.x = xCenter;
@@ -280,14 +278,13 @@ public partial class MainScript : MonoBehaviour
     /// </summary>
     public virtual bool isInsideViewport(GameObject @object)
     {
-        bool ab = true;
         Vector3 v3viewpoint = Camera.main.WorldToViewportPoint(@object.transform.position);
         bool bInside;
         bInside = default(bool);
         Vector2 getBorder = default(Vector2);
-        if (platformIsMobile == ab)
+        if (platformIsMobile == true)
         {
-            if (AdIsActive == ab)
+            if (AdIsActive == true)
             {
                 //To account for the gui panel. We need the the viewport to be little bit extended.
                 getBorder = new Vector2(0.1f, 0.1f);
@@ -299,7 +296,7 @@ public partial class MainScript : MonoBehaviour
         }
         else
         {
-            if (AdIsActive == ab)
+            if (AdIsActive == true)
             {
                 getBorder = new Vector2(0, 0.2f);
             }
@@ -320,8 +317,7 @@ public partial class MainScript : MonoBehaviour
     /// </summary>
     public virtual void LateUpdate()
     {
-        bool ab = true;
-        if (PanningIsAllowed == ab)
+        if (PanningIsAllowed == true)
         {
             if (sGUIMode == "game" || (sGUIMode == "editor" && !GUIEditor.IsActive()))
             {//to disable the panning in the Editor when panel is open
@@ -376,7 +372,6 @@ public partial class MainScript : MonoBehaviour
     /// </summary>
     public virtual bool StockUndoUpdate(int nCpt, bool submit)
     {
-        bool ab = true;
         print("**** StockUndoUpdate *************************************************************");
         int _total;
         if (nCpt != 0)
@@ -415,7 +410,7 @@ public partial class MainScript : MonoBehaviour
             SQLCommand.Dispose();
             LocalLogStockUpdate("undos", nCpt.ToString());
             // The log is submitted only for accounts with an FBid and when submit is requested.
-            if (oGamer.FBid != string.Empty && submit == ab)
+            if (oGamer.FBid != string.Empty && submit == true)
             {
                 localLog.submit();
             }
@@ -424,10 +419,11 @@ public partial class MainScript : MonoBehaviour
     }
     public virtual IEnumerator CameraModeTo(string sMode, object nAngle, bool bAnimate)
     {
+        float tm = 1.5f;
         int nDemoInvokeIndex = 0;
         // This truncates 1.5 to 1, which is the tween time used by "above" and "edit" when
         // animating.
-        int nTime = (int)1.5f;
+        int nTime = (int)tm;
         Vector3 vPosition = default(Vector3);
         Vector3 vRotation = default(Vector3);
         // Incrementing nDemoModeIndex invalidates every older demo callback and swap loop, because
@@ -714,7 +710,6 @@ public partial class MainScript : MonoBehaviour
     }
     public virtual Vector3 getTargetPoint(object ballIndex, object sDirection)
     {
-        bool ab = true;
         Vector3 returnValue = default(Vector3);
         // The walk keeps two cursors. _posX/_posY look one cell ahead to test for blockers, and
         // posX/posY hold the last cell the ball may actually stop on.
@@ -759,7 +754,7 @@ public partial class MainScript : MonoBehaviour
             }
             // Leaving the grid returns the look-ahead cell, already outside the bounds, with z =
             // 1. Callers tell this case apart by z alone.
-            if (borderOver == ab)
+            if (borderOver == true)
             {
                 returnValue = new Vector3(_posX, _posY, 1);
                 return returnValue;
@@ -817,7 +812,7 @@ public partial class MainScript : MonoBehaviour
                     }
                 }
             }
-            if (sortie == ab)
+            if (sortie == true)
             {
                 // If the stop cell differs from the ball's current cell, the ball has moved, and z
                 // is later replaced by checkTargetPoint's code.
@@ -828,7 +823,7 @@ public partial class MainScript : MonoBehaviour
         }
         // z is -1 when the ball could not move at all. Otherwise it is the code for the landing
         // cell.
-        if (ballOnTarget == ab)
+        if (ballOnTarget == true)
         {
             returnValue.z = checkTargetPoint(posX, posY);
         }

@@ -13,7 +13,6 @@ public partial class MainScript : MonoBehaviour
     /// </summary>
     public virtual void Update()
     {
-        bool _true = true;
         int i = default(int);
         int j = default(int);
         RaycastHit hit = default(RaycastHit);
@@ -133,7 +132,7 @@ public partial class MainScript : MonoBehaviour
             }
         }
         // Camera motion above still runs under a modal; only ball input is blocked.
-        if (bIsModal == _true)
+        if (bIsModal == true)
         {
             return;
         }
@@ -141,7 +140,7 @@ public partial class MainScript : MonoBehaviour
         // cleared bBallIsMoving.
         if (!bBallIsMoving)
         {
-            if (bAllowTouch == _true)
+            if (bAllowTouch == true)
             {
                 // Only single-finger input is handled. This first block runs while no finger is
                 // tracked yet (nFingerId == -1) and starts tracking a finger that begins on a
@@ -172,7 +171,7 @@ public partial class MainScript : MonoBehaviour
                                         aBalls[touchBallIndex].soundPlay("touch");
                                         nFingerId = Input.GetTouch(i).fingerId;
                                         selector.display(touchBallIndex, string.Empty);
-                                        if (GUIInspectorPanel.isOpened == _true)
+                                        if (GUIInspectorPanel.isOpened == true)
                                         {
                                             GUIInspectorPanel.Slide();
                                         }
@@ -187,7 +186,7 @@ public partial class MainScript : MonoBehaviour
                             {
                                 if (!(Time.time - DoubleClickLastTime >= DoubleClickCatchTime))
                                 {
-                                    if (platformIsMobile == _true)
+                                    if (platformIsMobile == true)
                                     {
                                         AutoZoom();
                                     }
@@ -213,7 +212,7 @@ public partial class MainScript : MonoBehaviour
                                 if (!(positionTouchDistance > 30))
                                 {
                                     sTouchDirection = string.Empty;
-                                    if (selector.arrow.activeSelf == _true)
+                                    if (selector.arrow.activeSelf == true)
                                     {
                                         selector.arrowHide();
                                     }
@@ -307,7 +306,7 @@ public partial class MainScript : MonoBehaviour
                                     if (!(positionTouchDistance > 30))
                                     {
                                         sTouchDirection = string.Empty;
-                                        if (selector.arrow.activeSelf == _true)
+                                        if (selector.arrow.activeSelf == true)
                                         {
                                             selector.arrowHide();
                                         }
@@ -439,11 +438,11 @@ public partial class MainScript : MonoBehaviour
                                             // When the next shot is flagged to use a blueberry, it
                                             // costs one. If BlueberriesUpdate refuses, the ball
                                             // says no and no move is made.
-                                            if (bNextShotUseMyrtille == _true)
+                                            if (bNextShotUseMyrtille == true)
                                             {
                                                 bBallMoveIsValid = BlueberriesUpdate(-1, true);
                                             }
-                                            if (bBallMoveIsValid == _true)
+                                            if (bBallMoveIsValid == true)
                                             {
                                                 bNextShotUseMyrtille = false;
                                                 ShotsUpdate(1);
@@ -485,7 +484,7 @@ public partial class MainScript : MonoBehaviour
             if (Input.GetMouseButtonDown(0))
             {
                 Debug.Log("bAllowTouch : " + bAllowTouch);
-                if (bAllowTouch == _true)
+                if (bAllowTouch == true)
                 {
                     ray = Camera.main.ScreenPointToRay(Input.mousePosition);
                     // Selection is reset on every click, so clicking empty space deselects the
@@ -503,7 +502,7 @@ public partial class MainScript : MonoBehaviour
                                 bTrackMouse = true;
                                 MousePositionBegin = Input.mousePosition;
                                 aBalls[touchBallIndex].soundPlay("touch");
-                                if (GUIInspectorPanel.isOpened == _true)
+                                if (GUIInspectorPanel.isOpened == true)
                                 {
                                     GUIInspectorPanel.Slide();
                                 }
@@ -514,7 +513,7 @@ public partial class MainScript : MonoBehaviour
                     {
                         if (!(Time.time - DoubleClickLastTime >= DoubleClickCatchTime))
                         {
-                            if (platformIsMobile == _true)
+                            if (platformIsMobile == true)
                             {
                                 AutoZoom();
                             }
@@ -529,14 +528,14 @@ public partial class MainScript : MonoBehaviour
             }
             if (Input.GetMouseButton(0))
             {
-                if (bTrackMouse == _true)
+                if (bTrackMouse == true)
                 {
                     MousePositionEnd = Input.mousePosition;
                     // The mouse drag uses the same 30 pixel dead zone as touch.
                     positionTouchDistance = (MousePositionEnd - MousePositionBegin).magnitude;
                     if (!(positionTouchDistance > 30))
                     {
-                        if (selector.arrow.activeSelf == _true)
+                        if (selector.arrow.activeSelf == true)
                         {
                             selector.arrowHide();
                         }
@@ -608,7 +607,7 @@ public partial class MainScript : MonoBehaviour
             }
             if (Input.GetMouseButtonUp(0))
             {
-                if (bAllowTouch == _true)
+                if (bAllowTouch == true)
                 {
                     bTrackMouse = false;
                     if (touchBallIndex != -1)
@@ -622,11 +621,11 @@ public partial class MainScript : MonoBehaviour
                             if (targetPoint.z != -1)
                             {
                                 bBallMoveIsValid = true;
-                                if (bNextShotUseMyrtille == _true)
+                                if (bNextShotUseMyrtille == true)
                                 {
                                     bBallMoveIsValid = BlueberriesUpdate(-1, true);
                                 }
-                                if (bBallMoveIsValid == _true)
+                                if (bBallMoveIsValid == true)
                                 {
                                     bNextShotUseMyrtille = false;
                                     ShotsUpdate(1);
@@ -651,31 +650,31 @@ public partial class MainScript : MonoBehaviour
             }
             // Keys pick balls 0 to 3 directly and skip any ball that is out. After this, an arrow
             // key sends the picked ball.
-            if ((Input.GetKeyDown(KeyCode.Keypad1) || Input.GetKeyDown(KeyCode.Alpha1)) && bAllowTouch == _true && !aBalls[0].isOut)
+            if ((Input.GetKeyDown(KeyCode.Keypad1) || Input.GetKeyDown(KeyCode.Alpha1)) && bAllowTouch == true && !aBalls[0].isOut)
             {
                 touchBallIndex = 0;
                 selector.display(touchBallIndex, string.Empty);
             }
-            if (Input.GetKeyDown(KeyCode.Alpha2) && bAllowTouch == _true && !aBalls[1].isOut)
+            if (Input.GetKeyDown(KeyCode.Alpha2) && bAllowTouch == true && !aBalls[1].isOut)
             {
                 touchBallIndex = 1;
                 selector.display(touchBallIndex, string.Empty);
             }
-            if (Input.GetKeyDown(KeyCode.Alpha3) && bAllowTouch == _true && !aBalls[2].isOut)
+            if (Input.GetKeyDown(KeyCode.Alpha3) && bAllowTouch == true && !aBalls[2].isOut)
             {
                 touchBallIndex = 2;
                 selector.display(touchBallIndex, string.Empty);
             }
-            if (Input.GetKeyDown(KeyCode.Alpha4) && bAllowTouch == _true && !aBalls[3].isOut)
+            if (Input.GetKeyDown(KeyCode.Alpha4) && bAllowTouch == true && !aBalls[3].isOut)
             {
                 touchBallIndex = 3;
                 selector.display(touchBallIndex, string.Empty);
             }
-            if (Input.GetKeyDown(KeyCode.RightArrow) && bAllowTouch == _true && (touchBallIndex < 0 || !aBalls[touchBallIndex].isOut))
+            if (Input.GetKeyDown(KeyCode.RightArrow) && bAllowTouch == true && (touchBallIndex < 0 || !aBalls[touchBallIndex].isOut))
             {
                 if (scriptInstance.sGUIMode == "game" || scriptInstance.sGUIMode == "editor")
                 {
-                    if (GUIInspectorPanel.isOpened == _true)
+                    if (GUIInspectorPanel.isOpened == true)
                     {
                         GUIInspectorPanel.Slide();
                     }
@@ -702,11 +701,11 @@ public partial class MainScript : MonoBehaviour
                     }
                 }
             }
-            if (Input.GetKeyDown(KeyCode.LeftArrow) && bAllowTouch == _true && (touchBallIndex < 0 || !aBalls[touchBallIndex].isOut))
+            if (Input.GetKeyDown(KeyCode.LeftArrow) && bAllowTouch == true && (touchBallIndex < 0 || !aBalls[touchBallIndex].isOut))
             {
                 if (scriptInstance.sGUIMode == "game" || scriptInstance.sGUIMode == "editor")
                 {
-                    if (GUIInspectorPanel.isOpened == _true)
+                    if (GUIInspectorPanel.isOpened == true)
                     {
                         GUIInspectorPanel.Slide();
                     }
@@ -729,11 +728,11 @@ public partial class MainScript : MonoBehaviour
                     }
                 }
             }
-            if (Input.GetKeyDown(KeyCode.UpArrow) && bAllowTouch == _true && (touchBallIndex < 0 || !aBalls[touchBallIndex].isOut))
+            if (Input.GetKeyDown(KeyCode.UpArrow) && bAllowTouch == true && (touchBallIndex < 0 || !aBalls[touchBallIndex].isOut))
             {
                 if (scriptInstance.sGUIMode == "game" || scriptInstance.sGUIMode == "editor")
                 {
-                    if (GUIInspectorPanel.isOpened == _true)
+                    if (GUIInspectorPanel.isOpened == true)
                     {
                         GUIInspectorPanel.Slide();
                     }
@@ -756,11 +755,11 @@ public partial class MainScript : MonoBehaviour
                     }
                 }
             }
-            if (Input.GetKeyDown(KeyCode.DownArrow) && bAllowTouch == _true && (touchBallIndex < 0 || !aBalls[touchBallIndex].isOut))
+            if (Input.GetKeyDown(KeyCode.DownArrow) && bAllowTouch == true && (touchBallIndex < 0 || !aBalls[touchBallIndex].isOut))
             {
                 if (scriptInstance.sGUIMode == "game" || scriptInstance.sGUIMode == "editor")
                 {
-                    if (GUIInspectorPanel.isOpened == _true)
+                    if (GUIInspectorPanel.isOpened == true)
                     {
                         GUIInspectorPanel.Slide();
                     }
@@ -787,47 +786,47 @@ public partial class MainScript : MonoBehaviour
             {
                 // Gamepad buttons pick a ball only while held. Releasing the button below clears
                 // the selection and hides the selector.
-                if (Input.GetKeyDown(KeyCode.Joystick1Button17) && bAllowTouch == _true && !aBalls[0].isOut)
+                if (Input.GetKeyDown(KeyCode.Joystick1Button17) && bAllowTouch == true && !aBalls[0].isOut)
                 {
                     touchBallIndex = 0;
                     selector.display(touchBallIndex, string.Empty);
                 }
-                if (Input.GetKeyDown(KeyCode.Joystick1Button18) && bAllowTouch == _true && !aBalls[1].isOut)
+                if (Input.GetKeyDown(KeyCode.Joystick1Button18) && bAllowTouch == true && !aBalls[1].isOut)
                 {
                     touchBallIndex = 1;
                     selector.display(touchBallIndex, string.Empty);
                 }
-                if (Input.GetKeyDown(KeyCode.Joystick1Button16) && bAllowTouch == _true && !aBalls[2].isOut)
+                if (Input.GetKeyDown(KeyCode.Joystick1Button16) && bAllowTouch == true && !aBalls[2].isOut)
                 {
                     touchBallIndex = 2;
                     selector.display(touchBallIndex, string.Empty);
                 }
-                if (Input.GetKeyDown(KeyCode.Joystick1Button19) && bAllowTouch == _true && !aBalls[3].isOut)
+                if (Input.GetKeyDown(KeyCode.Joystick1Button19) && bAllowTouch == true && !aBalls[3].isOut)
                 {
                     touchBallIndex = 3;
                     selector.display(touchBallIndex, string.Empty);
                 }
-                if (Input.GetKeyUp(KeyCode.Joystick1Button17) && bAllowTouch == _true)
+                if (Input.GetKeyUp(KeyCode.Joystick1Button17) && bAllowTouch == true)
                 {
                     touchBallIndex = -1;
                     selector.hide();
                 }
-                if (Input.GetKeyUp(KeyCode.Joystick1Button18) && bAllowTouch == _true)
+                if (Input.GetKeyUp(KeyCode.Joystick1Button18) && bAllowTouch == true)
                 {
                     touchBallIndex = -1;
                     selector.hide();
                 }
-                if (Input.GetKeyUp(KeyCode.Joystick1Button16) && bAllowTouch == _true)
+                if (Input.GetKeyUp(KeyCode.Joystick1Button16) && bAllowTouch == true)
                 {
                     touchBallIndex = -1;
                     selector.hide();
                 }
-                if (Input.GetKeyUp(KeyCode.Joystick1Button19) && bAllowTouch == _true)
+                if (Input.GetKeyUp(KeyCode.Joystick1Button19) && bAllowTouch == true)
                 {
                     touchBallIndex = -1;
                     selector.hide();
                 }
-                if (bAllowTouch == _true)
+                if (bAllowTouch == true)
                 {
                     // Horizontal and Vertical axes steer the held ball. The move fires on the
                     // first frame an axis leaves zero, and the next move waits until bBallIsMoving

@@ -35,7 +35,7 @@ public partial class MainScript : MonoBehaviour
         // Each wall record is origin state + prop type + swap mode + states + trigger part, ending
         // with ";". The fields have no separators, so a reader has to rely on their widths and
         // order.
-        for (i = 0; i < Extensions.get_length(Walls); i++)
+        for (i = 0; i < Walls.Length; i++)
         {
             // Origin State (start from state during level edition)
             sWallString = WallsOriginStates[i].ToString();
@@ -164,10 +164,10 @@ public partial class MainScript : MonoBehaviour
         #region stringify balls
         // Each ball is written as "x,y", with ":" between balls and none after the last. With two
         // balls at (3,4) and (10,2) the result is "3,4:10,2".
-        for (i = 0; i < Extensions.get_length(aBallsOrigin); i++)
+        for (i = 0; i < aBallsOrigin.Length; i++)
         {
             sLevelBallsStartPos = sLevelBallsStartPos + aBallsOrigin[i].x + "," + aBallsOrigin[i].y;
-            if (i < Extensions.get_length(aBallsOrigin) - 1)
+            if (i < aBallsOrigin.Length - 1)
             {
                 sLevelBallsStartPos = sLevelBallsStartPos + ":";
             }
@@ -193,7 +193,7 @@ public partial class MainScript : MonoBehaviour
 
         // With more than one level, the choice between a copy and an empty level goes through the
         // "leveladd" popin. With one level or none, an empty level is added directly.
-        if (Extensions.get_length(aLevels) > 1)
+        if (aLevels.Length > 1)
         {
             PopinMessageSmall.Display("YESNO", "leveladd", String.Empty, "You are about to create a new level.\nDo you want to make a copy of the current one?", 0);
         }
@@ -334,7 +334,6 @@ public partial class MainScript : MonoBehaviour
 
     public virtual void levelRefresh()
     {
-        bool _true = true;
         Debug.Log ("REFRESH");
 
         int i = 0;
@@ -346,7 +345,7 @@ public partial class MainScript : MonoBehaviour
 
         // A reset during a wall swap is refused with an error sound, so the wall animations are
         // not interrupted.
-        if(bIsSwapping ==_true){
+        if(bIsSwapping == true){
             SoundError.Play();
             return;
         }
@@ -369,7 +368,7 @@ public partial class MainScript : MonoBehaviour
         aUndoHistory = new Array();
         aUndoHistorySwitchItems = new Array();
 
-        if (GUIEditor.IsActive() == _true) {
+        if (GUIEditor.IsActive() == true) {
             GUIEditor.TriggerUnselect();
             GUIEditor.ShowAllTriggers();
         }
@@ -377,16 +376,16 @@ public partial class MainScript : MonoBehaviour
 
         // Balls that are still moving are frozen, their pending actions are cancelled and balls
         // that are out are detached, before comeBack runs.
-        if (bBallIsMoving == _true) {
+        if (bBallIsMoving == true) {
             Debug.Log ("BALL IS MOVING");
             bBallIsMoving = false;
             for (i = 0; i < nBallsCount; i++) {
                 aBalls[i].GetComponent<Rigidbody>().isKinematic = true;
                 aBalls[i].bMove = false;
-                if (aBalls[i].bIsDoingAnAction == _true) {
+                if (aBalls[i].bIsDoingAnAction == true) {
                     aBalls[i].cancelAction();
                 }
-                if (aBalls[i].isOut == _true) {
+                if (aBalls[i].isOut == true) {
                     aBalls[i].transform.parent = null;
                 }
             }
@@ -399,16 +398,16 @@ public partial class MainScript : MonoBehaviour
         if(GUIWinPanel.IsOpened()) GUIWinPanel.Close();
 
         nWallsToMove = 0;
-        for (i = 0; i < Extensions.get_length(WallsOriginStates); i++) {
+        for (i = 0; i < WallsOriginStates.Length; i++) {
             nOriginState = WallsOriginStates[i];
             Walls[i].nSwapPhase=1;
             // A wall is moved only when it differs from its origin state, or when the level
             // crashed, in which case every wall is moved with the "quick" mode. The counter only
             // counts how many walls move.
-            if ((nOriginState != Walls[i].state) || (bLevelIsCrashed == _true)) {
+            if ((nOriginState != Walls[i].state) || (bLevelIsCrashed == true)) {
                 nWallsToMove = nWallsToMove + 1;
                 Walls[i].stateTarget = nOriginState;
-                if (bLevelIsCrashed == _true) {
+                if (bLevelIsCrashed == true) {
                     Walls[i].moveToState(nOriginState, "quick");
                 } else {
                     Walls[i].moveToState(nOriginState, "fast");
@@ -424,7 +423,7 @@ public partial class MainScript : MonoBehaviour
         // reset.
         bLevelIsCrashed = false;
         
-        if ( (!GUIEditor.IsActive()) && (bSomethingIsOutOfView == _true) ) {
+        if ( (!GUIEditor.IsActive()) && (bSomethingIsOutOfView == true) ) {
             AutoZoom();
         }
 
@@ -610,10 +609,9 @@ public partial class MainScript : MonoBehaviour
 
     public virtual void musicMenuStop(bool bPause)
     {
-        bool _true = true;
         Debug.Log ("musicMenuStop");
-        if (musicMenu.isPlaying() == _true) {
-            if (bPause == _true) {
+        if (musicMenu.isPlaying() == true) {
+            if (bPause == true) {
                 StartCoroutine(musicMenu.Pause());
             } else {
                 StartCoroutine(musicMenu.Stop());
@@ -640,9 +638,8 @@ public partial class MainScript : MonoBehaviour
 
     public virtual void musicGameStop(bool bPause)
     {
-       bool _true = true;
-        if (musicGame.isPlaying() == _true) {
-            if (bPause == _true) {
+        if (musicGame.isPlaying() == true) {
+            if (bPause == true) {
                 StartCoroutine(musicGame.Pause());
             } else {
                 StartCoroutine(musicGame.Stop());

@@ -14,7 +14,7 @@ public partial class MainScript : MonoBehaviour {
 	/// the next yield-break check.
 	/// </summary>
 	public IEnumerator levelSwap (int levelIndex, string animationName) {
-		int scratchIntA;
+		int i;
 		int dataIndex;
 		// Only the swap still matching nSwappingIndex may proceed; a newer call leaves this one
 		// doing nothing.
@@ -44,15 +44,15 @@ public partial class MainScript : MonoBehaviour {
 				selector.hide();
 				// Destroy old props and trigger objects first so the rebuild never stacks new
 				// instances on stale ones.
-				for (scratchIntA = 0; scratchIntA < Walls.Length ; scratchIntA++) {
-					if (Walls[scratchIntA].trigger != null) {
-						Destroy(Walls[scratchIntA].triggerObject);
-						Walls[scratchIntA].triggerObject = null;
+				for (i = 0; i < Walls.Length ; i++) {
+					if (Walls[i].trigger != null) {
+						Destroy(Walls[i].triggerObject);
+						Walls[i].triggerObject = null;
 					}
-					if (Walls[scratchIntA].prop != null) {
-						Walls[scratchIntA].sPropType = "0";
-						Destroy(Walls[scratchIntA].prop);
-						Walls[scratchIntA].prop = null;
+					if (Walls[i].prop != null) {
+						Walls[i].sPropType = "0";
+						Destroy(Walls[i].prop);
+						Walls[i].prop = null;
 					}
 				}
 				if (aLevelExits.Count >0) aLevelExits.Clear();
@@ -61,11 +61,11 @@ public partial class MainScript : MonoBehaviour {
 				if ( oLevel.theme != "" && oLevel.theme != oTheme.codeName ) stageThemeApply(oLevel.theme);
 				// levelItems must hold at least Walls.Length entries; itemsDef is indexed one item
 				// per wall, in wall order.
-				for (scratchIntA = 0; scratchIntA < Walls.Length ; scratchIntA++) {
+				for (i = 0; i < Walls.Length ; i++) {
 					// Checked every wall so a newer swap started during the staggered animation
 					// stops this rebuild.
 					if (nSwappingIndex != levelIndex) yield break;
-					itemCode = levelItems[scratchIntA];
+					itemCode = levelItems[i];
 					// A leading backslash marks a four-character prefix that is dropped before
 					// parsing.
 					if (itemCode.Substring(0,1) == "\\") itemCode = itemCode.Substring(4);
@@ -84,30 +84,30 @@ public partial class MainScript : MonoBehaviour {
 					if (binaryStates.Length == 1) binaryStates = "00"+binaryStates;
 					if (binaryStates.Length ==  2) binaryStates = "0"+binaryStates;
 					if (binaryStates.Length ==  0) binaryStates = "000";
-					Walls[scratchIntA].states = binaryStates;
-					Walls[scratchIntA].availableStates = binaryStates;
-					Walls[scratchIntA].nIndex = scratchIntA;
-					Walls[scratchIntA].nRotation = Walls[scratchIntA].rotation;
-					Walls[scratchIntA].trigger = null;
-					Walls[scratchIntA].triggerdatastr = "";
-					Walls[scratchIntA].triggerObject = null;
-					Walls[scratchIntA].swap = swapMode;
-					Walls[scratchIntA].nSwapMode = swapMode;
-					Walls[scratchIntA].nSwapPhase = 1;
+					Walls[i].states = binaryStates;
+					Walls[i].availableStates = binaryStates;
+					Walls[i].nIndex = i;
+					Walls[i].nRotation = Walls[i].rotation;
+					Walls[i].trigger = null;
+					Walls[i].triggerdatastr = "";
+					Walls[i].triggerObject = null;
+					Walls[i].swap = swapMode;
+					Walls[i].nSwapMode = swapMode;
+					Walls[i].nSwapPhase = 1;
 					bLevelIsCrashed = false;
 					propType = itemCode.Substring(1,1);
 					if (propType != "0") {
-						currentObject = Instantiate(oTheme.props[ propType ], new Vector3( Walls[scratchIntA].x, 0.5f, -Walls[scratchIntA].y), Quaternion.Euler(0,0,0));
+						currentObject = Instantiate(oTheme.props[ propType ], new Vector3( Walls[i].x, 0.5f, -Walls[i].y), Quaternion.Euler(0,0,0));
 						// The prop is hidden while the wall is in state 0 or 1 and shown through
 						// propShow only in state 2.
-						if (Walls[scratchIntA].state == 0 || Walls[scratchIntA].state == 1) currentObject.SetActive(false);
-						Walls[scratchIntA].prop = currentObject;
-						Walls[scratchIntA].propScale = oTheme.propScale[ propType ];
-						Walls[scratchIntA].sPropType = propType;
-						currentObject.transform.parent = Walls[scratchIntA].transform;
+						if (Walls[i].state == 0 || Walls[i].state == 1) currentObject.SetActive(false);
+						Walls[i].prop = currentObject;
+						Walls[i].propScale = oTheme.propScale[ propType ];
+						Walls[i].sPropType = propType;
+						currentObject.transform.parent = Walls[i].transform;
 						currentObject.transform.localPosition = new Vector3(0, 0.5f, 0);
 						currentObject.transform.localRotation = Quaternion.Euler(0,0,0);
-						if (Walls[scratchIntA].state == 2) Walls[scratchIntA].propShow();
+						if (Walls[i].state == 2) Walls[i].propShow();
 					}
 					triggerCode = itemCode.Substring(4,1);
 					triggerData = itemCode.Substring(5);
@@ -121,9 +121,9 @@ public partial class MainScript : MonoBehaviour {
 								case "3": baseAngle = 180; break;
 								case "4": baseAngle = 270; break;
 							}
-							currentObject = Instantiate(oBumper, new Vector3(Walls[scratchIntA].x, 1, -Walls[scratchIntA].y), Quaternion.Euler(0, baseAngle ,0));
-							currentObject.transform.parent = Walls[scratchIntA].transform;
-							switch (Walls[scratchIntA].nRotation) {
+							currentObject = Instantiate(oBumper, new Vector3(Walls[i].x, 1, -Walls[i].y), Quaternion.Euler(0, baseAngle ,0));
+							currentObject.transform.parent = Walls[i].transform;
+							switch (Walls[i].nRotation) {
 								case 1:
 									currentObject.transform.localPosition = new Vector3(0, 0, -1);
 									switch (triggerData) {
@@ -161,19 +161,19 @@ public partial class MainScript : MonoBehaviour {
 									}
 									break;
 							}
-							Walls[scratchIntA].trigger = triggerCode;
-							Walls[scratchIntA].triggerObject = currentObject;
-							Walls[scratchIntA].triggerdatastr = triggerData;
+							Walls[i].trigger = triggerCode;
+							Walls[i].triggerObject = currentObject;
+							Walls[i].triggerdatastr = triggerData;
 							currentObject.SetActive(true);
 							break;
 						case "s" :
-							currentObject = Instantiate(oSwitch, new Vector3(Walls[scratchIntA].x, 1, -Walls[scratchIntA].y), Quaternion.Euler(0, baseAngle ,0));
-							Walls[scratchIntA].trigger = triggerCode;
-							Walls[scratchIntA].triggerObject = currentObject;
-							Walls[scratchIntA].triggerdataX = new Array();
-							Walls[scratchIntA].triggerdataY = new Array();
-							currentObject.transform.parent = Walls[scratchIntA].transform;
-							switch (Walls[scratchIntA].nRotation) {
+							currentObject = Instantiate(oSwitch, new Vector3(Walls[i].x, 1, -Walls[i].y), Quaternion.Euler(0, baseAngle ,0));
+							Walls[i].trigger = triggerCode;
+							Walls[i].triggerObject = currentObject;
+							Walls[i].triggerdataX = new Array();
+							Walls[i].triggerdataY = new Array();
+							currentObject.transform.parent = Walls[i].transform;
+							switch (Walls[i].nRotation) {
 								case 1:
 									currentObject.transform.localPosition = new Vector3(0, 0, -1);
 									currentObject.transform.localRotation = Quaternion.Euler(270, 0-0, 0);
@@ -196,37 +196,37 @@ public partial class MainScript : MonoBehaviour {
 								// Switch data is a comma list of four-digit targets, two digits X
 								// then two digits Y; "0305,1002" targets (3,5) and (10,2). The
 								// loop header stores Y and the pair after the body parses X.
-								for (dataIndex = 0; dataIndex < itemParts.Length ; dataY = int.Parse(itemParts[dataIndex].Substring(2,2)), Walls[scratchIntA].triggerdataX[dataIndex] = dataX, Walls[scratchIntA].triggerdataY[dataIndex] = dataY, dataIndex++) {
+								for (dataIndex = 0; dataIndex < itemParts.Length ; dataY = int.Parse(itemParts[dataIndex].Substring(2,2)), Walls[i].triggerdataX[dataIndex] = dataX, Walls[i].triggerdataY[dataIndex] = dataY, dataIndex++) {
 									dataX = int.Parse(itemParts[dataIndex].Substring(0,2));
 								}
 							}
 							currentObject.SetActive(true);
 							break;
 						case "i" :
-							Walls[scratchIntA].trigger = triggerCode;
-							Walls[scratchIntA].triggerObject = null;
-							Walls[scratchIntA].triggerdataX = new Array();
-							Walls[scratchIntA].triggerdataY = new Array();
+							Walls[i].trigger = triggerCode;
+							Walls[i].triggerObject = null;
+							Walls[i].triggerdataX = new Array();
+							Walls[i].triggerdataY = new Array();
 							if (triggerData != "") {
 								// For "i" triggers the first two characters go to triggerdatastr;
 								// the rest is the same four-digit target list used by switches.
-								Walls[scratchIntA].triggerdatastr = triggerData.Substring(0,2);
-								Debug.Log("triggerdatastr : " + Walls[scratchIntA].triggerdatastr);
+								Walls[i].triggerdatastr = triggerData.Substring(0,2);
+								Debug.Log("triggerdatastr : " + Walls[i].triggerdatastr);
 								Debug.Log("sLevelItemTriggerData A : " + triggerData);
 								triggerData = triggerData.Substring(2);
 								Debug.Log("sLevelItemTriggerData B : " + triggerData);
 								itemParts = triggerData.Split(',');
 								if (triggerData != "") {
-									for (dataIndex = 0 ; dataIndex < itemParts.Length ; dataY = int.Parse(itemParts[dataIndex].Substring(2,2)), Walls[scratchIntA].triggerdataX[dataIndex] = dataX, Walls[scratchIntA].triggerdataY[dataIndex] = dataY, dataIndex++) {
+									for (dataIndex = 0 ; dataIndex < itemParts.Length ; dataY = int.Parse(itemParts[dataIndex].Substring(2,2)), Walls[i].triggerdataX[dataIndex] = dataX, Walls[i].triggerdataY[dataIndex] = dataY, dataIndex++) {
 										dataX = int.Parse(itemParts[dataIndex].Substring(0,2));
 									}
 								}
 							}
 							break;
 						case "d" :
-							currentObject = Instantiate(oTeleporter, new Vector3(Walls[scratchIntA].x, 1, -Walls[scratchIntA].y), Quaternion.Euler(0, baseAngle ,0));
-							currentObject.transform.parent = Walls[scratchIntA].transform;
-							switch (Walls[scratchIntA].nRotation) {
+							currentObject = Instantiate(oTeleporter, new Vector3(Walls[i].x, 1, -Walls[i].y), Quaternion.Euler(0, baseAngle ,0));
+							currentObject.transform.parent = Walls[i].transform;
+							switch (Walls[i].nRotation) {
 								case 1:
 									currentObject.transform.localPosition = new Vector3(0, 0, -1);
 									currentObject.transform.localRotation = Quaternion.Euler(270, 0-0, 0);
@@ -244,20 +244,20 @@ public partial class MainScript : MonoBehaviour {
 									currentObject.transform.localRotation = Quaternion.Euler(0, 0-180, 270);
 									break;
 							}
-							Walls[scratchIntA].trigger = triggerCode;
-							Walls[scratchIntA].triggerObject = currentObject;
-							Walls[scratchIntA].triggerdataX = new Array();
-							Walls[scratchIntA].triggerdataY = new Array();
+							Walls[i].trigger = triggerCode;
+							Walls[i].triggerObject = currentObject;
+							Walls[i].triggerdataX = new Array();
+							Walls[i].triggerdataY = new Array();
 							// Teleporter data must start with four digits: X in the first two, Y
 							// in the next two.
-							Walls[scratchIntA].triggerdataX[0] = int.Parse(triggerData.Substring(0,2));
-							Walls[scratchIntA].triggerdataY[0] = int.Parse(triggerData.Substring(2,2));
+							Walls[i].triggerdataX[0] = int.Parse(triggerData.Substring(0,2));
+							Walls[i].triggerdataY[0] = int.Parse(triggerData.Substring(2,2));
 							currentObject.SetActive(true);
 							break;
 						case "e" :
-							currentObject = Instantiate(oExit, new Vector3(Walls[scratchIntA].x, 1, -Walls[scratchIntA].y), Quaternion.Euler(0, baseAngle ,0));
-							currentObject.transform.parent = Walls[scratchIntA].transform;
-							switch (Walls[scratchIntA].nRotation) {
+							currentObject = Instantiate(oExit, new Vector3(Walls[i].x, 1, -Walls[i].y), Quaternion.Euler(0, baseAngle ,0));
+							currentObject.transform.parent = Walls[i].transform;
+							switch (Walls[i].nRotation) {
 								case 1:
 									currentObject.transform.localPosition = new Vector3(0, 0, -1);
 									currentObject.transform.localRotation = Quaternion.Euler(270, 0-0, 0);
@@ -275,64 +275,64 @@ public partial class MainScript : MonoBehaviour {
 									currentObject.transform.localRotation = Quaternion.Euler(0, 0-180, 270);
 									break;
 							}
-							Walls[scratchIntA].trigger = triggerCode;
-							Walls[scratchIntA].triggerObject = currentObject;
-							Walls[scratchIntA].triggerdatastr = "";
+							Walls[i].trigger = triggerCode;
+							Walls[i].triggerObject = currentObject;
+							Walls[i].triggerdatastr = "";
 							// Each exit object is collected so exits can be tracked for the level;
 							// the list was cleared above.
 							aLevelExits.Add(currentObject);
 							currentObject.SetActive(true);
 							break;
 					}
-					if (Walls[scratchIntA].triggerObject != null) {
+					if (Walls[i].triggerObject != null) {
 						// Trigger objects stay visible only while the wall is in state 1.
-						if ( Walls[scratchIntA].state == 0) Walls[scratchIntA].triggerObject.SetActive(false);
-						if ( Walls[scratchIntA].state == 2) Walls[scratchIntA].triggerObject.SetActive(false);
+						if ( Walls[i].state == 0) Walls[i].triggerObject.SetActive(false);
+						if ( Walls[i].state == 2) Walls[i].triggerObject.SetActive(false);
 					}
 					// Set last so the second pass compares the current state against this target.
-					Walls[scratchIntA].stateTarget = targetState;
+					Walls[i].stateTarget = targetState;
 				}
 				if (sGUIMode == "game" || sGUIMode == "editor" ) AutoZoom();
 				// Second pass animates walls toward their targets, pausing 0.02 s after every 9
 				// changed walls unless the animation is "direct", which gives the staggered build.
-				for (scratchIntA = 0; scratchIntA < Walls.Length ; scratchIntA++) {
-					if (Walls[scratchIntA].state !=Walls[scratchIntA].stateTarget || bLevelIsCrashed == true) {
+				for (i = 0; i < Walls.Length ; i++) {
+					if (Walls[i].state !=Walls[i].stateTarget || bLevelIsCrashed == true) {
 						nCpt = nCpt+1;
-						Walls[scratchIntA].moveToState(Walls[scratchIntA].stateTarget, animationName);
+						Walls[i].moveToState(Walls[i].stateTarget, animationName);
 						if (animationName != "direct" && nCpt>=9) {
 							nCpt =0;
 							yield return new WaitForSeconds(0.02f);
 						}
-					} else if (Walls[scratchIntA].stateTarget ==  1) {
+					} else if (Walls[i].stateTarget ==  1) {
 						nCpt = nCpt+1;
-						Walls[scratchIntA].moveToState(Walls[scratchIntA].stateTarget, animationName);
+						Walls[i].moveToState(Walls[i].stateTarget, animationName);
 					}
 					// Snapshot of the resulting states, used as the level's starting layout.
-					WallsOriginStates[scratchIntA] = Walls[scratchIntA].state;
+					WallsOriginStates[i] = Walls[i].state;
 				}
 				if (nSwappingIndex != levelIndex) yield break;
 				// Each ballsDef entry is "x,y"; aBalls, aBallsOrigin and aDrones must hold at
 				// least this many entries.
 				nBallsCount = oLevel.ballsDef.length;
 				if (nBallsCount >0) {
-					for (scratchIntA = 0; scratchIntA < nBallsCount; scratchIntA++) {
-						ballParts = oLevel.ballsDef[scratchIntA].ToString().Split(',');
+					for (i = 0; i < nBallsCount; i++) {
+						ballParts = oLevel.ballsDef[i].ToString().Split(',');
 						ballX = int.Parse(ballParts[0]);
 						ballY = int.Parse(ballParts[1]);
 						// Balls are made kinematic and their movement flags reset so nothing
 						// carries over from the previous level.
-						aBalls[scratchIntA].GetComponent<Rigidbody>().isKinematic = true;
-						aBalls[scratchIntA].gridx = ballX;
-						aBalls[scratchIntA].gridy = ballY;
-						aBallsOrigin[scratchIntA] = new Vector2(ballX, ballY);
-						aBalls[scratchIntA].bMove = false;
-						aBalls[scratchIntA].sDirection = "";
-						aBalls[scratchIntA].nextAction = 0;
-						aBalls[scratchIntA].bCancelAction = false;
-						aBalls[scratchIntA].bIsDoingAnAction = false;
-						aBalls[scratchIntA].isOut = false;
+						aBalls[i].GetComponent<Rigidbody>().isKinematic = true;
+						aBalls[i].gridx = ballX;
+						aBalls[i].gridy = ballY;
+						aBallsOrigin[i] = new Vector2(ballX, ballY);
+						aBalls[i].bMove = false;
+						aBalls[i].sDirection = "";
+						aBalls[i].nextAction = 0;
+						aBalls[i].bCancelAction = false;
+						aBalls[i].bIsDoingAnAction = false;
+						aBalls[i].isOut = false;
 						// Grid Y is negated here, matching the -y world placement used for walls.
-						if (aBalls[scratchIntA].needDrop == true) aDrones[scratchIntA].dropTheBall(ballX, 0 - ballY, levelIndex);
+						if (aBalls[i].needDrop == true) aDrones[i].dropTheBall(ballX, 0 - ballY, levelIndex);
 						if (animationName != "direct") yield return new WaitForSeconds(0.2f);
 						// A newer swap ends this one, which leaves the cleanup below to it.
 						if (nSwappingIndex != levelIndex) yield break;

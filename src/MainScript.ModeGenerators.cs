@@ -564,7 +564,7 @@ public partial class MainScript: MonoBehaviour
 						if (this.owner.oTheme.codeName != "garden")
 						{
 							this.owner.oTheme.load("garden");
-							for (this.wallIndex = 0; this.wallIndex < Extensions.get_length(this.owner.Walls); this.wallIndex++)
+							for (this.wallIndex = 0; this.wallIndex < this.owner.Walls.Length; this.wallIndex++)
 							{
 								// Random.Range with int bounds excludes the upper bound, so the
 								// texture index is 0 to 3 and oTheme.textures must hold at least

@@ -531,7 +531,7 @@ public partial class MainScript : MonoBehaviour
 		[System.Serializable]
 		internal sealed partial class LevelSwapAnimatedEnumerator : Boo.Lang.GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
 		{
-			internal int scratchIntA;
+			internal int i;
 			internal int dataIndex;
 			internal GameObject placeholderObject;
 			internal string pendingText;

@@ -346,7 +346,6 @@ public partial class MainScript : MonoBehaviour
     /// </summary>
     public IEnumerator GUISwapMode(string sNewMode)
 	{
-        bool v = true;
         Debug.Log("GUISwapMode To :" + sNewMode + " Current Mode is : " + sGUIMode);
         if (sGUIMode == sNewMode)
             yield break;
@@ -392,10 +391,10 @@ public partial class MainScript : MonoBehaviour
 				UI.Home.background.MoveOut();
 				break;
 			case "editor":
-				if (GUIInspectorPanel.isOpened == v)
+				if (GUIInspectorPanel.isOpened == true)
                     GUIInspectorPanel.Slide();
 
-				if (bIsModal == v) {
+				if (bIsModal == true) {
 					GUIModalPanel.SetActive(false);
 					bIsModal = false;
 				}
@@ -430,14 +429,14 @@ public partial class MainScript : MonoBehaviour
 				PanningIsAllowed = false;
 				if (! (FOV >= FOVMax))
 					zoomSpeed = -3000f;
-				if (GUIInspectorPanel.isOpened == v)
+				if (GUIInspectorPanel.isOpened == true)
                     GUIInspectorPanel.Slide();
                 if (GUIWinPanel.IsOpened())
                     GUIWinPanel.Close();
                 GUIGamePanel.Hide();
 				break;
 			case "account":
-				if (GUIInspectorPanel.isOpened == v)
+				if (GUIInspectorPanel.isOpened == true)
                     GUIInspectorPanel.Slide();
 				break;
 		}
@@ -450,7 +449,6 @@ public partial class MainScript : MonoBehaviour
 
 	public IEnumerator GUIEnterNewMode()
 	{
-        bool v = true;
 		switch (sGUIMode)
 		{
 			case "home":
@@ -470,7 +468,7 @@ public partial class MainScript : MonoBehaviour
                 GUIHomeSettingsButton.MoveIn();
 
                 GUIBlueberriePanel.Show();
-				if (oGamer.isFBConnected == v)
+				if (oGamer.isFBConnected == true)
 					GUIFBPanel.Show();
 				break;
 			case "stages":
@@ -480,7 +478,7 @@ public partial class MainScript : MonoBehaviour
                 UI.Home.background.MoveOut();
 				if (oGamer.FBid != string.Empty)
 					WebAccountInit();
-				if (oGamer.isFBConnected == v)
+				if (oGamer.isFBConnected == true)
 					GUIFBPanel.Show();
 
 				UI.Home.background.MoveOut();
@@ -523,7 +521,7 @@ public partial class MainScript : MonoBehaviour
                 UI.Home.logo.MoveOut();
 				GUIInspectorPanel.SetMode("game");
 				// Mobile gets a steeper 90 degree overhead camera, while other platforms use 45.
-				if (platformIsMobile == v)
+				if (platformIsMobile == true)
 					StartCoroutine(CameraModeTo("above", 90, true));
 				else
 					StartCoroutine(CameraModeTo("above", 45, true));
@@ -564,7 +562,7 @@ public partial class MainScript : MonoBehaviour
 				stageLoad("0", -1, false);
 				break;
 			case "account":
-				if (GUIInspectorPanel.isOpened == v)
+				if (GUIInspectorPanel.isOpened == true)
                     GUIInspectorPanel.Slide();
 				StartCoroutine(new GamerFbIdFix(false, this).GetEnumerator());
 				break;
@@ -639,11 +637,10 @@ public partial class MainScript : MonoBehaviour
 
     public IEnumerator GUIGameStart(bool forceStory)
     {
-        bool v = true;
         stageLoad(string.Empty, -1, false);
 
         //	Show Story Panel ?
-        if (forceStory == v || oLevel.hasStory == v && oGamer.oProgress[oGamer.nWorldXId + "-" + oGamer.nStepId].movies == false && oGamer.hasSeenThemMovies == false)
+        if (forceStory == true || oLevel.hasStory == true && oGamer.oProgress[oGamer.nWorldXId + "-" + oGamer.nStepId].movies == false && oGamer.hasSeenThemMovies == false)
         {
             var task = ABTest.IsB();
             yield return new WaitUntil(() => task.IsCompleted);
@@ -953,8 +950,7 @@ public partial class MainScript : MonoBehaviour
 
     public void UndoModeStop()
     {
-        bool v = true;
-        if (bUndoMode == v)
+        if (bUndoMode == true)
         {
             fUndoMoveSpeed = 30f;
             bUndoMode = false;
@@ -1041,10 +1037,9 @@ public partial class MainScript : MonoBehaviour
 
     public void OnPinch(PinchInfo pinfo)
     {
-        bool v = true;
-        if (bAllowTouch == v && sGUIMode == "game")
+        if (bAllowTouch == true && sGUIMode == "game")
         {
-            if (GUIInspectorPanel.isOpened == v)
+            if (GUIInspectorPanel.isOpened == true)
                 GUIInspectorPanel.Slide();
 
             // Pinching stops at FOVMin and FOVMax. The pinch magnitude is scaled by

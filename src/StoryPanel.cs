@@ -109,7 +109,7 @@ public class StoryPanel : MonoBehaviour
         fadeTime = Fading.Fade(1);
         // Waits for the fade out, so the reset below happens off screen.
         yield return new WaitForSeconds(fadeTime);
-        for (int i = 0; i < UnityScript.Lang.Extensions.get_length(MainScript.aBalls); i++) this.MainScript.aBalls[i].zapFromGame(false);
+        for (int i = 0; i < MainScript.aBalls.Length; i++) this.MainScript.aBalls[i].zapFromGame(false);
         // With its balls gone no stage is shown, so stageLoadAfter below loads the stage afresh.
         MainScript.oStage.id = string.Empty;
         UnityEngine.Camera.main.fieldOfView = MainScript.FOVDefault;

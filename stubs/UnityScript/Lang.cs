@@ -1,4 +1,4 @@
-// Stands in for the UnityScript runtime library (UnityScript.Lang: Array, Extensions, UnityBuiltins, UnityRuntimeServices).
+// Stands in for the UnityScript runtime library (UnityScript.Lang: Array, UnityBuiltins, UnityRuntimeServices).
 using System;
 using System.Collections;
 
@@ -27,11 +27,6 @@ namespace UnityScript.Lang
         }
 
         public void Add(object value) => InnerList.Add(value);
-    }
-
-    public static class Extensions
-    {
-        public static int get_length(this System.Array a) => a.Length;
     }
 
     public static class UnityBuiltins
