@@ -140,18 +140,17 @@ public class EditorPanel : MonoBehaviour
     /// </summary>
     public virtual void Activate(string mode)
     {
-        bool flag = true;
         Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("EditorActivate : ", currentMode), " to "), mode));
         // The trigger selection and the eraser are reset on every call, before the check for the
         // same mode, so any mode switch starts with nothing selected.
         TriggerUnselect();
-        if (isEraserActive == flag)
+        if (isEraserActive == true)
         {
             // forcePrevious restores the tool toggle the eraser replaced, so the bar never ends up
             // with no tool selected.
             SwapEraser(forcePrevious: true);
         }
-        if (!(currentMode == mode && isActive == flag))
+        if (!(currentMode == mode && isActive == true))
         {
             if (!isActive)
             {
@@ -161,7 +160,7 @@ public class EditorPanel : MonoBehaviour
                 StartCoroutine(MainScript.CameraModeTo("edit", 90, false));
                 HelpArrowStartDrawing.SetActive(value: false);
                 isEraserActive = false;
-                if (MainScript.GUIInspectorPanel.isOpened == flag)
+                if (MainScript.GUIInspectorPanel.isOpened == true)
                 {
                     MainScript.GUIInspectorPanel.Slide();
                 }
@@ -294,7 +293,6 @@ public class EditorPanel : MonoBehaviour
     /// </summary>
     public virtual void SwapEraser(bool forcePrevious)
     {
-        bool flag = true;
         if (!isEraserActive)
         {
             isEraserActive = true;
@@ -302,7 +300,7 @@ public class EditorPanel : MonoBehaviour
             {
                 case "draw":
                     TriggerUnselect();
-                    if (forcePrevious == flag)
+                    if (forcePrevious == true)
                     {
                         switch (DrawMode_SelectedState)
                         {
@@ -325,7 +323,7 @@ public class EditorPanel : MonoBehaviour
                     {
                         EditorSwapModeClearSelection();
                     }
-                    if (forcePrevious == flag)
+                    if (forcePrevious == true)
                     {
                         Debug.Log(RuntimeServices.op_Addition("BLA BLA BLA : ", currentTriggerMode));
                         // Invisible switches have no toggle of their own here, so nothing is
@@ -360,7 +358,7 @@ public class EditorPanel : MonoBehaviour
             switch (currentMode)
             {
                 case "draw":
-                    if (forcePrevious == flag)
+                    if (forcePrevious == true)
                     {
                         switch (DrawMode_SelectedState)
                         {
@@ -377,7 +375,7 @@ public class EditorPanel : MonoBehaviour
                     }
                     break;
                 case "triggers":
-                    if (forcePrevious == flag)
+                    if (forcePrevious == true)
                     {
                         switch (currentTriggerMode)
                         {
@@ -669,7 +667,6 @@ public class EditorPanel : MonoBehaviour
     /// </summary>
     public virtual void EditorDefineSwitchTarget(int gridId)
     {
-        bool flag = true;
         BtGrid gridButtonB = MainScript.Walls[gridId].gridButtonB;
         bool found = false;
         int i = 0;
@@ -686,7 +683,7 @@ public class EditorPanel : MonoBehaviour
                 }
                 i++;
             }
-            if (gEditorSwitchTargetCreate == flag)
+            if (gEditorSwitchTargetCreate == true)
             {
                 if (!found)
                 {
@@ -697,7 +694,7 @@ public class EditorPanel : MonoBehaviour
                     needSave = true;
                 }
             }
-            else if (found == flag)
+            else if (found == true)
             {
                 ((CollectionBase)aEditorSwitchTargets).RemoveAt(i);
                 found = false;
@@ -713,7 +710,7 @@ public class EditorPanel : MonoBehaviour
                     }
                     i++;
                 }
-                if (found == flag)
+                if (found == true)
                 {
                     ((CollectionBase)MainScript.Walls[TriggersMode_SelectedTriggerIndex].triggerdataX).RemoveAt(i);
                     ((CollectionBase)MainScript.Walls[TriggersMode_SelectedTriggerIndex].triggerdataY).RemoveAt(i);
