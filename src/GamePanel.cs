@@ -42,14 +42,13 @@ public class GamePanel : MonoBehaviour
 
     public virtual void Show()
     {
-        bool flag = true;
         if (!_isVisible)
         {
             Bar.gameObject.SetActive(value: true);
             Bar.MoveIn();
             BtQuit.MoveIn();
             GaugePanel.Show();
-            if (MainScript.IsSpeedRunMode == flag)
+            if (MainScript.IsSpeedRunMode == true)
             {
                 SpeedRunTimer.gameObject.SetActive(value: true);
                 SpeedRunTimer.StartTimer();
@@ -63,12 +62,11 @@ public class GamePanel : MonoBehaviour
     /// </summary>
     public virtual void Hide()
     {
-        bool flag = true;
         if (MainScript == null)
         {
             Awake();
         }
-        if (_isVisible == flag)
+        if (_isVisible == true)
         {
             if (Bar != null)
             {
@@ -76,7 +74,7 @@ public class GamePanel : MonoBehaviour
             }
             GaugePanel.Hide();
             BtQuit.MoveOut();
-            if (MainScript.IsSpeedRunMode == flag)
+            if (MainScript.IsSpeedRunMode == true)
             {
                 SpeedRunTimer.StopTimer();
             }

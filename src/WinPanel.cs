@@ -44,7 +44,6 @@ public class WinPanel: MonoBehaviour {
 	/// </summary>
 	public IEnumerator Open (bool bNewRecord, int nStarsBefore, int nScoreBefore, int nStars)
 	{
-		bool @do = true;
 		// Open can run before Awake when the object starts inactive, so the references are fetched
 		// here.
 		if (this.MainScript == null)
@@ -174,7 +173,7 @@ public class WinPanel: MonoBehaviour {
 		// passed.
 		bNewRecord = true;
 		this.fireworks.Play();
-		if (bNewRecord == @do)
+		if (bNewRecord == true)
 		{
 			if (nStars >= 2)
 			{
@@ -231,7 +230,7 @@ public class WinPanel: MonoBehaviour {
 				}
 			});
 		}
-		if (bNewRecord == @do)
+		if (bNewRecord == true)
 		{
 			if (nStars == 0)
 			{
