@@ -153,7 +153,7 @@ public partial class MainScript : MonoBehaviour
                         // desktop framing below.
                         break;
                     }
-                    if (AdIsActive == true && sGUIMode != ("editor"))
+                    if (AdIsActive == true && sGUIMode != "editor")
                     {
                         pos = new Vector3(12, 31, -9);
                         pos.x = xCenter;
